@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using DrataZo.GameObjects;
+using DrataZo.Utility.Converters;
+
+namespace DrataZo.BehaviorLibrary.Behaviors
+{
+    /// <summary>
+    /// Interaction logic for ShowMoreGames.xaml
+    /// </summary>
+    public partial class ShowMoreGames : UserControl
+    {
+        /// <summary>
+        /// Builds the panel from its XAML; named elements exist only after this.
+        /// </summary>
+        public ShowMoreGames()
+        {
+            InitializeComponent();
+        }
+
+        
+    }
+}

@@ -1,0 +1,46 @@
+using System.Windows;
+using System.Windows.Controls;
+using DrataZo.GameObjects;
+using DrataZo.GameObjects.Attributes;
+using DrataZo.Utility;
+using DrataZo.ViewBehaviors;
+using DrataZo.Model.Extensions;
+using DrataZo.Extensions;
+
+namespace DrataZo.BehaviorLibrary.Conditions
+{
+	/// <summary>
+	/// Interaction logic for AutoRotation.xaml
+	/// </summary>
+	partial class AutoRotation 
+	{
+		#region Constructor
+		/// <summary>
+		/// Constructor for AutoRotation
+		/// </summary>
+		public AutoRotation()
+		{
+			InitializeComponent();
+		}
+		#endregion
+
+		#region Event Handlers
+		/// <summary>
+		/// Loads the combo box for AutoRotation
+		/// </summary>
+		/// <param name="sender">The sending object</param>
+		/// <param name="e">The relevent event args.</param>
+		private void MainSelectionComboBox_Loaded(object sender, RoutedEventArgs e)
+		{
+			// Attached only to a ComboBox in the XAML. Any other sender leaves cb null, and the
+			// Add below throws.
+			var cb = sender as ComboBox;
+
+			// The text depends on the user's language, so position tells the choices apart: 0 is
+			// started, 1 is finished.
+			cb.Items.Add("started".ToLocalizedString());
+			cb.Items.Add("finished".ToLocalizedString());
+		}
+		#endregion
+	}
+}

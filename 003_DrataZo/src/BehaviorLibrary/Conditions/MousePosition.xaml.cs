@@ -1,0 +1,49 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using DrataZo.GameObjects;
+using DrataZo.GameObjects.Attributes;
+using DrataZo.Extensions;
+using DrataZo.Utility;
+using DrataZo.ViewBehaviors;
+using DrataZo.Model.Extensions;
+
+namespace DrataZo.BehaviorLibrary.Conditions
+{
+	/// <summary>
+	/// Interaction logic for MousePosition.xaml
+	/// </summary>
+	partial class MousePosition 
+	{
+		#region Constructor
+		/// <summary>
+		/// Constructor for MousePosition
+		/// </summary>
+		public MousePosition()
+		{
+			InitializeComponent();
+		}
+		#endregion
+
+
+		#region Event Handlers
+		/// <summary>
+		/// Loads the combo box for Mouse position
+		/// </summary>
+		/// <param name="sender">The sending object</param>
+		/// <param name="e">The relevent event args.</param>
+		private void MainSelectionComboBox_Loaded(object sender, RoutedEventArgs e)
+		{
+			// Attached only to a ComboBox in the XAML. Any other sender leaves cb null, and the
+			// Add below throws.
+			var cb = sender as ComboBox;
+
+			// The text depends on the user's language, so position tells the choices apart: 0 is
+			// over, 1 is not over.
+			cb.Items.Add("over actor".ToLocalizedString());
+			cb.Items.Add("not over actor".ToLocalizedString());
+		}
+		#endregion
+
+	}
+}

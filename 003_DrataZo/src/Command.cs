@@ -1,0 +1,23 @@
+using System.Windows.Input;
+using System.Windows;
+
+namespace DrataZo
+{
+    /// <summary>
+    /// This static class defines singleton instances of RoutedCommand that are exposed
+    /// for use in the Command property of menu items.  When the method CanExecute
+    /// is run on these objects, it will return a value based on whether the current
+    /// focused object has a corresponding CommandBindings and therefore handles the command.
+    /// </summary>
+    public static class Command
+    {
+        /// <summary>
+        /// Each command is a single shared instance. Menu items stay disabled unless the focused
+        /// element has a CommandBinding for that instance.
+        /// </summary>
+        public static readonly RoutedCommand BringForward = new RoutedCommand();
+        public static readonly RoutedCommand BringToFront = new RoutedCommand();
+        public static readonly RoutedCommand SendBackward = new RoutedCommand();
+        public static readonly RoutedCommand SendToBack = new RoutedCommand();
+    }
+}

@@ -1,0 +1,20 @@
+namespace DrataZo.IO.JsonConverters
+{
+    using DrataZo.GameObjects.Attributes;
+    using Newtonsoft.Json;
+
+    /// <summary>
+    /// Writes a boolean attribute as a flat object with no "_children" array.
+    /// </summary>
+    public class BooleanAttributeJC : JC<BooleanAttribute>
+    {
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            writer.WriteStartObject();
+
+            SerializeAttributes(writer, value, serializer);
+
+            writer.WriteEndObject();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace DrataZo.IO.JsonConverters
+{
+    using DrataZo.GameObjects;
+    using Newtonsoft.Json;
+
+    /// <summary>
+    /// Writes physics settings, with the attributes as the only entry in "_children".
+    /// </summary>
+    public class PhysicsJC : JC<Physics>
+    {
+        public override void WriteJson(JsonWriter writer, object subValue, JsonSerializer serializer)
+        {
+            Physics value = (Physics)subValue;
+            writer.WriteStartObject();
+            SerializeAttributes(writer, value, serializer);
+
+            writer.WritePropertyName("_children");
+            writer.WriteStartArray();
+
+            serializer.Serialize(writer, value.Attributes);
+
+            writer.WriteEndArray();
+            writer.WriteEndObject();
+        }
+    }
+}

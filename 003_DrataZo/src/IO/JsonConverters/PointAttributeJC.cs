@@ -1,0 +1,28 @@
+namespace DrataZo.IO.JsonConverters
+{
+    using DrataZo.GameObjects.Attributes;
+    using Newtonsoft.Json;
+
+    /// <summary>
+    /// Writes a point attribute with each sub-attribute as a child, in list order.
+    /// </summary>
+    public class PointAttributeJC : JC<PointAttribute>
+    {
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            var attr = (PointAttribute)value;
+            writer.WriteStartObject();
+            SerializeAttributes(writer, value, serializer);
+
+            writer.WritePropertyName("_children");
+            writer.WriteStartArray();
+
+            // An empty list still yields an empty "_children" array.
+            foreach (var subattr in attr.ReadOnlyList)
+                serializer.Serialize(writer, subattr);
+
+            writer.WriteEndArray();
+            writer.WriteEndObject();
+        }
+    }
+}

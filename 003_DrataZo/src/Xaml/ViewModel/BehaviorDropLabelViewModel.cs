@@ -1,0 +1,38 @@
+using DrataZo.GameObjects.Behaviors;
+using DrataZo.GameObjects.Rules;
+using DrataZo.GameObjects.Viewers;
+using DrataZo.GameObjects.Characters;
+using DrataZo.GameObjects.Resources;
+using DrataZo.GameObjects.Behaviors.Actions;
+using DrataZo.Xaml.ViewModel.Desktop.Properties;
+
+namespace DrataZo.Xaml.ViewModel
+{
+    public class BehaviorDropLabelViewModel : BehaviorComponentViewModel
+    {
+       /// <summary>
+       /// A drop slot that forwards to its parent, with itself as the insertion point. It copies
+       /// the parent's DropType only here, so later changes on the parent are not picked up.
+       /// </summary>
+       public BehaviorDropLabelViewModel(BehaviorComponentViewModel parent)
+            
+        : base(parent)
+        {
+            DropType = parent.DropType;
+        }
+
+        public override void MoveItem(object item)
+        {
+            // A move that would place a node inside its own subtree is ignored.
+            if (CanAddAsChild(item))
+            {
+                this.Parent.MoveItem(item, this);
+            }
+        }
+
+        public override void AddItem(object item)
+        {
+            this.Parent.AddItem(item, this);
+        }
+    }
+}

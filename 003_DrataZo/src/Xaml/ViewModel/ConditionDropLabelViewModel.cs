@@ -1,0 +1,34 @@
+using DrataZo.GameObjects.Behaviors;
+using DrataZo.GameObjects.Rules;
+using DrataZo.GameObjects.Viewers;
+using DrataZo.GameObjects.Characters;
+using DrataZo.GameObjects.Resources;
+using DrataZo.GameObjects.Behaviors.Actions;
+using DrataZo.Xaml.ViewModel.Desktop.Properties;
+
+namespace DrataZo.Xaml.ViewModel
+{
+   /// <summary>
+   /// A drop slot that accepts only conditions and forwards them to its parent at its own position.
+   /// Unlike BehaviorDropLabelViewModel, MoveItem makes no ancestor check.
+   /// </summary>
+   public class ConditionDropLabelViewModel : BehaviorComponentViewModel
+    {
+        public ConditionDropLabelViewModel(BehaviorComponentViewModel parent)
+            
+        : base(parent)
+        {
+            DropType = DragDropType.Condition;
+        }
+
+        public override void MoveItem(object item)
+        {
+            this.Parent.MoveItem(item, this);
+        }
+
+        public override void AddItem(object item)
+        {
+            this.Parent.AddItem(item, this);
+        }
+    }
+}
