@@ -63,6 +63,11 @@ namespace Launcher
             client.To = rangeEnd;
             long totalBytesReceived = 0;
             long totalBytesToDownload = rangeEnd - rangeStart;
+            // A file served without a Content-Length has size 0: it is read whole, to the end of
+            // the stream, and its bytes are counted once they are in.
+            bool sizeUnknown = rangeEnd <= 0;
+            if (sizeUnknown)
+                client.To = null;
 
             // A directory with the target name would make File.Open fail, so it is removed first.
             if (Directory.Exists(path))
@@ -74,8 +79,10 @@ namespace Launcher
 
                 byte[] downloadBuffer = new byte[controlBufferSize];
 
+                if (sizeUnknown)
+                    fileStream.SetLength(0);
                 // Skip ahead in the download if we have a partial file
-                if (fileStream.Length > downloadBuffer.Length)
+                else if (fileStream.Length > downloadBuffer.Length)
                 {
                     // Resuming backs off one buffer length so the last chunk, which may be
                     // incomplete, is written again. For example, a 50000-byte partial file resumes
@@ -92,7 +99,7 @@ namespace Launcher
                 {
                     // The loop reopens the stream if the server closes it early, and each retry
                     // resumes from the bytes already received.
-                    while (totalBytesReceived < totalBytesToDownload)
+                    while (sizeUnknown || totalBytesReceived < totalBytesToDownload)
                     {
                         // Web server will return the remaining bytes so long as the from is before the end
                         // Append the filestream position to our start position to pick up where we left off if we're resuming after a failure
@@ -114,6 +121,11 @@ namespace Launcher
                                 var x = Interlocked.Add(ref _totalBytesDownloaded, byteSize);
                                 RaiseProgressChanged(null, (double)x / _totalBytesToDownload);
                             }
+                        }
+                        if (sizeUnknown)
+                        {
+                            Interlocked.Add(ref _totalBytesToDownload, totalBytesReceived);
+                            break;
                         }
                     }
                 });
@@ -171,7 +183,7 @@ namespace Launcher
                                             info2.canBeSegmented = true;
                                         }
                                         // A missing or unparsable Content-Length leaves size at 0,
-                                        // so the file is never segmented.
+                                        // so the file is never segmented and is read whole.
                                         Int64.TryParse(response.Headers.Get("Content-Length"), out info2.size);
                                         Interlocked.Add(ref _totalBytesToDownload, info2.size);
 

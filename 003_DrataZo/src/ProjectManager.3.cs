@@ -12,25 +12,11 @@ using System.Runtime.Remoting.Messaging;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using DrataZo.Error;
 using DrataZo.GameObjects;
-using DrataZo.GameObjects.Behaviors.Methods;
-using DrataZo.GameObjects.Behaviors.Triggers;
-using DrataZo.GameObjects.EventActions.List_Actions.List_Commands.Lists;
-using DrataZo.GameObjects.EventActions.List_Actions.List_Commands.Object_In_List;
-using DrataZo.GameObjects.EventActions.List_Actions.List_Properties.Data;
-using DrataZo.GameObjects.EventActions.List_Actions.List_Properties.Object;
-using DrataZo.GameObjects.EventActions.Member_Actions.Set_Property;
-using DrataZo.GameObjects.Player;
 using DrataZo.GameObjects.Resources;
-using DrataZo.GameObjects.Traits;
-using DrataZo.Generators;
 using DrataZo.IO;
-using DrataZo.IO.AbstractTypeContainers;
 using DrataZo.UI;
 using DrataZo.GameObjects.Behaviors;
-using DrataZo.GameObjects.Proxies;
-using DrataZo.GameObjects.SupportClasses;
 using DrataZo.Tables;
 using DrataZo.Utility;
 using DrataZo.Undo;
@@ -45,8 +31,6 @@ using StreamWriter = System.IO.StreamWriter;
 using String = System.String;
 using DrataZo.Xaml;
 using DrataZo.Xaml.Controls;
-using DrataZo.GameObjects.Behaviors.Data;
-using DrataZo.GameObjects.Mechanics;
 
 #endregion
 

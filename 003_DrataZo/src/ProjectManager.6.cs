@@ -8,11 +8,8 @@ using System.Windows.Controls;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Behaviors;
 using DrataZo.IO;
-using DrataZo.Resources;
-using DrataZo.Undo.Bindings;
 using DrataZo.Utility;
 using DrataZo.Xaml;
-using DrataZo.Remote;
 using DrataZo.Undo;
 using DrataZo.UI;
 

@@ -14,11 +14,9 @@ using System.Windows.Media.Imaging;
 using Microsoft.Win32;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Resources;
-using DrataZo.Modeling;
 using DrataZo.Undo;
 using DrataZo.Utility;
 using DrataZo.Xaml;
-using DrataZo.DialogShims;
 using System.Globalization;
 using Newtonsoft.Json;
 

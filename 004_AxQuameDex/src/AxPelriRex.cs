@@ -915,10 +915,8 @@ namespace AxQuameDex {
 			}
 			public virtual  void pointToScreen( int p_x, int p_y, ref int p_screenX, ref int p_screenY){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("pointToScreen",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
-				// The wrapper exposes these as ref, but the control's interface takes them as out.
-				// Whatever the caller puts in p_screenX and p_screenY is never read and is always
-				// overwritten.
-				ocx.pointToScreen( p_x,  p_y,  out  p_screenX,  out  p_screenY);
+				// The control's interface takes these by ref, as the wrapper does.
+				ocx.pointToScreen( p_x,  p_y,  ref  p_screenX,  ref  p_screenY);
 			}
 			/// <summary>
 			/// The key code and shift flag are handed to the control as given. No translation from
@@ -934,10 +932,8 @@ namespace AxQuameDex {
 			}
 			public virtual  void screenShot( int p_width, int p_height, ref byte[] p_imageBuffer){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("screenShot",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
-				// As with pointToScreen, the ref buffer is passed on as out. The caller's array is
-				// replaced by the one the control returns, so there is no need to preallocate it
-				// at p_width by p_height.
-				ocx.screenShot( p_width,  p_height,  out  p_imageBuffer);
+				// As with pointToScreen, the buffer is passed on by ref.
+				ocx.screenShot( p_width,  p_height,  ref  p_imageBuffer);
 			}
 			/// <summary>
 			/// Registers a sound under p_id. The other FromEngine sound methods refer to that same

@@ -1,9 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
-using DrataZo.Utilities;
 using DrataZo.IO;
-using DrataZo.Managers;
 using DrataZo.Localization;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using DrataZo.GameObjects;
-using DrataZo.Login;
 
 namespace DrataZo.IO {
     /// <summary>

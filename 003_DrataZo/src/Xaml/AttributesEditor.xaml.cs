@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using DrataZo.Xaml.Controls;
 using DrataZo.GameObjects;
-using CommandLogger;
 using DrataZo.GameObjects.Attributes;
 using DrataZo.GameObjects.Resources;
 

@@ -4,7 +4,6 @@ namespace DrataZo.Xaml
     using DrataZo.GameObjects;
     using DrataZo.GameObjects.Attributes;
     using DrataZo.GameObjects.Behaviors;
-    using DrataZo.GameObjects.XAMLConverters;
     using DrataZo.Undo;
     using DrataZo.Utility;
     using DrataZo.Xaml.ExpressionEditor;

@@ -1,11 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using WindowsForms = System.Windows.Forms;
-using DrataZo.Utilities;
 using System.IO;
 using DrataZo.IO;
 using DrataZo.GameObjects;
-using DrataZo.Managers;
 using System.Windows.Data;
 
 namespace DrataZo.Xaml

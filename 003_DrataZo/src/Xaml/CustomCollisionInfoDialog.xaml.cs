@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using DrataZo.GameObjects;
-using DrataZo.View;
 using Coroutine=System.Collections.IEnumerator;
-using DrataZo.Persistence;
 using DrataZo.Utility;
 using System.ComponentModel;
 using System.Windows.Threading;
-using DrataZo.Commands;
 using DrataZo.GameObjects.Attributes;
-using DrataZo.Interpreter;
-using DrataZo.Interpreter.Lexer;
 using System.Threading;
 using System.Threading.Tasks;
 

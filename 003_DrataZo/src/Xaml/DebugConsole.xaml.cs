@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using EffectLibrary.EffectObjects;
 using System.Xml.Schema;
-using DrataZo.Model;
 using System.CodeDom.Compiler;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;

@@ -7,26 +7,12 @@ using DrataZo.Xaml.Controls;
 using System.Windows.Media.Animation;
 using DrataZo.Undo;
 using System.Windows.Controls.Primitives;
-using Xceed.Wpf.Toolkit.Primitives;
-using Xceed.Wpf.Toolkit;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Interop;
-using DrataZo.Security;
 using DrataZo.IO;
-using DrataZo.Configuration;
-using DrataZo.Xaml.Utilities;
 using Ionic.Zip;
 using System.Security.Cryptography;
 using Microsoft.Win32;
-using DrataZo.Settings;
-using DrataZo.Games;
-using DrataZo.Resources;
-using DrataZo.Xaml.Dialogs;
-using DrataZo.Xaml.Behaviors;
-using DrataZo.Utilities;
-using DrataZo.Vector;
-using DrataZo.Behaviors.Actions;
-using BugSplatDotNet;
 
 namespace DrataZo.Xaml
 {

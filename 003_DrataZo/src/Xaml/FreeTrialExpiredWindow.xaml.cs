@@ -8,9 +8,7 @@ using System.Windows.Controls.Primitives;
 using Microsoft.Win32;
 
 using DrataZo.GameObjects;
-using DrataZo.View;
 using DrataZo.Utility;
-using DrataZo.Persistence;
 using DrataZo.Properties;
 
 using Coroutine = System.Collections.IEnumerator;

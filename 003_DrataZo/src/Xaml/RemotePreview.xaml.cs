@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.IO;
 using DrataZo.GameObjects;
-using DrataZo.GameObjects.Actions;
 using DrataZo.GameObjects.Behaviors;
 using DrataZo.IO;
 

@@ -18,15 +18,12 @@ using DrataZo.GameObjects;
 using DrataZo.GameObjects.Attributes;
 using DrataZo.GameObjects.Resources;
 using DrataZo.IO;
-using DrataZo.PlugIns;
 using DrataZo.Utility;
 using DrataZo.Xaml.ViewModel;
 using DrataZo.Xaml.Controls;
 using DrataZo.Xaml.CustomControls;
-using DrataZo.XamlAnimation;
 using DrataZo.Undo;
 using System.Windows.Shapes;
-using DrataZo.Xaml.Controls.Options;
 using m_Config = DrataZo.Globals;
 using Attribute = DrataZo.GameObjects.Attributes.Attribute;
 

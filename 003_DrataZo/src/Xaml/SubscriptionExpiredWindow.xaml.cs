@@ -9,9 +9,7 @@ using System.Windows.Navigation;
 using Microsoft.Win32;
 
 using DrataZo.GameObjects;
-using DrataZo.View;
 using DrataZo.Utility;
-using DrataZo.Persistence;
 using DrataZo.Properties;
 
 using Coroutine = System.Collections.IEnumerator;

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using DrataZo.Behaviors.Variables;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Attributes;
 using DrataZo.Tables;

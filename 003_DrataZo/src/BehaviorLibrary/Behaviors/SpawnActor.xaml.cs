@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DrataZo.GameObjects;
 using DrataZo.Utility.Converters;
-using DrataZo.GameObjects.Models;
-using DrataZo.FrameWork;
 
 namespace DrataZo.BehaviorLibrary.Behaviors
 {

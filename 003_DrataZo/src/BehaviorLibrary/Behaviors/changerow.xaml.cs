@@ -11,7 +11,6 @@ using DrataZo.Tables;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Behaviors;
 using DrataZo.GameObjects.Attributes;
-using DrataZo.Forms;
 
 // Change Row
 namespace DrataZo.BehaviorLibrary.Behaviors

@@ -3,9 +3,6 @@ using System.Windows.Controls;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Attributes;
 using DrataZo.Utility;
-using DrataZo.ViewBehaviors;
-using DrataZo.Model.Extensions;
-using DrataZo.Extensions;
 
 namespace DrataZo.BehaviorLibrary.Conditions
 {

@@ -2,9 +2,6 @@ using System.Windows;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Attributes;
 using DrataZo.Utility;
-using DrataZo.ViewBehaviors;
-using DrataZo.Extensions;
-using DrataZo.Model.Extensions;
 
 namespace DrataZo.BehaviorLibrary.Conditions
 {

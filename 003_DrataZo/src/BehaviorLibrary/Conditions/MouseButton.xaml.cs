@@ -2,10 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Attributes;
-using DrataZo.Extensions;
 using DrataZo.Utility;
-using DrataZo.ViewBehaviors;
-using DrataZo.Model.Extensions;
 
 namespace DrataZo.BehaviorLibrary.Conditions
 {

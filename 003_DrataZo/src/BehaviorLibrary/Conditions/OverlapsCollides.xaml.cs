@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Attributes;
 using DrataZo.Utility;
-using DrataZo.ViewBehaviors;
 using System.Reactive.Linq;
 
 namespace DrataZo.BehaviorLibrary.Conditions

@@ -4,7 +4,6 @@ using Newtonsoft.Json.Bson;
 
 using DrataZo.GameObjects.Attributes;
 using DrataZo.GameObjects.Behaviors;
-using DrataZo.Project;
 using Attribute = DrataZo.GameObjects.Attributes.Attribute;
 
 namespace DrataZo.IO.JsonConverters

@@ -10,7 +10,6 @@ using System.Collections.Specialized;
 
 using DrataZo.GameObjects.Attributes;
 using DrataZo.GameObjects;
-using DrataZo.GameObjects.Links;
 using DrataZo.Utility;
 using DrataZo.Undo;
 

@@ -2,10 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using DrataZo.Xaml.Base_Classes;
-using DrataZo.Xaml.Classes.Attribute_Panel;
-using DrataZo.Xaml.Dialogs;
-using DrataZo.Xaml.Generics;
 
 namespace DrataZo.Xaml.Controls
 {

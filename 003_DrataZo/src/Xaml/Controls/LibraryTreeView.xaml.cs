@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Resources;
-using DrataZo.Locally_Shared.Utility;
 using DrataZo.Utility;
 
 namespace DrataZo.Xaml.Controls

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DrataZo.GameObjects.Attributes;
 using DrataZo.Xaml.Controls.BehaviorControls.BehaviorAttributeControls;
-using DrataZo.Xaml.Controls.BehaviorControls.BehaviorAttributeControls.BehaviorAttributeControlViewModels;
 
 namespace DrataZo.Xaml.ExpressionEditor
 {

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
-using DrataZo.Assets;
 using DrataZo.GameObjects.Attributes;
 using DrataZo.Undo;
 using DrataZo.Utility;

@@ -1,4 +1,3 @@
-using DrataZo.Assets;
 using System;
 using System.Windows;
 using System.Windows.Controls;

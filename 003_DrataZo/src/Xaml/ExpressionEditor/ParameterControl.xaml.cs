@@ -8,7 +8,6 @@ using System.Windows.Shapes;
 using DrataZo.GameObjects;
 using DrataZo.Utility;
 using Action = DrataZo.GameObjects.Action;
-using DrataZo.Drawing.Light;
 
 namespace DrataZo.Xaml.ExpressionEditor
 {

@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Windows;
-using DrataZo.GameObjects.Viewers;
 using DrataZo.GameObjects.Resources;
 using Microsoft.Win32;
-using DrataZo.GameObjects.Rules;
 using DrataZo.GameObjects.Behaviors;
-using DrataZo.GameObjects.Behaviors.Actions;
-using DrataZo.Xaml.ViewModel.Desktop.Properties;
 
 namespace DrataZo.Xaml.ViewModel
 {

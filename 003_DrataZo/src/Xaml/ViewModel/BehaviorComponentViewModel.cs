@@ -3,12 +3,7 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using DrataZo.GameObjects.Behaviors;
-using DrataZo.GameObjects.Rules;
-using DrataZo.GameObjects.Viewers;
-using DrataZo.GameObjects.Characters;
 using DrataZo.GameObjects.Resources;
-using DrataZo.GameObjects.Behaviors.Actions;
-using DrataZo.Xaml.ViewModel.Desktop.Properties;
 
 namespace DrataZo.Xaml.ViewModel
 {

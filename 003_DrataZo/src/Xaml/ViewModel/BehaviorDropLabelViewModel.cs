@@ -1,10 +1,5 @@
 using DrataZo.GameObjects.Behaviors;
-using DrataZo.GameObjects.Rules;
-using DrataZo.GameObjects.Viewers;
-using DrataZo.GameObjects.Characters;
 using DrataZo.GameObjects.Resources;
-using DrataZo.GameObjects.Behaviors.Actions;
-using DrataZo.Xaml.ViewModel.Desktop.Properties;
 
 namespace DrataZo.Xaml.ViewModel
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using DrataZo.Xaml.ViewModel;
 using System.Windows.Media;
 using DrataZo.Utility;
-using DrataZo.Xaml.ViewModel.Behaviors;
 
 namespace DrataZo.Xaml.Controls.BehaviorControls
 {

@@ -14,7 +14,6 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Resources;
-using Xceed.Wpf.Toolkit;
 using DrataZo.Xaml.Adorners;
 using DrataZo.Undo;
 

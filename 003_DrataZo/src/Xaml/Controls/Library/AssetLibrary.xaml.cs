@@ -1,7 +1,5 @@
-using DrataZo.Common.Console;
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Resources;
-using DrataZo.GameObjects.States;
 using DrataZo.Undo;
 using DrataZo.Utility;
 using DrataZo.Xaml.Adorners;
@@ -16,7 +14,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Diagnostics;
 using Newtonsoft.Json.Linq;
-using Xceed.Wpf.Toolkit;
 
 namespace DrataZo.Xaml.Controls.Library
 {

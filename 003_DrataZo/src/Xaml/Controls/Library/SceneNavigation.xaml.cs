@@ -1,5 +1,4 @@
 using DrataZo.GameObjects;
-using DrataZo.Model;
 using DrataZo.Utility;
 using DrataZo.Xaml.Adorners;
 using DrataZo.Xaml.CustomControls;

@@ -11,7 +11,6 @@ using System.Windows.Threading;
 
 using DrataZo.Undo;
 
-using DrataZo.Resources;
 
 using DrataZo.Xaml;
 using DrataZo.Xaml.Adorners;

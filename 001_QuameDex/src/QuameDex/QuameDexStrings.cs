@@ -2,43 +2,31 @@ namespace QuameDex {
   using System.Runtime.InteropServices;
 
   /// <summary>
-  /// TypeIdentifier makes these local COM interop types equivalent to the ones with the same scope
-  /// GUID and name, so that GUID and the name string must match the interop assembly exactly.
+  /// Delegate and structure types of the preview control's events, built once in the QuameDex
+  /// interop assembly.
   /// </summary>
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_audioInstanceVolumeChangedEventHandler")]
   public delegate void IPelriRexEvents_audioInstanceVolumeChangedEventHandler([In] double p_volume);
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_masterMusicVolumeChangedEventHandler")]
   public delegate void IPelriRexEvents_masterMusicVolumeChangedEventHandler([In] double p_volume);
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_masterSoundVolumeChangedEventHandler")]
   public delegate void IPelriRexEvents_masterSoundVolumeChangedEventHandler([In] double p_volume);
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_pauseAllAudioInstancesChangedEventHandler")]
   public delegate void IPelriRexEvents_pauseAllAudioInstancesChangedEventHandler();
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_pauseAudioInstanceChangedEventHandler")]
   public delegate void IPelriRexEvents_pauseAudioInstanceChangedEventHandler();
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_playAudioInstanceChangedEventHandler")]
   public delegate void IPelriRexEvents_playAudioInstanceChangedEventHandler();
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_replayAudioInstanceChangedEventHandler")]
   public delegate void IPelriRexEvents_replayAudioInstanceChangedEventHandler();
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_resumeAllAudioInstancesChangedEventHandler")]
   public delegate void IPelriRexEvents_resumeAllAudioInstancesChangedEventHandler();
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_resumeAudioInstanceChangedEventHandler")]
   public delegate void IPelriRexEvents_resumeAudioInstanceChangedEventHandler();
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_stopAllAudioInstancesChangedEventHandler")]
   public delegate void IPelriRexEvents_stopAllAudioInstancesChangedEventHandler();
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_stopAudioInstanceChangedEventHandler")]
   public delegate void IPelriRexEvents_stopAudioInstanceChangedEventHandler();
 
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_timerStoppedChangedEventHandler")]
   public delegate void IPelriRexEvents_timerStoppedChangedEventHandler([In] bool p_flag);
 
   /// <summary>
@@ -47,7 +35,6 @@ namespace QuameDex {
   /// </summary>
   [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 4)]
   [Guid("34030F30-E359-4FE6-AB82-39766F5D91EE")]
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.QRect")]
   public struct QRect {
     /// <summary>
     /// Edges are stored, not width and height; width is right minus left, so left 10 and right 110
@@ -65,7 +52,6 @@ namespace QuameDex {
   /// </summary>
   [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 4)]
   [Guid("3BE838A3-3FAC-BFC4-4C6C-37C44D030252")]
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.QPoint")]
   public struct QPoint {
     public int x;
     public int y;
@@ -75,7 +61,6 @@ namespace QuameDex {
   /// Values are implicit, counting from 0 in declaration order, so inserting or reordering members
   /// changes the numbers passed across interop.
   /// </summary>
-  [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.MousePointer")]
   public enum MousePointer {
     /// <summary>
     /// ArrowCursor is 0, the value a default MousePointer holds.

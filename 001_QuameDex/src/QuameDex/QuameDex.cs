@@ -11,7 +11,6 @@ namespace QuameDex {
     /// each notification, so renumbering one silently routes events to the wrong handler.
     /// </summary>
     [ComImport]
-    [TypeIdentifier]
     [Guid("583AAFE8-5044-445F-9310-F6624843C7D0")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IPelriRexEvents {
@@ -128,7 +127,6 @@ namespace QuameDex {
     /// </summary>
     [ComImport]
     [Guid("746A30DF-FF36-4A39-AAC0-860224A2C401")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IPelriRex {
         bool modal
@@ -836,15 +834,11 @@ namespace QuameDex {
     }
 
     /// <summary>
-    /// Delegate types for the event sink; the TypeIdentifier scope and full name let these embedded
-    /// types unify with the same types in other assemblies, so both strings must stay unchanged.
+    /// Delegate types for the event sink.
     /// </summary>
-    [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_audioInstanceLoopChangedEventHandler")]
     public delegate void IPelriRexEvents_audioInstanceLoopChangedEventHandler([In] bool p_loop);
 
-    [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_audioInstancePitchChangedEventHandler")]
     public delegate void IPelriRexEvents_audioInstancePitchChangedEventHandler([In] double p_pitch);
 
-    [TypeIdentifier("A2D7D45A-B0D1-42A2-9FF9-0E10DC606A01", "QuameDex.IPelriRexEvents_audioInstancePositionChangedEventHandler")]
     public delegate void IPelriRexEvents_audioInstancePositionChangedEventHandler([In] double p_xPos);
 }
