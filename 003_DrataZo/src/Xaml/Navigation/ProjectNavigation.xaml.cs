@@ -138,7 +138,7 @@ namespace DrataZo.Xaml.Navigation
             int i = 1;
             foreach ( TableWrapper tab in game.Tables )
             {
-                if ( tab.GetTableType() == TableType.TTYPE_SCORE )
+                if ( tab.TableType == TableType.TTYPE_SCORE )
                 {
                     i++;
                 }
@@ -164,8 +164,8 @@ namespace DrataZo.Xaml.Navigation
 			if (tableToRemove == null)
 				return;
 
-			// A table flagged read-only is never removed, and no message is shown.
-			if ((tableToRemove.Flags() & (uint)TableFlags.TABLE_READONLY) != 0) //cannot delete ReadOnly tables so return!
+			// A table flagged permanent is never removed, and no message is shown.
+			if ((tableToRemove.Flags() & (uint)TableFlags.TABLE_PERMANENT) != 0) //cannot delete permanent tables so return!
 				return;
 
 			string deleteText = UtilityMethods.ToLocalizedString("Are you sure you want to delete this table?");

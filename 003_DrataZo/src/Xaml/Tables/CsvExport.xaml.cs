@@ -1,4 +1,3 @@
-using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -19,7 +18,8 @@ namespace DrataZo.Xaml.Tables
             ExportColumnTypes = true;
             ExportColumnTitles = true;
             ExportRowTitles = true;
-
+            // Bound after the defaults are set, so the option controls show them.
+            DataContext = this;
         }
 
         public bool ExportColumnTypes { get; set; }
@@ -29,11 +29,17 @@ namespace DrataZo.Xaml.Tables
         public bool ExportRowTitles { get; set; }
 
         /// <summary>
-        /// Clicking Export only closes the window. The option values can still be read from the
-        /// instance afterwards.
+        /// Stays false unless Export is pressed, so closing the window any other way reads as a
+        /// cancel.
+        /// </summary>
+        public bool ExportClicked { get; set; }
+
+        /// <summary>
+        /// The option values can still be read from the instance after the window closes.
         /// </summary>
         private void ExportButton_Click(object sender, RoutedEventArgs e)
         {
+            ExportClicked = true;
             this.Close();
         }
     }

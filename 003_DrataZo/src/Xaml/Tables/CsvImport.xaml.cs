@@ -17,6 +17,8 @@ namespace DrataZo.Xaml.Tables
             ImportDataType = ColumnType.CTYPE_NOT_DEFINED;
             ImportColumnTitles = true;
             ImportRowTitles = true;
+            // Bound after the defaults are set, so the option controls show them.
+            DataContext = this;
         }
 
         #region properties

@@ -175,6 +175,13 @@ namespace DrataZo.Xaml.Tables
 
 		private void SetTable( DrataZo.Tables.TableWrapper table )
 		{
+			// With no table selected there is nothing to edit.
+			if ( table == null )
+			{
+				IsEnabled = false;
+				return;
+			}
+
 			// The capture covers only creating the view model.
 			MemoryCapture.Instance.Start( "TableInit" );
 
@@ -346,6 +353,8 @@ namespace DrataZo.Xaml.Tables
 			CsvExport exportSettings = new CsvExport();
 			exportSettings.Owner = Application.Current.MainWindow;
 			exportSettings.ShowDialog();
+			if ( !exportSettings.ExportClicked )
+				return;
 			
 			SaveFileDialog csvSave = new SaveFileDialog();
 			csvSave.Filter = "csv|*.csv";
@@ -409,13 +418,13 @@ namespace DrataZo.Xaml.Tables
 			(ieButton).ContextMenu.IsOpen = true;
 
 			var tableFlags = m_tableViewModel.TableWrapper.Flags ();
-			// Each of these is true when its flag is set. Import (item 0) is enabled only when
-			// none of the three flags is set. Export is left as it is.
-			bool allowRowInsertion = (tableFlags & (uint)TableFlags.TABLE_READ_ONLY) != 0;
-			bool allowColumnInsertion = (tableFlags & (ushort)TableFlags.TABLE_FIXED_WIDTH) != 0;
-			bool allowRowDeleteion = (tableFlags & (ushort)TableFlags.TABLE_FIXED_HEIGHT) != 0;
+			// Import (item 0) is enabled only when the table's size may change. Export is left as it
+			// is.
+			bool isFrameworkFixed = (tableFlags & (uint)TableFlags.TABLE_FIXED_FRAMEWORK) != 0;
+			bool isWidthFixed = (tableFlags & (ushort)TableFlags.TABLE_FIXED_WIDTH) != 0;
+			bool isHeightFixed = (tableFlags & (ushort)TableFlags.TABLE_FIXED_HEIGHT) != 0;
 
-			((MenuItem)ieButton.ContextMenu.Items [0]).IsEnabled = !allowRowInsertion && !allowColumnInsertion && !allowRowDeleteion;
+			((MenuItem)ieButton.ContextMenu.Items [0]).IsEnabled = !isFrameworkFixed && !isWidthFixed && !isHeightFixed;
 		}
 
 
@@ -549,6 +558,30 @@ namespace DrataZo.Xaml.Tables
 			}
 		}
 		
+		/// <summary>
+		/// Each generated column's header holds its title and its type combo; the column's place
+		/// in the DataTable is its place in the table.
+		/// </summary>
+		private void OnAutoGeneratingColumn( object sender, DataGridAutoGeneratingColumnEventArgs e )
+		{
+			int index = m_tableViewModel.DataTable.Columns.IndexOf( e.PropertyName );
+			var typeCombo = new ComboBox { Name = "TypeCombo" };
+			for ( int type = (int)ColumnType.CTYPE_STRING; type <= (int)ColumnType.CTYPE_SOUND; ++type )
+				typeCombo.Items.Add( m_tableViewModel.TableWrapper.ColumnTypeName( type ) );
+			typeCombo.SelectedIndex = (int)m_tableViewModel.TableWrapper.ColumnType( index ) - 1;
+
+			var header = new StackPanel();
+			header.Children.Add( new Controls.TableHeaderEdit { Index = index + 1, IsColumnHeader = true, Text = m_tableViewModel.TableWrapper.ColumnTitle( index ) } );
+			header.Children.Add( typeCombo );
+			e.Column.Header = header;
+		}
+
+		private void OnLoadingRow( object sender, DataGridRowEventArgs e )
+		{
+			int index = e.Row.GetIndex();
+			e.Row.Header = new Controls.TableHeaderEdit { Index = index + 1, IsColumnHeader = false, Text = m_tableViewModel.RowNames[ index ] };
+		}
+
 		private void RefreshTable()
 		{
 			// Setting the same DataContext again raises no change. Clearing it first makes the
