@@ -11,6 +11,7 @@ using DrataZo.Xaml.Adorners;
 using DrataZo.Xaml.ViewModel;
 using DrataZo.Xaml.ViewModel.Library;
 using UXInfoType = DrataZo.GameObjects.Behaviors.UXInfoType;
+using Condition = DrataZo.GameObjects.Behaviors.Condition;
 
 namespace DrataZo.Xaml
 {

@@ -46,15 +46,15 @@ namespace DrataZo.BehaviorLibrary.Behaviors {
 
             foreach (TableWrapper table in ProjectManager.Instance.Game.Tables) {
                 // Only unskewed tables are considered; listed ones must also be writable,
-                // user-facing and visible.
-                if(table.TableSkew == TableSkew.TABLE_NO_SKEW) {
-                    if(table.HasFlag(TableFlags.TABLE_WRITABLE) && table.HasFlag(TableFlags.TABLE_USER_FACING) && table.TableType == TableType.TABLE_VISIBLE) { 
+                // user-facing and ordinary (not score, achievement, purchase or network tables).
+                if(table.TableSkew == TableSkew.TSKEW_GENERAL) {
+                    if(table.HasFlag(TableFlags.TABLE_WRITABLE) && table.HasFlag(TableFlags.TABLE_USER_FACING) && table.TableType == TableType.TTYPE_DEFAULT) { 
                         collection.Add(table.TableName());
-                    }
-                    // Check if this was a previously chosen table
-                    if( previouslySelectedTableId != null && table.Id.CompareTo(previouslySelectedTableId) == 0) {
-                        // Count() - 1 is the position of the most recently listed name.
-                        tableSelectedIndex = collection.Count() - 1;
+                        // Check if this was a previously chosen table
+                        if( previouslySelectedTableId != null && table.Id.CompareTo(previouslySelectedTableId) == 0) {
+                            // Count() - 1 is the position of the most recently listed name.
+                            tableSelectedIndex = collection.Count() - 1;
+                        }
                     }
                 }
             }

@@ -63,10 +63,10 @@ namespace DrataZo.BehaviorLibrary.Behaviors
 					table.HasFlag(TableFlags.TABLE_WRITABLE) &&
 					table.HasFlag(TableFlags.TABLE_USER_FACING)) {
 						tables.Add(table.TableName());
-				}
 				
-				if (behaviorTableId != null && (table.Id.CompareTo(behaviorTableId) == 0)){
-					index = tables.Count() - 1;
+						if (behaviorTableId != null && (table.Id.CompareTo(behaviorTableId) == 0)){
+							index = tables.Count() - 1;
+						}
 				}
 			}
 
@@ -206,6 +206,12 @@ namespace DrataZo.BehaviorLibrary.Behaviors
             AddColumnPanel.Children.Insert(atIndex, column);
             mColumnChangers.Insert(atIndex, column);
 
+            // The lines after the new one move down one place, as in the behavior.
+            for (int i = atIndex + 1; i < mColumnChangers.Count(); i++)
+            {
+                mColumnChangers[i].ColumnIndex = mColumnChangers[i].ColumnIndex + 1;
+            }
+
             // Notify the behavior.
             var viewModel = DataContext as Xaml.ViewModel.BehaviorViewModel;
             // Without a behavior the line is shown but not recorded anywhere.
@@ -213,13 +219,24 @@ namespace DrataZo.BehaviorLibrary.Behaviors
             {
                 return;
             }
-            viewModel.Behavior.AddTableColumn(column.ColumnAttribute);
+            viewModel.Behavior.AddTableColumn(column.ColumnAttribute, atIndex);
         }
 
         void RemoveColumnLine(ColumnChanger column)
         {
             AddColumnPanel.Children.Remove(column);
             mColumnChangers.Remove(column);
+
+            // The lines after the removed one move up one place, and the behavior drops its column.
+            for (int i = column.ColumnIndex; i < mColumnChangers.Count(); i++)
+            {
+                mColumnChangers[i].ColumnIndex = mColumnChangers[i].ColumnIndex - 1;
+            }
+            var viewModel = DataContext as Xaml.ViewModel.BehaviorViewModel;
+            if (viewModel != null && viewModel.Behavior != null)
+            {
+                viewModel.Behavior.DeleteTableColumn(column.ColumnAttribute);
+            }
             // With a single line left, its minus button is disabled so at least one line always
             // remains.
             if (mColumnChangers.Count() == 1)

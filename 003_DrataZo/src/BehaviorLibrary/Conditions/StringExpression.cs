@@ -3,6 +3,7 @@ using DrataZo.Undo;
 using DrataZo.Utility;
 using System.Windows;
 using System.Windows.Controls;
+using Condition = DrataZo.GameObjects.Behaviors.Condition;
 
 namespace DrataZo.BehaviorLibrary.Conditions
 {

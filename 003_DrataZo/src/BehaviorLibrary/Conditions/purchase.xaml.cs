@@ -5,6 +5,7 @@ using DrataZo.GameObjects.Attributes;
 using DrataZo.GameObjects.Behaviors;
 using DrataZo.Tables;
 using DrataZo.Utility.Converters;
+using Condition = DrataZo.GameObjects.Behaviors.Condition;
 
 namespace DrataZo.BehaviorLibrary.Conditions
 {
@@ -26,7 +27,7 @@ namespace DrataZo.BehaviorLibrary.Conditions
 
             foreach (TableWrapper table in ProjectManager.Instance.Game.Tables)
             {
-                if (table.GetTableType() == TableType.TTYPE_PURCHASE)
+                if (table.TableType == TableType.TTYPE_PURCHASE)
                 {
                     // This also writes the table's name, converted back, into the predicate's
                     // "table" attribute, so DataContext must be a Condition.

@@ -22,7 +22,7 @@ namespace DrataZo.Xaml.ViewModel
             // as in m_behaviors, and collection indices can be used on either list.
             m_children.Add(new BehaviorDropLabelViewModel(this));
 
-		    Name = (Type == BehaviorHeaderType.If ? "do".ToLocalizedString() : "else".ToLocalizedString());
+		    Name = (Type == BehaviorHeaderType.Do ? "do".ToLocalizedString() : "else".ToLocalizedString());
 	    }
 
         public BehaviorHeaderType Type { get; protected set; }
