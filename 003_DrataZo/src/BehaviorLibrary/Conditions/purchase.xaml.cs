@@ -5,6 +5,7 @@ using DrataZo.GameObjects.Attributes;
 using DrataZo.GameObjects.Behaviors;
 using DrataZo.Tables;
 using DrataZo.Utility.Converters;
+using Condition = DrataZo.GameObjects.Behaviors.Condition;
 
 namespace DrataZo.BehaviorLibrary.Conditions
 {
