@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Collections.Specialized;
 
 using DrataZo.GameObjects;
-using DrataZo.GameObjects.Attributes;
 
 using System.Xml.Serialization;
 
