@@ -19,7 +19,7 @@ namespace DrataZo.GameObjects.Attributes
     /// </summary>
     [Serializable]
     [XmlRoot("array")]
-    public class ArrayAttribute : Attribute, IAttributeList
+    public class ArrayAttribute : Attribute, IAttributeList, IEnumerable<Attribute>
     {
         public event NotifyCollectionChangedEventHandler CollectionChanged;
         public event NotifyCollectionChangedEventHandler CollectionChanging;
@@ -64,35 +64,51 @@ namespace DrataZo.GameObjects.Attributes
 
         public override Attribute DeepClone()
         {
-            ArrayAttribute arrayAttribute = new ArrayAttribute();
-            foreach (Attribute attribute in m_attributes)
+            return DeepCloneInto(new ArrayAttribute());
+        }
+
+        /// <summary>
+        /// Fills an empty array of the caller's own type; building the copy is not logged.
+        /// </summary>
+        protected Attribute DeepCloneInto(ArrayAttribute arrayAttribute)
+        {
+            using (UndoManager.IgnoreChanges())
             {
-                Attribute clone = (attribute as IDeepCloneable).DeepClone();
-                clone.ParentList = arrayAttribute;
-                clone.PathParent = arrayAttribute;
-
-                if (clone != null)
+                foreach (Attribute attribute in m_attributes)
                 {
-                    arrayAttribute.m_attributes.Add(clone);
+                    Attribute clone = (attribute as IDeepCloneable).DeepClone();
+
+                    if (clone != null)
+                    {
+                        clone.ParentList = arrayAttribute;
+                        clone.PathParent = arrayAttribute;
+                        arrayAttribute.m_attributes.Add(clone);
+                    }
                 }
+
+                // The clone keeps the source id, unlike the random key from the constructor.
+                arrayAttribute.Id = this.Id;
+                arrayAttribute.Name = this.Name;
+
+                return arrayAttribute;
             }
-
-            // The clone keeps the source id, unlike the random key from the constructor.
-            arrayAttribute.Id = this.Id;
-            arrayAttribute.Name = this.Name;
-
-            return arrayAttribute;
         }
 
         public override Attribute ShallowClone()
         {
-            // Only id and name are copied, and the clone starts with no children.
-            return new ArrayAttribute()
+            return ShallowCloneInto(new ArrayAttribute());
+        }
+
+        protected Attribute ShallowCloneInto(ArrayAttribute arrayAttribute)
+        {
+            using (UndoManager.IgnoreChanges())
             {
-                m_attributes = new List<GameObjects.Attributes.Attribute>(),
-                Id = this.Id,
-                Name = this.Name
-            };
+                // Only id and name are copied, and the clone starts with no children.
+                arrayAttribute.m_attributes = new List<GameObjects.Attributes.Attribute>();
+                arrayAttribute.Id = this.Id;
+                arrayAttribute.Name = this.Name;
+                return arrayAttribute;
+            }
         }
 
         public virtual void Add(Attribute attribute)
@@ -290,6 +306,11 @@ namespace DrataZo.GameObjects.Attributes
                         attribute.PathParent = this;
                         attribute.PostDeserialize();
                         this.Add(attribute);
+                    }
+                    else
+                    {
+                        // An element of no known attribute type is passed over.
+                        reader.Skip();
                     }
                 }
                 reader.ReadEndElement();

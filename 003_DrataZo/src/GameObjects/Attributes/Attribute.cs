@@ -160,6 +160,39 @@ namespace DrataZo.GameObjects.Attributes
 
 		public virtual string Text { get; set; }
 
+		/// <summary>
+		/// The text of a leaf attribute. Leaves override Text with m_text and SetText.
+		/// </summary>
+		protected string m_text;
+
+		/// <summary>
+		/// Logs the change for undo and raises Text and Value (a leaf's value is read from its
+		/// text). Setting the same text again changes nothing.
+		/// </summary>
+		protected void SetText(string value)
+		{
+			if (m_text == value) return;
+			OnPropertyChange("Text", m_text, value);
+			OnPropertyChanging("Text");
+			OnPropertyChanging("Value");
+			m_text = value;
+			OnPropertyChanged("Text");
+			OnPropertyChanged("Value");
+		}
+
+		/// <summary>
+		/// Copies Id, Name, text and expression into a new leaf of the same type, by field, so
+		/// nothing is logged. A deep copy gets its own copy of the expression.
+		/// </summary>
+		protected Attribute CopyTo(Attribute copy, bool deep)
+		{
+			copy.m_id = m_id;
+			copy.m_name = m_name;
+			copy.m_text = m_text;
+			copy.m_expression = (deep && m_expression != null) ? m_expression.DeepClone() : m_expression;
+			return copy;
+		}
+
 		#endregion
 
         #region IPathNode implementation

@@ -53,8 +53,14 @@ namespace DrataZo.GameObjects.Attributes
 
 		public override Attribute DeepClone()
 		{
-			var copy = new AttributeList();
+			return DeepCloneInto(new AttributeList());
+		}
 
+		/// <summary>
+		/// Fills an empty list of the caller's own type; the compound attributes pass theirs.
+		/// </summary>
+		protected Attribute DeepCloneInto(AttributeList copy)
+		{
 			// Building the copy is not logged for undo. Children whose DeepClone returns null are
 			// left out of the copy.
 			using (UndoManager.IgnoreChanges())
@@ -81,16 +87,18 @@ namespace DrataZo.GameObjects.Attributes
         
 		public override Attribute ShallowClone()
 		{
+			return ShallowCloneInto(new AttributeList());
+		}
+
+		protected Attribute ShallowCloneInto(AttributeList shallowCopy)
+		{
 			using (UndoManager.IgnoreChanges())
 			{
 
 				// Only Id and Name are copied; the copy starts with no children.
-				var shallowCopy = new AttributeList
-				{
-					Id = Id,
-					Name = Name,
-					m_attributes = new System.Collections.Generic.Dictionary<string, Attribute>()
-				};
+				shallowCopy.Id = Id;
+				shallowCopy.Name = Name;
+				shallowCopy.m_attributes = new System.Collections.Generic.Dictionary<string, Attribute>();
 
 				return shallowCopy;
 			}

@@ -1,6 +1,7 @@
 using System;
 using DrataZo.GameObjects.Attributes;
 using Newtonsoft.Json;
+using Attribute = DrataZo.GameObjects.Attributes.Attribute;
 
 namespace DrataZo.IO.JsonConverters {
     public class AttributeListJC : JC<AttributeList> {
