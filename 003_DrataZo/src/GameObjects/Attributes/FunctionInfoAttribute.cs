@@ -33,12 +33,12 @@ namespace DrataZo.GameObjects.Attributes
 
         public override Attribute DeepClone()
         {
-            return new FunctionInfoAttribute(Data);
+            return CopyTo(new FunctionInfoAttribute { Data = Data }, true);
         }
 
         public override Attribute ShallowClone()
         {
-            return new FunctionInfoAttribute(Data);
+            return CopyTo(new FunctionInfoAttribute { Data = Data }, false);
         }
     }
 }
