@@ -211,7 +211,7 @@ namespace DrataZo.Utility
                 // first message back. The engine path and scene id are inserted without
                 // QuoteArgument.
                 _processStartInfo.Arguments = string.Format("--engine \"{0}\" --embed {1} --email {2} --scene {3} {4}",
-                    Utility.App.LuaEnginePath,
+                    App.LuaEnginePath,
                     _server.Handle,
                     QuoteArgument(userEmail, false),
                     initialScene.Id,

@@ -13,6 +13,7 @@ using DrataZo.IO;
 using Ionic.Zip;
 using System.Security.Cryptography;
 using Microsoft.Win32;
+using DrataZo.UI;
 
 namespace DrataZo.Xaml
 {
@@ -94,11 +95,11 @@ namespace DrataZo.Xaml
 
             #region Quit
             KeyGesture quitKG = new KeyGesture(Key.Q, ModifierKeys.Control);
-            KeyBinding quitKB = new KeyBinding(ApplicationCommands.Close, quitKG);
+            KeyBinding quitKB = new KeyBinding(EditorCommands.Quit, quitKG);
             InputBindings.Add(quitKB);
 
             CommandBinding quitAppCmd = new CommandBinding(
-                ApplicationCommands.Close,
+                EditorCommands.Quit,
                 QuitExecuted,
                 QuitCanExecute);
 

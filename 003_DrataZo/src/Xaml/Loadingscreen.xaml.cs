@@ -11,6 +11,7 @@ namespace DrataZo.Xaml
     {
         public LoadingScreen()
         {
+            InitializeComponent();
         }
     }
 }

@@ -135,8 +135,6 @@ namespace DrataZo.Xaml
                     bool found = false;
                     foreach (DrataZo.GameObjects.Resources.SoundResource sound in ProjectManager.Instance.Assets.Sounds)
                     {
-                        // For a sound that started playing, m_name holds the temporary WAV path
-                        // set in ToggleButton_Click, not the resource name.
                         if (m_playingSound.m_name == sound.Name)
                         {
                             found = true;
@@ -238,7 +236,6 @@ namespace DrataZo.Xaml
                     var error = DrataZo.Utility.AudioConverter.ConvertAudio(path, newPath, DrataZo.Utility.AudioFormatType.OGG, DrataZo.Utility.AudioFormatType.WAV);
                     if (string.IsNullOrEmpty(error))
                     {
-                        data.m_name = newPath;
                         data.m_id = MainPage.Instance.PlayMusic(newPath);
                     }
                     else

@@ -22,19 +22,19 @@ namespace DrataZo.Xaml.Controls.Library
                 {
                     // The `as` cast yields null if the key holds something other than a
                     // DataTemplate.
-                    return Application.Current.Resources["ImageResourceLibraryTemplate"] as DataTemplate;
+                    return Application.Current.Resources["ImageResourceListTemplate"] as DataTemplate;
                 }
                 else if (item is MusicResource)
                 {
-                    return Application.Current.Resources["MusicResourceLibraryTemplate"] as DataTemplate;
+                    return Application.Current.Resources["MusicResourceListTemplate"] as DataTemplate;
                 }
                 else if (item is SoundResource)
                 {
-                    return Application.Current.Resources["SoundResourceLibraryTemplate"] as DataTemplate;
+                    return Application.Current.Resources["SoundResourceListTemplate"] as DataTemplate;
                 }
                 else if (item is FontResource)
                 {
-                    return Application.Current.Resources["FontResourceLibraryTemplate"] as DataTemplate;
+                    return Application.Current.Resources["FontResourceListTemplate"] as DataTemplate;
                 }
             }
 
@@ -42,19 +42,19 @@ namespace DrataZo.Xaml.Controls.Library
             {
                 if (item is ImageResource)
                 {
-                    return Application.Current.Resources["ImageResourceTileModeTemplate"] as DataTemplate;
+                    return Application.Current.Resources["ImageResourceGridTemplate"] as DataTemplate;
                 }
                 else if (item is MusicResource)
                 {
-                    return Application.Current.Resources["MusicResourceTileModeTemplate"] as DataTemplate;
+                    return Application.Current.Resources["MusicResourceGridTemplate"] as DataTemplate;
                 }
                 else if (item is SoundResource)
                 {
-                    return Application.Current.Resources["SoundResourceTileModeTemplate"] as DataTemplate;
+                    return Application.Current.Resources["SoundResourceGridTemplate"] as DataTemplate;
                 }
                 else if (item is FontResource)
                 {
-                    return Application.Current.Resources["FontResourceTileModeTemplate"] as DataTemplate;
+                    return Application.Current.Resources["FontResourceGridTemplate"] as DataTemplate;
                 }
             }
 

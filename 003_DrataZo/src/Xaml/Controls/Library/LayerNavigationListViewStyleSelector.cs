@@ -11,8 +11,8 @@ namespace DrataZo.Xaml.Controls.Library {
         /// </summary>
         public override Style SelectStyle(object item, DependencyObject container) {
             if (item is Actor || item is ActorViewModel)
-                return Application.Current.Resources["AlternationTreeViewItemStyle"] as Style;
-            return Application.Current.Resources["AlternationCategoryTreeViewItemStyle"] as Style;
+                return Application.Current.Resources["AlternatingTreeViewItemStyle"] as Style;
+            return Application.Current.Resources["LayerTreeViewItemStyle"] as Style;
         }
     }   
 }

@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using System.Windows;
 
-namespace DrataZo
+namespace DrataZo.UI
 {
     /// <summary>
     /// This static class defines singleton instances of RoutedCommand that are exposed
@@ -9,7 +9,7 @@ namespace DrataZo
     /// is run on these objects, it will return a value based on whether the current
     /// focused object has a corresponding CommandBindings and therefore handles the command.
     /// </summary>
-    public static class Command
+    public static class EditorCommands
     {
         /// <summary>
         /// Each command is a single shared instance. Menu items stay disabled unless the focused
@@ -19,5 +19,6 @@ namespace DrataZo
         public static readonly RoutedCommand BringToFront = new RoutedCommand();
         public static readonly RoutedCommand SendBackward = new RoutedCommand();
         public static readonly RoutedCommand SendToBack = new RoutedCommand();
+        public static readonly RoutedCommand Quit = new RoutedCommand("Quit", typeof(EditorCommands), new InputGestureCollection { new KeyGesture(Key.Q, ModifierKeys.Control) });
     }
 }
