@@ -50,15 +50,12 @@ namespace DrataZo
         {
             base.OnStartup(e);
 
-            Directory.CreateDirectory(TempPath);
             Server = new WebServer();
             Server.Initialize();
 
             // BehaviorSelectionView reads each built-in behavior's UXInfo from the application
             // resources under its Interface.
-            var infos = Behavior.AllBehaviors.Select(b => b.Info)
-                .Concat(GameObjects.Behaviors.Condition.AllConditions.Select(c => c.Info));
-            foreach (var info in infos.Where(i => !string.IsNullOrEmpty(i.Interface)))
+            foreach (var info in Behavior.AllBehaviors.Select(b => b.Info).Where(i => !string.IsNullOrEmpty(i.Interface)))
             {
                 Resources[info.Interface] = info;
             }
