@@ -230,7 +230,9 @@ namespace DrataZo
 											{
 												var actorPath = actorFile.FullName.Replace(@"\", @"/");
 
-												return s.LoadFile<Actor>(actorPath);
+												Actor actor = null;
+												s.LoadFile(actorPath, ref actor);
+												return actor;
 											}));
 										}
 

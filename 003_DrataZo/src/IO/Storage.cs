@@ -5,7 +5,11 @@ namespace DrataZo.IO
     /// </summary>
     public abstract class Storage
     {
-        public abstract void LoadFile<T>(string filePath, ref T obj);
+        /// <summary>
+        /// Reads the file into obj. Returns false, leaving obj as it was, when the file cannot be
+        /// read.
+        /// </summary>
+        public abstract bool LoadFile<T>(string filePath, ref T obj);
         public abstract void SaveFile<T>(string filePath, T obj);
 
         /// <summary>

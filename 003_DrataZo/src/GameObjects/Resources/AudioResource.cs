@@ -4,12 +4,15 @@ using System.Linq;
 using System.IO;
 using System.Windows;
 using System.Threading;
+using System.Xml.Serialization;
 using DrataZo.Utility;
 using DrataZo.UI;
 
 namespace DrataZo.GameObjects.Resources {
     public abstract class AudioResource : Resource {
+        [XmlElement("ogg")]
         public FileRecord OggFileRecord { get; set; }
+        [XmlElement("music")]
         public FileRecord MusicFileRecord { get; set; }
 
         public override string Type {
