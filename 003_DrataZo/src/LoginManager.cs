@@ -255,6 +255,11 @@ namespace DrataZo {
                 var licenseIsValid = await TestCachedLicense().ConfigureAwait(false);
                 if (licenseIsValid) {
                     await DoHeartbeat().ConfigureAwait(false);
+
+                    // Server unreachable: the cached license holds, and the heartbeat checks again
+                    if (CurrentState == State.Initializing) {
+                        CurrentState = State.LoggedIn;
+                    }
                 } else {
                     await Login(_cachedEmail, _cachedPassword).ConfigureAwait(false);
                 }
@@ -381,9 +386,10 @@ namespace DrataZo {
                         // Try to parse the JSON in the response
                         var stream = errorResponse.GetResponseStream();
                         if (stream != null) {
-                            var errorBuffer = new byte[stream.Length];
-                            stream.Read(errorBuffer, 0, (int) stream.Length);
-                            var errorString = Encoding.UTF8.GetString(errorBuffer);
+                            string errorString;
+                            using (var reader = new System.IO.StreamReader(stream, Encoding.UTF8)) {
+                                errorString = reader.ReadToEnd();
+                            }
                             response.jsonData = SimpleJson.DeserializeObject<JsonObject>(errorString);
                         }
                     } else {
@@ -512,7 +518,12 @@ namespace DrataZo {
                     heartbeat_count = _user.HeartbeatCount.ToString()
                 });
 
-                await ApplyLicenseToUser(response.jsonData).ConfigureAwait(false);
+                // A license that doesn't validate ends the session; the next login asks again
+                if (!await ApplyLicenseToUser(response.jsonData).ConfigureAwait(false)) {
+                    _user.IsOnline = false;
+                    CurrentState = State.SessionExpired;
+                    return;
+                }
 
                 // If we got a valid license out of the check, then we're still logged in
                 _user.IsOnline = true;
@@ -678,6 +689,10 @@ namespace DrataZo {
                 user.IsLoggedIn = false;
                 return false;
             }
+
+            // The cached license and password are encrypted with the stored id and e-mail
+            RegistryPersister.UserId = _user.UserId;
+            RegistryPersister.UserEmail = _user.EmailAddress;
 
             if (RegistryPersister.RememberUserPassword) {
                 RegistryPersister.SetUserLicense(_user.License, _user.LicenseSignature);

@@ -4,7 +4,7 @@ using System.Reflection;
 
 using DrataZo.Utility;
 
-namespace DrataZo.Xaml
+namespace DrataZo.Xaml.DialogBoxes
 {
     /// <summary>
     /// Interaction logic for AboutPanel.xaml

@@ -16,6 +16,10 @@ namespace DrataZo.Xaml
             IsVisibleChanged += new DependencyPropertyChangedEventHandler((sender, e) => {
                 m_password.Clear();
             });
+            // The first error may come before the window exists; LoginManager raises the event on
+            // the UI thread.
+            ErrorLabel.Text = LoginManager.ErrorMessage;
+            LoginManager.ErrorMessageChanged += (sender, e) => ErrorLabel.Text = LoginManager.ErrorMessage;
         }
 
         private async void LoginButton_Click(object sender, RoutedEventArgs e)

@@ -201,7 +201,7 @@ namespace DrataZo.Xaml.Navigation
 			// This button toggles sign-in: a signed-in user is logged out and no window opens.
 			if (User.Instance.IsLoggedIn)
 			{
-				User.Instance.Logout();
+				LoginManager.Logout().Forget();
 				return;
 			}
 
