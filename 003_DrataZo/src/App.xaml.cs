@@ -65,6 +65,12 @@ namespace DrataZo
             Keyboard.AddPreviewKeyUpHandler(mainWindow, KeyboardModel.Instance.KeyboardModel_KeyReleased);
             MainWindow = mainWindow;
             mainWindow.Show();
+
+            // The preference "check for updates on app start".
+            if (RegistryPersister.AutoUpdate)
+            {
+                new Xaml.Updates.UpdateCheckDialog().Show();
+            }
         }
     }
 }

@@ -273,12 +273,18 @@ namespace DrataZo.Xaml.Dashboard
                        
             Key = reader.GetAttribute("key");
             // Loops until an element with key="list" is current. Each Skip moves past the current
-            // element. If no such element exists, the reader reaches end of file, GetAttribute
-            // returns null, and the loop never ends.
-            while (Key != "list")
+            // element. When no such element follows, the loop stops at the parent's end tag and
+            // nothing is read.
+            while (Key != "list" && reader.NodeType == XmlNodeType.Element)
             {
                 reader.Skip();
+                reader.MoveToContent();
                 Key = reader.GetAttribute("key");
+            }
+
+            if (Key != "list")
+            {
+                return;
             }
 
             reader.MoveToElement();
@@ -286,13 +292,14 @@ namespace DrataZo.Xaml.Dashboard
             try
             {
                 // ReadSubtree limits the copy to the "list" element. Closing the subtree leaves
-                // the outer reader on that element's end tag, so the caller's reader stays in
-                // step.
+                // the outer reader on that element's end tag; reading past it keeps the caller's
+                // reader in step for the following siblings.
                 XmlReader subtree = reader.ReadSubtree();
                 if (subtree.Read())
                 {
                     string outerXml = subtree.ReadOuterXml();
                     subtree.Close();
+                    reader.Read();
 
                     // The XML is copied into a string and passed across, so the worker never reads
                     // from the caller's XmlReader. ReadXml returns before any app has been parsed,
@@ -399,16 +406,18 @@ namespace DrataZo.Xaml.Dashboard
 
         void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            // this happens in main thread
-
             AppInfo template = (AppInfo)e.UserState; 
-            // Runs on the UI thread, so Apps can be changed here. The template is added only when
+            // Progress runs on pool threads when the reply was read off the UI thread, so the app
+            // is joined to Apps on the UI thread, in order. The template is added only when
             // PostDeserialize returns false. TemplateLoaded offers another way to add an app
             // directly.
-            if (template.PostDeserialize(this) == false)
+            UIThread.Execute(() =>
             {
-                Apps.Add(template);
-            }
+                if (template.PostDeserialize(this) == false)
+                {
+                    Apps.Add(template);
+                }
+            }).Forget();
         }
 
 

@@ -177,8 +177,8 @@ namespace DrataZo.Xaml.Publishing
 
         private static ProcessStartInfo CreateToolProcessStartInfo(string toolPath, string args)
         {
-            // Only standard output is captured; the callers read it to the end and treat what they
-            // find as the tool's result.
+            // Standard output is captured; the callers read it to the end and treat what they
+            // find as the tool's result (zipalign's caller adds standard error).
             var psi = new ProcessStartInfo(toolPath, args);
             psi.RedirectStandardOutput = true;
             psi.UseShellExecute = false;
@@ -926,10 +926,12 @@ namespace DrataZo.Xaml.Publishing
                 // -f overwrites an existing output file, and 4 is the alignment in bytes.
                 cmdline = "-f 4 " + QuoteString(tempSignedApkPath) + " " + QuoteString(SignedApkPath);
                 psi = CreateToolProcessStartInfo(ZipalignPath, cmdline);
+                // zipalign reports its errors on standard error.
+                psi.RedirectStandardError = true;
 
                 process = Process.Start(psi);
 
-                output = process.StandardOutput.ReadToEnd();
+                output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
 
                 try
                 {
@@ -940,8 +942,8 @@ namespace DrataZo.Xaml.Publishing
                 catch (Exception)
                 { }
 
-                // zipalign prints nothing on success, so any output is reported as an alignment
-                // error.
+                // zipalign prints nothing on success, so any output on either stream is reported
+                // as an alignment error.
                 if (!string.IsNullOrEmpty(output))
                 {
                     MessageBox.Show("Unknown error when aligning APK.", "Aligning error");
@@ -954,6 +956,7 @@ namespace DrataZo.Xaml.Publishing
                 // Settings are saved and the dialog is closed even when aligning failed; only the
                 // earlier returns skip this.
                 Android.Default.KeytoolPath = KeytoolPath;
+                Android.Default.KeystorePath = KeystorePath;
                 Android.Default.KeyName = KeyName;
                 Android.Default.Save();
                 Close();

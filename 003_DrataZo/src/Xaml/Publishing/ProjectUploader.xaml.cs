@@ -57,10 +57,10 @@ namespace DrataZo.Xaml.Publishing
 
 				// Build a string containing the verion and filename
 				string postData = 
-					"doc[gsc_version]=" + System.Uri.EscapeUriString(DrataZo.Properties.Settings.Default.GsPublishVersion) +
-					"&doc[file_name]=" + System.Uri.EscapeUriString(System.IO.Path.GetFileName(m_payload)) + 
-					"&tokenUsername=" + System.Uri.EscapeUriString(args[0]) +
-					"&token=" + System.Uri.EscapeUriString(args[1]);
+					"doc[gsc_version]=" + System.Uri.EscapeDataString(DrataZo.Properties.Settings.Default.GsPublishVersion) +
+					"&doc[file_name]=" + System.Uri.EscapeDataString(System.IO.Path.GetFileName(m_payload)) + 
+					"&tokenUsername=" + System.Uri.EscapeDataString(args[0]) +
+					"&token=" + System.Uri.EscapeDataString(args[1]);
 
 				// Create the post
 				m_request = (System.Net.HttpWebRequest) System.Net.WebRequest.Create("https://" + DrataZo.Properties.Settings.Default.PublishApiDomain + "/gameproj");
@@ -71,7 +71,7 @@ namespace DrataZo.Xaml.Publishing
 				// Get the request stream and write in our embeded publication identifiers
 				using (var stream = m_request.GetRequestStream())
 				{
-					// ASCII is used for the body; values are already escaped by EscapeUriString.
+					// ASCII is used for the body; values are already escaped by EscapeDataString.
 					var data = System.Text.Encoding.ASCII.GetBytes(postData);
 
 					stream.Write(data, 0, data.Length);
@@ -96,6 +96,10 @@ namespace DrataZo.Xaml.Publishing
 		// This method is called once the announceUpload_DoWork method is complete
 		void announceUpload_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
 		{
+			// Cancel has closed the window already: nothing is shown and no upload starts.
+			if (((System.ComponentModel.BackgroundWorker) sender).CancellationPending)
+				return;
+
 			// Check for errors
 			if (e.Result is System.Net.WebException)
 			{

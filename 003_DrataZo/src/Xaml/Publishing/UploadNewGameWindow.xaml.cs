@@ -28,12 +28,12 @@ namespace DrataZo.Xaml.Publishing
 		}
 
 		/// <summary>
-		/// Requires a login token; without one the window closes before zipping anything, so
-		/// nothing is sent.
+		/// Requires the web session token that the announce sends; without one the window closes
+		/// before zipping anything, so nothing is sent.
 		/// </summary>
 		public async System.Threading.Tasks.Task UploadGame()
 		{
-			if (string.IsNullOrEmpty(User.Instance.LoginToken))
+			if (string.IsNullOrEmpty(User.Instance.WebSessionToken))
 			{
 				Close();
 				return;

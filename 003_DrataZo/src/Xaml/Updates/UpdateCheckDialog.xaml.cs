@@ -29,14 +29,24 @@ namespace DrataZo.Xaml.Updates {
         }
 
         /// <summary>
-        /// Opens either NewVersionDialog or UpToDateDialog, then closes this window.
+        /// Opens either NewVersionDialog or UpToDateDialog, then closes this window; when the update
+        /// host doesn't answer, the window stays.
         /// </summary>
         private void GetUpdateInfo()
         {
             WebRequest request = WebRequest.Create("http://www.dratazo.example");
 
             request.Method = "GET";
-            WebResponse response = request.GetResponse();
+            try
+            {
+                request.GetResponse().Close();
+            }
+            catch (WebException)
+            {
+                // No answer: the window stays open and its progress animation ends on the
+                // timeout message.
+                return;
+            }
 
             string version = "1.0.1";
             if (this.IsNewerVersion(version))
