@@ -830,28 +830,26 @@ namespace DrataZo.Xaml
             else if (e.Data.GetDataPresent("FileNameW") && !m_dragging)
             { 
                 string[] strData = e.Data.GetData("FileNameW") as string[];
-                // If this data is not a string array no adorner is created, yet SetPosition below
-                // still runs on m_adorner.
+                // If this data is not a string array no adorner is created and no drag starts.
                 if (strData != null)
                 {
                     string data = strData[0];
                     m_adorner = new AdornerWindow();
                     m_adorner.DataContext = data;
                     m_adorner.Show();
+
+                    var correctedPosition = CorrectMouseMethods.CorrectGetPosition();
+
+                    var m = PresentationSource.FromVisual(Application.Current.MainWindow).CompositionTarget.TransformToDevice;
+
+                    double dpiX = m.M11 * 96;
+                    double dpiY = m.M22 * 96;
+
+                    // Real DPI of the monitor
+                    m_adorner.SetPosition(correctedPosition.X * (96 / dpiX),
+                        correctedPosition.Y * (96 / dpiY));
+                    m_dragging = true;
                 }
-
-                var correctedPosition = CorrectMouseMethods.CorrectGetPosition();
-
-                var m = PresentationSource.FromVisual(Application.Current.MainWindow).CompositionTarget.TransformToDevice;
-
-                double dpiX = m.M11 * 96;
-                double dpiY = m.M22 * 96;
-
-                // Real DPI of the monitor
-                m_adorner.SetPosition(correctedPosition.X * (96 / dpiX),
-                    correctedPosition.Y * (96 / dpiY));
-                m_dragging = true;
-
             }
 
             e.Handled = true;

@@ -263,9 +263,9 @@ namespace DrataZo.Xaml
                     // means a fully transparent background until the value arrives. Set values
                     // must be boxed doubles, or the cast throws.
                     if (values[i] != DependencyProperty.UnsetValue)
-                        rgba[i] = Math.Min((int)((double)values[i] * 255), 255);
+                        rgba[i] = Math.Max(0, Math.Min((int)((double)values[i] * 255), 255));
                 }
-                // Channels are expected in 0..1, scaled to 0..255 and capped at 255. The string
+                // Channels are expected in 0..1, scaled to 0..255 and clamped to that range. The string
                 // puts alpha first because the brush converter reads #AARRGGBB. For r=1, g=0.5,
                 // b=0, a=1 this gives 255, 127, 0, 255 and the string #FFFF7F00.
                 string hexString = string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", rgba[3], rgba[0], rgba[1], rgba[2]);

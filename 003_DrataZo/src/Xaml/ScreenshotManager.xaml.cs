@@ -62,6 +62,11 @@ namespace DrataZo.Xaml
 		}
 		public void SetSceneScreenshot()
 		{
+			// With no scene there is no scene image to set.
+			if (m_currentScene == null)
+			{
+				return;
+			}
 			// The file is named after the scene Id. FileMode.Create overwrites an earlier
 			// screenshot for the same scene.
 			FileStream fs = new FileStream(m_path + m_currentScene.Id + ".png", FileMode.Create);
@@ -89,7 +94,11 @@ namespace DrataZo.Xaml
 		private void SaveButton_Click(object sender, RoutedEventArgs e)
 		{
 			SaveFileDialog sfd = new SaveFileDialog();
-			sfd.FileName = m_currentScene.Id + ".png";
+			// Named after the scene when there is one.
+			if (m_currentScene != null)
+			{
+				sfd.FileName = m_currentScene.Id + ".png";
+			}
 			sfd.DefaultExt = "png";
 			sfd.Filter = "PNG files (*.png)|*.png";
 			// ShowDialog returns bool?, and both null and false mean the dialog was cancelled.

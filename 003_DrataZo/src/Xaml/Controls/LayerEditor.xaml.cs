@@ -284,7 +284,8 @@ namespace DrataZo.Xaml.Controls
                 MainPage.Instance.LibraryTabView.LayerNavigation.LayoutCommandRequestSelect(target, next);
             }),System.Windows.Threading.DispatcherPriority.Background);
 
-            s_movingActor = sender.ActorData;
+            // The move is over: the actor is no longer kept as moving.
+            s_movingActor = null;
         }
 
         public void RequestSendToBack(VectorFrame sender)
@@ -309,7 +310,8 @@ namespace DrataZo.Xaml.Controls
                 MainPage.Instance.LibraryTabView.LayerNavigation.LayoutCommandRequestSelect(target, next);
             }), System.Windows.Threading.DispatcherPriority.Background);
 
-            s_movingActor = sender.ActorData;
+            // The move is over: the actor is no longer kept as moving.
+            s_movingActor = null;
         }
 
         public void RequestSendForward(VectorFrame sender)
@@ -361,7 +363,8 @@ namespace DrataZo.Xaml.Controls
                 }), System.Windows.Threading.DispatcherPriority.Background);
             }
 
-            s_movingActor = sender.ActorData;
+            // The move is over: the actor is no longer kept as moving.
+            s_movingActor = null;
         }
 
         public void RequestSendBackward(VectorFrame sender)
@@ -413,7 +416,8 @@ namespace DrataZo.Xaml.Controls
                 }), System.Windows.Threading.DispatcherPriority.Background);
             }
 
-            s_movingActor = sender.ActorData;
+            // The move is over: the actor is no longer kept as moving.
+            s_movingActor = null;
         }
 
         #endregion
