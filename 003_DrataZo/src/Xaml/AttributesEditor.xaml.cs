@@ -141,19 +141,21 @@ namespace DrataZo.Xaml
 	        m_attributeGrid.UpdateAttributeBindings(bindingProperty);
 	    }
 
+		// The tab view binds DataContext; SetCurrentValue shows the object and keeps the binding.
 		void OnActorClick(object sender, RoutedEventArgs e)
 		{
-			this.DataContext = VectorFrame.Selected.ActorData;
+			if (VectorFrame.Selected != null)
+				this.SetCurrentValue(DataContextProperty, VectorFrame.Selected.ActorData);
 		}
 
 		void OnSceneClick(object sender, RoutedEventArgs e)
 		{
-			this.DataContext = MainPage.Instance.CurrentScene;
+			this.SetCurrentValue(DataContextProperty, MainPage.Instance.CurrentScene);
 		}
 		
 		void OnGameClick(object sender, RoutedEventArgs e)
 		{
-			this.DataContext = ProjectManager.Instance.Game;
+			this.SetCurrentValue(DataContextProperty, ProjectManager.Instance.Game);
 		}
 
 		public void IDropReceiver_Drop(object sender, DragEventArgs e)

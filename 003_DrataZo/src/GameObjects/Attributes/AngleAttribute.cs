@@ -1,5 +1,8 @@
 using System;
 using System.Xml.Serialization;
+using System.Windows.Controls;
+using DrataZo.Xaml.Controls;
+using DrataZo.Xaml.ExpressionEditor;
 
 namespace DrataZo.GameObjects.Attributes
 {
@@ -18,6 +21,14 @@ namespace DrataZo.GameObjects.Attributes
         public override string Type
         {
             get { return "angle"; }
+        }
+
+        /// <summary>
+        /// The expression editor with its dial.
+        /// </summary>
+        public override Control CreateEditor()
+        {
+            return AttributeGridItem.AskFocusOnClick(new AngleExpressionEditor() { BoundAngle = this });
         }
 
         public override Attribute DeepClone()

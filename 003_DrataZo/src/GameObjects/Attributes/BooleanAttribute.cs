@@ -1,5 +1,8 @@
 using System;
 using System.Xml.Serialization;
+using System.Windows.Controls;
+using DrataZo.Xaml.Controls;
+using DrataZo.Xaml.ExpressionEditor;
 
 namespace DrataZo.GameObjects.Attributes
 {
@@ -31,6 +34,14 @@ namespace DrataZo.GameObjects.Attributes
         {
             get { return String.Equals(m_text, "true", StringComparison.OrdinalIgnoreCase) || m_text == "1"; }
             set { Text = value ? "true" : "false"; }
+        }
+
+        /// <summary>
+        /// The value, or an expression in its place, in the attribute grid.
+        /// </summary>
+        public override Control CreateEditor()
+        {
+            return AttributeGridItem.AskFocusOnClick(new SimpleExpressionEditor() { BoundAttribute = this });
         }
 
         public override Attribute DeepClone()

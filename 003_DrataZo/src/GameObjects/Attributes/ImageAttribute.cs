@@ -1,5 +1,7 @@
 using System;
 using System.Xml.Serialization;
+using System.Windows.Controls;
+using DrataZo.Xaml.Controls;
 
 namespace DrataZo.GameObjects.Attributes
 {
@@ -24,6 +26,14 @@ namespace DrataZo.GameObjects.Attributes
         {
             get { return m_text; }
             set { SetText(value); }
+        }
+
+        /// <summary>
+        /// The name of an image dropped on the actor, shown as text.
+        /// </summary>
+        public override Control CreateEditor()
+        {
+            return AttributeGridItem.CreateTextDisplay(this);
         }
 
         public override Attribute DeepClone()

@@ -1,6 +1,9 @@
 using System;
 using System.Xml.Serialization;
 using System.Globalization;
+using System.Windows.Controls;
+using DrataZo.Xaml.Controls;
+using DrataZo.Xaml.ExpressionEditor;
 
 namespace DrataZo.GameObjects.Attributes
 {
@@ -39,6 +42,14 @@ namespace DrataZo.GameObjects.Attributes
         {
             get { return (int)RealAttribute.Parse(m_text); }
             set { Text = value.ToString(CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// The value, or an expression in its place, in the attribute grid.
+        /// </summary>
+        public override Control CreateEditor()
+        {
+            return AttributeGridItem.AskFocusOnClick(new SimpleExpressionEditor() { BoundAttribute = this });
         }
 
         public override Attribute DeepClone()

@@ -1,6 +1,9 @@
 using System;
 using System.Xml.Serialization;
 using System.Globalization;
+using System.Windows.Controls;
+using DrataZo.Xaml.Controls;
+using DrataZo.Xaml.ExpressionEditor;
 
 namespace DrataZo.GameObjects.Attributes
 {
@@ -42,6 +45,14 @@ namespace DrataZo.GameObjects.Attributes
             double value;
             Double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
             return value;
+        }
+
+        /// <summary>
+        /// The value, or an expression in its place, in the attribute grid.
+        /// </summary>
+        public override Control CreateEditor()
+        {
+            return AttributeGridItem.AskFocusOnClick(new SimpleExpressionEditor() { BoundAttribute = this });
         }
 
         public override Attribute DeepClone()

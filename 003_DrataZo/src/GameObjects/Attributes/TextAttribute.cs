@@ -1,5 +1,8 @@
 using System;
 using System.Xml.Serialization;
+using System.Windows.Controls;
+using DrataZo.Xaml.Controls;
+using DrataZo.Xaml.ExpressionEditor;
 
 namespace DrataZo.GameObjects.Attributes
 {
@@ -24,6 +27,19 @@ namespace DrataZo.GameObjects.Attributes
         {
             get { return m_text; }
             set { SetText(value); }
+        }
+
+        /// <summary>
+        /// An actor's tags are ticked from the project's tag list; other text is edited as an
+        /// expression.
+        /// </summary>
+        public override Control CreateEditor()
+        {
+            if (Id == "tags" && PathParent != null && PathParent.PathParent is Actor)
+            {
+                return new TagBox() { DataContext = this };
+            }
+            return AttributeGridItem.AskFocusOnClick(new SimpleExpressionEditor() { BoundAttribute = this });
         }
 
         public override Attribute DeepClone()

@@ -632,7 +632,7 @@ namespace DrataZo.Xaml.Controls
             var instancedAttributeHolder = this.DataContext as IInstancedAttributeHolder;
 
             var attribute = attributeHolder.Attributes.GetAttribute(attributeName);
-            var prototype = instancedAttributeHolder == null ? null : instancedAttributeHolder.Attributes.GetAttribute(attributeName);
+            var prototype = instancedAttributeHolder == null || instancedAttributeHolder.PrototypeInterface == null ? null : instancedAttributeHolder.PrototypeInterface.Attributes.GetAttribute(attributeName);
 
             gridItem.InitGridItem(attribute, prototype, 0, this, null);
             this.UpdateGrid();

@@ -11,8 +11,7 @@ namespace DrataZo.Xaml.ExpressionEditor
 	public partial class AngleExpressionEditor : UserControl
 	{
 		/// <summary>
-		/// The metadata has no change callback, so setting BoundAngle does not update the child
-		/// editors by itself.
+		/// The expression editor and the circlet follow it through their bindings in the XAML.
 		/// </summary>
 		public static readonly DependencyProperty BoundAngleProperty =
 			DependencyProperty.Register("BoundAngle", typeof (Attribute),

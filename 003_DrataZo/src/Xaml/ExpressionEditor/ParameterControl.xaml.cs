@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using DrataZo.GameObjects;
 using DrataZo.Utility;
-using Action = DrataZo.GameObjects.Action;
 
 namespace DrataZo.Xaml.ExpressionEditor
 {

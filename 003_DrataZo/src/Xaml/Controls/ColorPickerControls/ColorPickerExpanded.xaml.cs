@@ -58,8 +58,9 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 		{
 			ListBox lbox = (ListBox)sender;
 			
-			// Cast assumes every item is the pair added above; a null selection would fail to
-			// unbox.
+			// Every item is the pair added above; a cleared selection loads nothing.
+			if(lbox.SelectedItem == null)
+				return;
 			var val =(KeyValuePair<SolidColorBrush,string>)lbox.SelectedItem;
 			
 			this.SetColor(val.Key.Color);

@@ -13,8 +13,7 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 	public partial class ColorPickerWindow : Window
 	{
 		/// <summary>
-		/// Holds the incoming color until closing; it stays unchanged if the picker has no
-		/// selection.
+		/// Holds the incoming color until closing.
 		/// </summary>
 		private Color m_targetAttributeColor;
 		
@@ -23,12 +22,7 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 			this.InitializeComponent();
 			
 			this.m_targetAttributeColor = currentColor;
-			this.m_colorPickerExpanded.SelectedColor = this.m_targetAttributeColor;
-			
-			// Shows the toolkit picker already open with no dropdown button, so the window acts as
-			// the expanded picker itself.
-			this.m_colorPickerExpanded.IsOpen = true;
-			this.m_colorPickerExpanded.ShowDropDownButton = false;
+			this.m_colorPickerExpanded.SetColor(this.m_targetAttributeColor);
 		}
 
 		public Color TargetAttributeColor {get {return this.m_targetAttributeColor;}
@@ -40,8 +34,7 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 		/// </summary>
 		void Window_Closing (object sender, CancelEventArgs e)
 		{
-			if(this.m_colorPickerExpanded.SelectedColor != null)
-				this.m_targetAttributeColor = (Color)this.m_colorPickerExpanded.SelectedColor;
+			this.m_targetAttributeColor = this.m_colorPickerExpanded.GetColor();
 		}
 		
 		/// <summary>

@@ -130,11 +130,11 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 		
 		private void InitializeDataBindings()
 		{			
-			// Maps saturation 0..1 onto 0..200 pixels, e.g. 0.25 becomes 50.
-			var saturationToLeftConverter = new DelegateConverter(s => (double)s * 200, s => (double)s / 200);
-			// Value runs upward: 1.0 sits at top 0 and 0.0 at top 200, e.g. 0.75 gives 50 and back
-			// again 50 gives 0.75.
-			var valueToTopConverter = new DelegateConverter(s => 200.0 - ((double)s * 200), s => 1.0 - ((double)s / 200));
+			// Maps saturation 0..1 onto the 256-pixel field, e.g. 0.25 becomes 64.
+			var saturationToLeftConverter = new DelegateConverter(s => (double)s * 256, s => (double)s / 256);
+			// Value runs upward: 1.0 sits at top 0 and 0.0 at top 256, e.g. 0.75 gives 64 and back
+			// again 64 gives 0.75.
+			var valueToTopConverter = new DelegateConverter(s => 256.0 - ((double)s * 256), s => 1.0 - ((double)s / 256));
 
 			// Called only after the data context is checked to be exactly HSV, so this cast holds.
 			HSV colorData = (HSV)this.DataContext;

@@ -114,10 +114,10 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 
 		private void InitializeHSVDataBindings()
 		{
-			// Maps hue 0..360 onto a 200-unit track and back, e.g. hue 180 gives a top of 100, and
-			// a top of 50 gives hue 90.
-			var converter = new DelegateConverter((s) => (double)s * 200 / 360, 
-				(s) => 360 * (double)s / 200);
+			// Maps hue 0..360 onto the 256-unit strip and back, e.g. hue 180 gives a top of 128, and
+			// a top of 64 gives hue 90.
+			var converter = new DelegateConverter((s) => (double)s * 256 / 360, 
+				(s) => 360 * (double)s / 256);
 
 			// Only called when the data context is exactly an HSV, so this cast cannot fail here.
 			var hsvBinding = (HSV)DataContext;
@@ -133,9 +133,9 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 
 		private void InitializeAlphaDataBindings()
 		{
-			// Alpha text is inverted onto the 200-unit track: 255 sits at the top (0) and 0 at the
-			// bottom (200); e.g. "51" gives (255-51)*200/255 = 160. Text that does not parse puts
-			// the marker at the top.
+			// Alpha text is inverted onto the 256-unit strip: 255 sits at the top (0) and 0 at the
+			// bottom (256); e.g. "51" gives (255-51)*256/255 = 204.8. Text that does not parse puts
+			// the marker at the top. A position goes back as the alpha's text.
 			var converter = new DelegateConverter((s) =>
 			{
 				double alphaVal = -1;
@@ -143,14 +143,14 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 
 				if (parsed)
 				{
-					return (255 - alphaVal) * 200 / 255;
+					return (255 - alphaVal) * 256 / 255;
 				}
 				else
 				{
 					return 0;
 				}
 			},
-				(s) => (byte)(255 * (200.0 - (double)s) / 200));
+				(s) => ((byte)(255 * (256.0 - (double)s) / 256)).ToString());
 
 			var alphaBinding = (TextBox)DataContext;
 
