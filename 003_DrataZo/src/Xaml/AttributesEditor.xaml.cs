@@ -33,14 +33,17 @@ namespace DrataZo.Xaml
 	    }
 		
 		/// <summary>
-		/// Collapses the image row for a game or scene but never restores it, so a later actor
-		/// keeps a zero-height row.
+		/// Collapses the image row for a game or scene and shows it again for anything else.
 		/// </summary>
 		void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
 			if (e.NewValue is Game || e.NewValue is Scene)
 			{
 				ImageRowDefinition.Height = new GridLength(0, GridUnitType.Pixel);
+			}
+			else
+			{
+				ImageRowDefinition.Height = GridLength.Auto;
 			}
 				// this handles replacement of the prompt, if necessary
 			if (e.NewValue is Actor == false && IsActorTab == true)
