@@ -33,14 +33,17 @@ namespace DrataZo.Xaml
 	    }
 		
 		/// <summary>
-		/// Collapses the image row for a game or scene but never restores it, so a later actor
-		/// keeps a zero-height row.
+		/// Collapses the image row for a game or scene and shows it again for anything else.
 		/// </summary>
 		void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
 			if (e.NewValue is Game || e.NewValue is Scene)
 			{
 				ImageRowDefinition.Height = new GridLength(0, GridUnitType.Pixel);
+			}
+			else
+			{
+				ImageRowDefinition.Height = GridLength.Auto;
 			}
 				// this handles replacement of the prompt, if necessary
 			if (e.NewValue is Actor == false && IsActorTab == true)
@@ -141,19 +144,21 @@ namespace DrataZo.Xaml
 	        m_attributeGrid.UpdateAttributeBindings(bindingProperty);
 	    }
 
+		// The tab view binds DataContext; SetCurrentValue shows the object and keeps the binding.
 		void OnActorClick(object sender, RoutedEventArgs e)
 		{
-			this.DataContext = VectorFrame.Selected.ActorData;
+			if (VectorFrame.Selected != null)
+				this.SetCurrentValue(DataContextProperty, VectorFrame.Selected.ActorData);
 		}
 
 		void OnSceneClick(object sender, RoutedEventArgs e)
 		{
-			this.DataContext = MainPage.Instance.CurrentScene;
+			this.SetCurrentValue(DataContextProperty, MainPage.Instance.CurrentScene);
 		}
 		
 		void OnGameClick(object sender, RoutedEventArgs e)
 		{
-			this.DataContext = ProjectManager.Instance.Game;
+			this.SetCurrentValue(DataContextProperty, ProjectManager.Instance.Game);
 		}
 
 		public void IDropReceiver_Drop(object sender, DragEventArgs e)
