@@ -103,10 +103,12 @@ namespace DrataZo
                 {
                     scene = ProjectManager.Instance.Game.FindScene(sceneKey);
                 }
-                return scene;
+                // Until the player reports the scene it started, the one LoadGame was given stands.
+                return scene ?? m_currentScene;
             }
             set
             {
+                m_currentScene = value;
             }
         }
 
@@ -242,8 +244,8 @@ namespace DrataZo
         private async Task RestartPreview()
         {
             await ResetNativeView().ConfigureAwait(false);
-            // The scene comes from the player's current scene key, and is null when the player
-            // reports no key.
+            // The scene comes from the player's current scene key, or is the one LoadGame was
+            // given when the player reports no key.
             await StartPreview(CurrentScene).ConfigureAwait(false);
         }
 

@@ -10,7 +10,8 @@
  * - The engine functions (ANSI strings) do the least their callers need: a viewer version string,
  *   no OpenGL, no music, no zip (ZipFile fails, which the remote preview tolerates), an ADB
  *   listener that sees no devices. GetADBDevices' SAFEARRAY cannot be marshalled by Mono, which
- *   throws before the call; AdbConnector catches that and stops polling.
+ *   throws before the call; AdbConnector catches that and stops polling. With no adb, forwarding
+ *   is taken as in place: the viewer is reached on this machine's port 52140; nothing is pushed.
  *
  * Built by .ci/run: gcc -shared -fPIC -o libGSEngine.so GSEngine.c (Mono maps GSEngine.dll to it).
  */
@@ -976,7 +977,7 @@ EXPORT int OpenGLSupported(void) { return 0; }
 EXPORT void StartADBListener(const char *adbPath) { (void)adbPath; }
 EXPORT void StopADBListener(void) {}
 EXPORT void GetADBDevices(void **devices) { if (devices) *devices = NULL; }
-EXPORT bool StartADBForwarding(const char *device) { (void)device; return false; }
+EXPORT bool StartADBForwarding(const char *device) { (void)device; return true; }
 EXPORT bool SendProjectToADBViewer(const char *projectFileName, const char *device) { (void)projectFileName; (void)device; return false; }
 EXPORT const char *GetAdbProjectFile(void) { return NULL; }
 

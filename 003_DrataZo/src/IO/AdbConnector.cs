@@ -174,6 +174,7 @@ namespace DrataZo.IO {
                 }
                 else {
                     DisconnectFromViewer();
+                    return false;
                 }
             }
             catch (Exception e) {
@@ -266,8 +267,8 @@ namespace DrataZo.IO {
         }
 
         /// <summary>
-        /// Checks every 100 ms and drains everything available into one string. A published string
-        /// may hold several newline-terminated lines or part of one.
+        /// Checks every 100 ms and drains everything available into one string, then publishes
+        /// each of its lines as one message.
         /// </summary>
         private void ViewerStreamThreadDoWork(object sender, DoWorkEventArgs e) {
             try {
@@ -286,8 +287,10 @@ namespace DrataZo.IO {
                             message += Encoding.UTF8.GetString(myReadBuffer, 0, numberOfBytesRead);
                         } while (stream.DataAvailable);
 
-                        // Publishes the message
-                        ViewerMessages.OnNext(message);
+                        // Publishes the message, one line at a time
+                        foreach (string line in message.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries)) {
+                            ViewerMessages.OnNext(line);
+                        }
                     }
 
                     Thread.Sleep(100);

@@ -570,9 +570,10 @@ namespace DrataZo.IO
         }
 
         /// <summary>
-        /// Each completed read is pushed to ViewerMessages as one string, with no line framing.
-        /// Only one receive is pending at a time, so m_buffer is reused for the next read only
-        /// after the current one is decoded.
+        /// Each line of a completed read is pushed to ViewerMessages as one message. Only one
+        /// receive is pending at a time, so m_buffer is reused for the next read only after the
+        /// current one is decoded. A read of 0 bytes means the viewer closed the link: searching
+        /// starts over, as after a failed read.
         /// </summary>
         private void OnReadSocket(IAsyncResult ar)
         {
@@ -580,10 +581,17 @@ namespace DrataZo.IO
             {
                 var client = (Socket)ar.AsyncState;
                 var nReadBytes = client.EndReceive(ar);
-                if (nReadBytes > 0)
+                if (nReadBytes == 0)
                 {
-                    var str = Encoding.UTF8.GetString(m_buffer, 0, nReadBytes);
-                    ViewerMessages.OnNext(str);
+                    StopSearching();
+                    StartSearching();
+                    return;
+                }
+
+                var str = Encoding.UTF8.GetString(m_buffer, 0, nReadBytes);
+                foreach (var line in str.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    ViewerMessages.OnNext(line);
                 }
 
                 client.BeginReceive(m_buffer, 0, BUFFER_SIZE, SocketFlags.None, OnReadSocket, client);

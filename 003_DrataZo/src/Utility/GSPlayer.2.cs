@@ -196,9 +196,6 @@ namespace DrataZo.Utility
                 // Clear the last frame rendered
                 await _surfaceRenderer.Clear();
 
-                // Update CurrentProcessState then start the new process
-                this.CurrentProcessState = ProcessState.Starting;
-
                 string userEmail = "";
 
                 if (!string.IsNullOrEmpty(User.Instance.EmailAddress))
@@ -217,15 +214,21 @@ namespace DrataZo.Utility
                     initialScene.Id,
                     QuoteArgument(projectPath, true));
 
+                // Update CurrentProcessState then start the new process. It is set only once the
+                // arguments are built, so a missing scene throws to the caller with the state still
+                // Stopped.
+                this.CurrentProcessState = ProcessState.Starting;
+
                 try
                 {
                     // Releases the previous process's handle so the same Process object can be
                     // started again.
                     _process.Close();
                     _process.Refresh();
-                    // Running is set only when Start reports a new process; a false result leaves
-                    // the state at Starting.
-                    if (_process.Start()) this.CurrentProcessState = ProcessState.Running;
+                    // Running is set only when Start reports a new process. Without one no Exited
+                    // event will come, so the state goes back to Stopped and the next start's Kill
+                    // does not wait for it.
+                    this.CurrentProcessState = _process.Start() ? ProcessState.Running : ProcessState.Stopped;
                     try
                     {
                         _process.BeginErrorReadLine();
@@ -241,6 +244,7 @@ namespace DrataZo.Utility
                 {
                     Console.WriteLine("GSPlayer: Error starting process.");
                     Console.WriteLine(ex);
+                    this.CurrentProcessState = ProcessState.Stopped;
                 }
             });
         }

@@ -136,7 +136,8 @@ namespace DrataZo.Utility
 
         /// <summary>
         /// Field order and sizes must match the native COPYDATASTRUCT; dwData is 32 bits here while
-        /// lpData follows IntPtr width.
+        /// lpData follows IntPtr width, which matches in a 32-bit process (the editor builds for
+        /// x86).
         /// </summary>
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         struct COPYDATASTRUCT

@@ -240,6 +240,11 @@ namespace DrataZo.Xaml
                 m_remote.SendMessage("bye");
                 m_remote.StartSearching();
             }
+            // The Bonjour peer is let go, since SceneEditor takes a peer only when none is current.
+            if (BonjourConnector.Instance != null)
+            {
+                BonjourConnector.Instance.CurrentPeer = null;
+            }
 
             if (m_remoteSubscription != null)
             {
@@ -301,11 +306,13 @@ namespace DrataZo.Xaml
                     OnPropertyChanged("EngineMemory");
 
                     OnPropertyChanging("OtherMemory");
-                    m_otherMemory = m_totalMemory - m_imageMemory - m_soundMemory - m_luaMemory;
-                    if (m_otherMemory < 0)
+                    // Worked out signed, so parts that add up to more than the total give 0.
+                    long otherMemory = (long)m_totalMemory - m_imageMemory - m_soundMemory - m_luaMemory;
+                    if (otherMemory < 0)
                     {
-                        m_otherMemory = 0;
+                        otherMemory = 0;
                     }
+                    m_otherMemory = (uint)otherMemory;
                     OnPropertyChanged("OtherMemory");
                 }
                 catch (Exception)
