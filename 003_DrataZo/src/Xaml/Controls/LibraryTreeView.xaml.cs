@@ -49,16 +49,17 @@ namespace DrataZo.Xaml.Controls
             }
             var parentDataContext = parent.DataContext;
             var parentItem = this.ContainerFromElement(parent) as TreeViewItem;
-            var childDataContext = data.GetData(parentDataContext.GetType());
-            if (parentItem == null)
+            if (parentItem == null || parentDataContext == null)
             {
                 return false;
             }
+            var childDataContext = data.GetData(parentDataContext.GetType());
 
             var windowViewModel = this.DataContext as CategoryViewModel;
             if (windowViewModel != null)
             {
                 windowViewModel.MoveItem(childDataContext, parentDataContext);
+                return true;
             }
             return false;
 
@@ -66,7 +67,7 @@ namespace DrataZo.Xaml.Controls
 
         /// <summary>
         /// FileDrop adds every path, but FileNameW adds only the first one. The result is true only
-        /// when the data context is a CategoryViewModel.
+        /// when the view model added something, so a drop it refuses goes on to the host.
         /// </summary>
         private bool External_Drop(object sender, IDataObject data)
         {
@@ -78,8 +79,7 @@ namespace DrataZo.Xaml.Controls
                 var ViewModel = this.DataContext as CategoryViewModel;
                 if (ViewModel != null)
                 {
-                    ViewModel.AddItems(filePaths);
-                    dropped = true;
+                    dropped = ViewModel.AddItems(filePaths);
                 }
             }
             else if (data.GetDataPresent("FileNameW"))
@@ -88,8 +88,7 @@ namespace DrataZo.Xaml.Controls
                 CategoryViewModel ViewModel = this.DataContext as CategoryViewModel;
                 if (ViewModel != null && filePaths != null)
                 {
-                    ViewModel.AddItem(filePaths[0]);
-                    dropped = true;
+                    dropped = ViewModel.AddItem(filePaths[0]);
                 }
             }
             // EndDrag runs on every path, including when nothing was added, so the drag state

@@ -85,12 +85,12 @@ namespace DrataZo.Xaml.Navigation
 			m_dragging = false;
 		}
 
-		private void OnAddItem(object sender, RoutedEventArgs e)
+		private async void OnAddItem(object sender, RoutedEventArgs e)
 		{
 			if (ProjectManager.Instance.Game == null)
 				return;
 
-			var scene = Scene.CreateNewScene(ProjectManager.Instance.Game.Resolution, false);
+			var scene = await Scene.CreateNewScene(ProjectManager.Instance.Game.Resolution, false);
 
 			if (scene != null)
 				ProjectManager.Instance.Game.AddScene(scene);

@@ -26,8 +26,6 @@ namespace DrataZo.Xaml.Controls.Library
 
         }
 
-        private bool mForcePrototypeChange = false;
-
         private ActorLibraryViewModel TreeContext
         {
             get
@@ -200,7 +198,7 @@ namespace DrataZo.Xaml.Controls.Library
         /// </summary>
         private void SelectedPrototypeChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (mForcePrototypeChange)
+            if (m_forcePrototypeChange)
                 return;
 
             var actor = MainPage.Instance.SelectedPrototype;
@@ -237,9 +235,9 @@ namespace DrataZo.Xaml.Controls.Library
                                         // the flag is raised for that one assignment so this
                                         // handler returns early and does not clear and rebuild the
                                         // selection it is making.
-                                        mForcePrototypeChange = true;
+                                        m_forcePrototypeChange = true;
                                         (container as TreeViewItem).IsSelected = true;
-                                        mForcePrototypeChange = false;
+                                        m_forcePrototypeChange = false;
                                     }
                                 }
                             }

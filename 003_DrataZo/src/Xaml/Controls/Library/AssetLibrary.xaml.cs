@@ -457,7 +457,8 @@ namespace DrataZo.Xaml.Controls.Library
                 {
                     // Need to create a temp list because the list's selected objects are altered as objects get removed.
                     List<DrataZo.GameObjects.Resources.Resource> toRemove = new List<DrataZo.GameObjects.Resources.Resource>();
-                    foreach (var item in MediaListView.SelectedItems)
+                    ListBox target = (ListModeButton.IsChecked == true) ? MediaListView : MediaTileView;
+                    foreach (var item in target.SelectedItems)
                     {
                         toRemove.Add(item as DrataZo.GameObjects.Resources.Resource);
                     }

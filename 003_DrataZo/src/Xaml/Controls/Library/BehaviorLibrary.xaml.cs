@@ -39,10 +39,14 @@ namespace DrataZo.Xaml.Controls.Library
         }
 
         /// <summary>
-        /// Subscribes on Loaded because SelectedItems is read from the tree view here; a second
-        /// Loaded would subscribe the handler again.
+        /// Subscribes on Loaded because SelectedItems is read from the tree view here; Loaded comes
+        /// again on each tab switch, so the handler is taken off first and subscribed once.
         /// </summary>
-        private void BehaviorsListView_Loaded(object sender, RoutedEventArgs e) { BehaviorsListView.SelectedItems.CollectionChanged += SelectedItems_CollectionChanged; }
+        private void BehaviorsListView_Loaded(object sender, RoutedEventArgs e)
+        {
+            BehaviorsListView.SelectedItems.CollectionChanged -= SelectedItems_CollectionChanged;
+            BehaviorsListView.SelectedItems.CollectionChanged += SelectedItems_CollectionChanged;
+        }
 
         private void SelectedItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {

@@ -25,6 +25,15 @@ namespace DrataZo.Xaml.Controls.Library
         public void LayoutCommandRequestSelect(Actor target, Layer parent)
         {
             var tvitem = LayersListView.ItemContainerGenerator.ContainerFromItem(parent) as TreeViewItem;
+            SelectMovedActor(tvitem, target);
+        }
+
+        /// <summary>
+        /// Selects the actor under its layer's row once the expanded layer has laid out; nothing
+        /// happens while the layer's row has not been generated.
+        /// </summary>
+        private void SelectMovedActor(TreeViewItem tvitem, Actor target)
+        {
             if (tvitem != null)
             {
                 tvitem.IsExpanded = true;
@@ -124,17 +133,7 @@ namespace DrataZo.Xaml.Controls.Library
                         var tvitem =
                             LayersListView.ItemContainerGenerator.ContainerFromItem(MainPage.Instance.CurrentScene.Layers[newLayerIndex])
                             as TreeViewItem;
-                        // Assumes the target layer's container has already been generated; a null
-                        // container here throws.
-                        tvitem.IsExpanded = true;
-                        // The actor's new container appears only after the expanded layer lays
-                        // out, so selection waits for the Background pass.
-                        Dispatcher.BeginInvoke(new Action(() =>
-                                                          {
-                                                              var tvactor = tvitem.ItemContainerGenerator.ContainerFromItem(actor) as TreeViewItem;
-                                                              tvactor.IsSelected = true;
-                                                              tvactor.BringIntoView();
-                                                          }), DispatcherPriority.Background);
+                        SelectMovedActor(tvitem, actor);
                     }
                 }
             }
@@ -185,13 +184,7 @@ namespace DrataZo.Xaml.Controls.Library
                         var tvitem =
                             LayersListView.ItemContainerGenerator.ContainerFromItem(MainPage.Instance.CurrentScene.Layers[newLayerIndex])
                             as TreeViewItem;
-                        tvitem.IsExpanded = true;
-                        Dispatcher.BeginInvoke(new Action(() =>
-                                                          {
-                                                              var tvactor = tvitem.ItemContainerGenerator.ContainerFromItem(actor) as TreeViewItem;
-                                                              tvactor.IsSelected = true;
-                                                              tvactor.BringIntoView();
-                                                          }), DispatcherPriority.Background);
+                        SelectMovedActor(tvitem, actor);
                     }
                 }
             }
@@ -213,8 +206,7 @@ namespace DrataZo.Xaml.Controls.Library
         private void UserControl_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // An actor's container belongs to its layer's generator, not the tree's, so it is
-            // found through the layer item. That layer must be realized, or layerItem is null and
-            // this throws.
+            // found through the layer item; an unrealized layer leaves nothing to rename.
             if (e.Key == Key.F2)
             {
                 TreeViewItem item = null;
@@ -227,7 +219,8 @@ namespace DrataZo.Xaml.Controls.Library
                             (itemSource as Actor).SceneEditorRepresentation.ParentEditor.LogicalLayer;
                         var layerItem =
                             LayersListView.ItemContainerGenerator.ContainerFromItem(layer) as TreeViewItem;
-                        item = layerItem.ItemContainerGenerator.ContainerFromItem(itemSource) as TreeViewItem;
+                        if (layerItem != null)
+                            item = layerItem.ItemContainerGenerator.ContainerFromItem(itemSource) as TreeViewItem;
                     }
                     else if (itemSource is Layer)
                     {

@@ -47,9 +47,8 @@ namespace DrataZo.Xaml.Controls.Library
 		{
 			if (ProjectManager.Instance.Game != null)
 			{
-				// After this await the code may resume on a thread-pool thread rather than the UI
-				// thread.
-				var scene = await Scene.CreateNewScene(ProjectManager.Instance.Game.Resolution, false).ConfigureAwait(false);
+				// The await resumes on the UI thread, where the game's scene lists are changed.
+				var scene = await Scene.CreateNewScene(ProjectManager.Instance.Game.Resolution, false);
 				if (scene != null)
 					ProjectManager.Instance.Game.AddScene(scene);
 			}
@@ -240,7 +239,7 @@ namespace DrataZo.Xaml.Controls.Library
 				{
 					Scene newScene = Scene.DeepClone(scene);
 					newScene.Name = UtilityMethods.NextCopyName(newScene.Name, UtilityMethods.NextNameMode.Scenes);
-					ProjectManager.Instance.Game.InsertScene(newIndex, Scene.DeepClone(newScene));
+					ProjectManager.Instance.Game.InsertScene(newIndex, newScene);
 					return true;
 				}
 

@@ -124,7 +124,6 @@ namespace DrataZo.Xaml.Controls.Library
 			}
 
 			var numberOfItems = TablesListBox.Items.Count;
-			TablesListBox.SelectedIndex = numberOfItems;
 
 			// Picks the lowest free number, so with "Table 1" and "Table 3" present the new table
 			// is "Table 2".
@@ -146,6 +145,8 @@ namespace DrataZo.Xaml.Controls.Library
 			}
 			
 			currentGame.AddTable(table,null);
+			// The new table is the last item; selecting it opens it.
+			TablesListBox.SelectedIndex = numberOfItems;
 
 		}
 
@@ -291,22 +292,19 @@ namespace DrataZo.Xaml.Controls.Library
 			var tables = currentGame.Tables;
 			if (tables == null) return false;
 
-			// The dragged table comes from the press that started the drag, not from the dropped
-			// data.
-			TableWrapper table = m_dragSource.DataContext as TableWrapper;
+			TableWrapper table = data.GetData(typeof(TableWrapper)) as TableWrapper;
 
 			if (table == null)
 				return false;
 
 			ListBoxItem item = UtilityMethods.GetVisualParent<ListBoxItem>(originalSource);
-			// A drop outside any list item moves the table to the end of the list, yet reports the
-			// drop as not handled.
+			// A drop outside any list item moves the table to the end of the list.
 			if (item == null)
 			{
 				tables.Remove(table);
 				tables.Add(table);
 
-				return false;
+				return true;
 			}
 
 			var nextScene = item.DataContext as TableWrapper;
