@@ -38,9 +38,10 @@ namespace DrataZo
 
         /// <summary>
         /// Creates a project folder from the built-in templates, saves it once, and returns true if
-        /// the folders were created. The game is saved but left marked unsaved.
+        /// the folders were created. The game is saved but left marked as a new project, so saving
+        /// it asks for a place. Without a platform the project targets iPhone landscape.
         /// </summary>
-        public async Task<bool> NewProject(string projectName, int resolutionIndex)
+        public async Task<bool> CreateNewProject(string projectName, int resolutionIndex = (int)Globals.GSDeviceResolution.GSResolutionIPhoneLandscape, Storage storage = null)
         {
             using (var feedback = new LongOperationFeedback(
                       "Creating new project..."))
@@ -124,10 +125,11 @@ namespace DrataZo
                                 tempGame.Tables = new UndoableList<TableWrapper>();
                                 InitializePlatformSpecificTables(tempGame);
                                 await UIThread.Execute(() => Game = tempGame);
-                                await SaveProject(projectDirectory, XMLStorage.Instance, false, GameProjectFileFormat.Windows);
+                                await SaveProject(projectDirectory, projectName, storage ?? XMLStorage.Instance);
                                 // Cleared after the first save, so the user is still asked to save
                                 // the new project.
                                 IsSaved = false;
+                                IsNewProject = true;
 
                                 await UIThread.Execute(() => NotifyLoadComplete()).ConfigureAwait(false);
                             }

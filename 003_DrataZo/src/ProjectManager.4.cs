@@ -14,6 +14,8 @@ using DrataZo.Tables;
 using DrataZo.UI;
 using DrataZo.Undo;
 using DrataZo.Utility;
+using DrataZo.Xaml;
+using DrataZo.Xaml.Menus;
 
 namespace DrataZo
 {
@@ -32,12 +34,8 @@ namespace DrataZo
 
 					if (!File.Exists(projectDirectory)) {
 						await UIThread.Execute(() => {
-							DialogWindow dialog =
-								DialogWindows.CreateConfirmation(
-									short_desc: "No project folder selected.",
-									info: "Would you like to select a project folder now?");
-
-							dialog.Show();
+							MessageBox.Show(UtilityMethods.ToLocalizedString("No project folder selected."),
+								UtilityMethods.ToLocalizedString("Error"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
 						}).ConfigureAwait(false);
 						return returnValue;
 					}
@@ -88,7 +86,7 @@ namespace DrataZo
 							// Projects opened from the Templates folder under AppData are kept out
 							// of the recent-projects list.
 							if (!projectDirectory.Contains(Path.Combine(App.AppData, "Templates"))) {
-								TaskExtensions.Forget(UIThread.Execute(() => { IoC.Get<Shell>().MyRecentProjects.UpdateRecentProjects(FileNamePath); }));
+								TaskExtensions.Forget(UIThread.Execute(() => { new RecentFileList().InsertFile(FileNamePath); }));
 								// no need to await this, but let it handle itself on the ui thread
 							}
 
@@ -231,7 +229,9 @@ namespace DrataZo
 												var actorPath = actorFile.FullName.Replace(@"\", @"/");
 
 												Actor actor = null;
-												s.LoadFile(actorPath, ref actor);
+												if (s.LoadFile(actorPath, ref actor)) {
+													actor.PostDeserialize();
+												}
 												return actor;
 											}));
 										}
@@ -281,21 +281,20 @@ namespace DrataZo
 
 										foreach (FileInfo sceneFile in sceneFiles) {
 											loadedScenes.Add(Task.Run(() => {
-												// Scene paths are made relative to the project
-												// before loading, and backslashes become forward
-												// slashes, the same separator the actor paths use.
-												var relativePath = UtilityMethods.MakeRelativePath(sceneFile.FullName, Path.GetFileNameWithoutExtension(FullProjectPath));
-												var scenePath = relativePath.Replace(@"\", @"/");
+												// Backslashes become forward slashes, the same
+												// separator the actor paths use.
+												var scenePath = sceneFile.FullName.Replace(@"\", @"/");
 
 												// Errors have already been dealt with in LoadFile. Everything else should work for normal cases
 												Scene scene = null;
 												if (s.LoadFile(scenePath, ref scene)) {
-													var scene2 = scene as Scene;
+													scene.PostDeserialize();
 													// Validate actor instances before the scene is added to the Game object
-													foreach (var instance in scene2.ActorInstances) {
-														instance.ValidateExistence(this);
-														if (instance.Reference == null) {
-															actorError = true;
+													foreach (var layer in scene.Layers) {
+														foreach (var instance in layer.Actors) {
+															if (tempGame.FindPrototype(instance.Prototype) == null) {
+																actorError = true;
+															}
 														}
 													}
 												}
@@ -341,47 +340,35 @@ namespace DrataZo
 								}
 							}
 
-							// This must be set on the UI thread, otherwise weird errors can occur
-							if (tempGame.Scenes.Count > 0) {
-								Console.WriteLine("Assigning game...");
+							await UIThread.Execute(async () =>
+							{
+								Game = tempGame;
+								IsSaved = true;
+								System.Console.WriteLine("Setting data context...");
+								MainPage.Instance.DataContext = Game;
+								// This throws if no scene loaded, for example when the Scenes folder is empty.
+								MainPage.Instance.CurrentScene = Game.Scenes[0];
+								IsNewProject = false;
+								await MainPage.Instance.ResetForNewGame();
+								returnValue = true;
+							}).ConfigureAwait(false);
 
-								await UIThread.Execute(() => {
-									// ActiveSceneIndex is set before the view models are built so
-									// that SelectedScene and the new GameVM see the same active
-									// scene.
-									tempGame.ActiveSceneIndex = tempGame.GetLastSceneIndex();
-									BehaviorTemplatesVM = new BehaviorPaletteTemplatesVM(BehaviorTemplates,
-										(a, b) => {
-										});
-									BspDirty = false;
-									CurrentGameVM = new GameVM(tempGame);
-									CurrentGame = tempGame;
-									CurrentSelection = tempGame;
-									SelectedScene = tempGame.ActiveScene;
-									CurrentClearColor = new SolidColorBrush(tempGame.BackgroundColor);
-								}).ConfigureAwait(false);
-							}
+							// The UI is re-enabled and completion is signalled only after the game is
+							// installed and the page reset has been awaited.
+							await UIThread.Execute(() =>
+							{
+								MainWindow.Instance.EnableUI = true;
+								NotifyLoadComplete();
+							}).ConfigureAwait(false);
 						}
-
-						Console.WriteLine("Finalizing load...");
 					}
-
-					// This runs even when the user declined the backup, so Assets must already be
-					// set from an earlier load in that case.
-					await UIThread.Execute(() => {
-						((Assets)Assets).Root.ForEach(a => CommandManager.ExpandResource(a));
-
-						((Assets)Assets).Root.ForEach(a => UICommands.UncheckAllForResource(a));
-					}).ConfigureAwait(false);
-
-					Console.WriteLine("Done!");
 
 					return returnValue;
 				});
 			}
 		}
 
-		private async Task<string> SavePreview(DrataZo.IO.Storage s) {
+		public async Task<string> SavePreview(DrataZo.IO.Storage s) {
 			return await Task.Run(() => {
 				using (new LongOperationFeedback("Saving Preview...")) {
 					// The preview folder is deleted and recreated so files from an earlier preview

@@ -136,7 +136,10 @@ namespace DrataZo
             return m_previewPath;
         }
 
-        private async Task<bool> TryAutoSave()
+        /// <summary>
+        /// Saves the project in place, or asks where to save it when it has no place yet.
+        /// </summary>
+        public async Task<bool> SaveProject()
         {
             using (var feedback = new LongOperationFeedback("Saving project..."))
             {

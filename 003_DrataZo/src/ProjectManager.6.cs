@@ -48,12 +48,11 @@ namespace DrataZo
 			bool success = true;
 			if (Directory.Exists(fullProjectDirectory))
 			{
-				if (userSave) {
-					var overwriteResult = MessageBoxResult.None;
-					await UIThread.Execute(() => overwriteResult = MessageBox.Show(UtilityMethods.ToLocalizedString("Please select a unique folder in which to save your project"), 
+				// A place the user chose may only be an existing folder when it is the project's own.
+				if (userSave && !string.Equals(fullProjectDirectory, originalFullDirectory, StringComparison.OrdinalIgnoreCase)) {
+					await UIThread.Execute(() => MessageBox.Show(UtilityMethods.ToLocalizedString("Please select a unique folder in which to save your project"), 
 						UtilityMethods.ToLocalizedString("Warning"), MessageBoxButton.OK, MessageBoxImage.Exclamation)).ConfigureAwait(false);
-					if (overwriteResult != MessageBoxResult.Yes)
-						return null;
+					return null;
 				}
 
 				backup = new BackupManager(fullProjectDirectory);
@@ -193,12 +192,11 @@ namespace DrataZo
 			if (includeDefaultFonts)
 				RemoveDefaultFontAssets();
 
-			// The directory is returned even when success is false. Only the early exits return
-			// null.
-			return fullProjectDirectory;
+			// A failed save returns null, like the early exits.
+			return success ? fullProjectDirectory : null;
 		}
 
-		public async Task ResetForNewGame(bool reset)
+		public async Task UnloadCurrentProject(bool reset)
 		{
 			// Bindings and selections are cleared on the UI thread before Game is set to null, so
 			// no view keeps pointing at the old game.
@@ -224,7 +222,7 @@ namespace DrataZo
 			return await SaveProject(AbsoultePathToProjectFile, new XMLStorage(), userSave, GameProjectFileFormat.Windows).ConfigureAwait(false);
 		}
 
-		public async Task SaveAndUploadProject()
+		public async Task PublishProject()
 		{
 			Analytics.Event("clickPublish");
 			// Publishing needs the user to be both signed in and online. Either one missing shows

@@ -736,7 +736,7 @@ namespace DrataZo
             bi.Freeze();
             if (DimensionsValidForScreenshot(bi.PixelHeight, bi.PixelWidth) == true)
             {
-                string savePath = Instance.ProjectDirectory + Globals.GSScreenshotsPath + "primary.png";
+                string savePath = Instance.FullProjectPath + Globals.GSScreenshotsPath + "primary.png";
                 // The copy and the image refresh are skipped when the chosen file already is
                 // primary.png.
                 if (savePath != anyPath)
@@ -751,7 +751,7 @@ namespace DrataZo
         {
             if (DimensionsValidForScreenshot(resource.Bitmap.PixelHeight, resource.Bitmap.PixelWidth) == true)
             {
-                string savePath = Instance.ProjectDirectory + Globals.GSScreenshotsPath + "primary.png";
+                string savePath = Instance.FullProjectPath + Globals.GSScreenshotsPath + "primary.png";
                 if (savePath != resource.FullPath)
                 {
                     File.Copy(resource.FullPath, savePath, true);
@@ -836,16 +836,17 @@ namespace DrataZo
         }
 
         /// <summary>
-        /// Only runs once a new project folder has been recorded; with no pending new project there
-        /// is nothing to export, so the call returns without showing a dialog.
+        /// Saves a copy of the project in the Macintosh format (a "name.gameproj" folder) at a place
+        /// the user picks; the project itself stays where it is.
         /// </summary>
         public async Task Export()
         {
-            if (_lastNewProjectFolder == null) 
+            if (Game == null) 
             {
                 return;
             }
-            await UIThread.Execute(async () =>
+            string fileName = null;
+            await UIThread.Execute(() =>
             {
                 var dlg = new SaveFileDialog
                 {
@@ -858,23 +859,12 @@ namespace DrataZo
                 {
                     return;
                 }
-                var game = Game;
-                var engine = await GetEngine();
-                var scene = await engine.GetCurrentScene();
-                var projPath = game.Project.Path;
-                var filePath = Guard.NotNull(dlg.FileName, "dlg.FileName");
-                // The old temporary folder is deleted before OpenProject, and projPath is recorded
-                // afterwards. Swapping these steps would delete the folder that was just opened,
-                // or leave the previous one behind.
-                CleanupLastNewProject();
-                OpenProject(new NewProject(
-                    projPath, game.ProjectName, filePath, scene.ID, game.InitialSceneID, 
-                    projPath, null, project: game.Project
-                ));
-                // The folder that was just exported becomes the new cleanup target. Shutdown or
-                // the next export will delete it.
-                _lastNewProjectFolder = projPath;
+                fileName = dlg.FileName;
             });
+            if (fileName != null)
+            {
+                await SaveProject(fileName, IO.XMLStorage.Instance, true, GameProjectFileFormat.Macintosh);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -339,7 +340,8 @@ namespace DrataZo.Xaml
                 mw.CurrentScene = null;
                 mw.MainFrame.Content = MainPage.Instance;
 
-                await ProjectManager.Instance.LoadProject(fbd.SelectedPath, XMLStorage.Instance);
+                // The project file is the .gsproj inside the picked folder.
+                await ProjectManager.Instance.LoadProject(System.IO.Directory.GetFiles(fbd.SelectedPath, "*.gsproj").FirstOrDefault() ?? fbd.SelectedPath, XMLStorage.Instance);
             }
         }
 

@@ -26,7 +26,8 @@ namespace DrataZo.Xaml
         }
 
         /// <summary>
-        /// Shown in the dialog's text block; it defaults to an empty string.
+        /// Edited in the dialog's text box, so the user can give the resource another name; it
+        /// defaults to an empty string.
         /// </summary>
         public string ResourceName
         {

@@ -379,7 +379,7 @@ namespace DrataZo.Xaml.Controls
 
         private void About_Click(object sender, RoutedEventArgs e)
         {
-            var aboutPanel = new DialogBoxes.AboutPanel();                                             
+            var aboutPanel = new AboutPanel();                                             
             aboutPanel.Show();            
         }        
 

@@ -103,7 +103,7 @@ namespace DrataZo.Xaml.Library
                         {
                             // Only PNG files are copied into the project folder. The other formats
                             // below are kept at their original path.
-                            string path = ProjectManager.Instance.CopyFileToProjectFolder(file);
+                            string path = ProjectManager.Instance.CopyImageFileToProjectFolder(file);
                             ImageResource newImage = new ImageResource(path);
                             ProjectManager.Instance.Images.Add(newImage);
 
