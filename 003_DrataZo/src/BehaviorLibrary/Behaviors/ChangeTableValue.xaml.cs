@@ -25,6 +25,12 @@ namespace DrataZo.BehaviorLibrary.Behaviors
             BehaviorViewModel lBehaviorView = this.DataContext as BehaviorViewModel;
             TextAttribute tableExpression;
 
+            // Loaded comes again each time the view is shown; its rows are made only once.
+            if (lBehaviorView == null || lBehaviorView.Behavior == null || mColumnChangers.Count > 0)
+            {
+                return;
+            }
+
             // Gives the behaviour an empty tableExpression attribute when it has none yet.
             if (lBehaviorView != null &&
                 lBehaviorView.Behavior != null &&

@@ -235,11 +235,15 @@ namespace DrataZo.BehaviorLibrary.Conditions
 
         /// <summary>
         /// Loaded can fire more than once, for example when the control is reloaded into the visual
-        /// tree, and each run appends the items again.
+        /// tree; only the first run adds the items.
         /// </summary>
         private void StringCombo_Loaded(object sender, RoutedEventArgs e)
         {
             ComboBox combo = sender as ComboBox;
+            if (combo.Items.Count > 0)
+            {
+                return;
+            }
             // Items are localized display text, so the order here, not the wording, is what stays
             // stable across languages.
             combo.Items.Add("contains".ToLocalizedString());
@@ -259,6 +263,11 @@ namespace DrataZo.BehaviorLibrary.Conditions
         private void BooleanCombo_Loaded(object sender, RoutedEventArgs e)
         {
             ComboBox combo = sender as ComboBox;
+            // Loaded comes again each time the view is shown; the items are added once.
+            if (combo.Items.Count > 0)
+            {
+                return;
+            }
             // "false" is added before "true", so index 0 is false and index 1 is true.
             combo.Items.Add("false".ToLocalizedString());
             combo.Items.Add("true".ToLocalizedString());
@@ -267,6 +276,11 @@ namespace DrataZo.BehaviorLibrary.Conditions
         private void EnumCombo_Loaded(object sender, RoutedEventArgs e)
         {
             ComboBox combo = sender as ComboBox;
+            // Loaded comes again each time the view is shown; the items are added once.
+            if (combo.Items.Count > 0)
+            {
+                return;
+            }
             combo.Items.Add("is".ToLocalizedString());
             combo.Items.Add("is not".ToLocalizedString());
         }

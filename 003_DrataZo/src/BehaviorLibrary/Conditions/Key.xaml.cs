@@ -57,6 +57,11 @@ namespace DrataZo.BehaviorLibrary.Conditions
 		{
 			// Attached only to a ComboBox in the XAML; otherwise cb is null and Add throws.
 			var cb = sender as ComboBox;
+			// Loaded comes again each time the view is shown; the items are added once.
+			if (cb.Items.Count > 0)
+			{
+				return;
+			}
 
 			cb.Items.Add("up".ToLocalizedString());
 			cb.Items.Add("down".ToLocalizedString());

@@ -34,6 +34,11 @@ namespace DrataZo.BehaviorLibrary.Conditions
 			// Attached only to a ComboBox in the XAML. Any other sender leaves cb null, and the
 			// Add below throws.
 			var cb = sender as ComboBox;
+			// Loaded comes again each time the view is shown; the items are added once.
+			if (cb.Items.Count > 0)
+			{
+				return;
+			}
 
 			// The text depends on the user's language, so position tells the choices apart: 0 is
 			// over, 1 is not over.

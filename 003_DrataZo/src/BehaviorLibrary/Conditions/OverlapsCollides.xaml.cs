@@ -41,6 +41,11 @@ namespace DrataZo.BehaviorLibrary.Conditions
 			// Attached only to the mode box in the XAML. Any other sender leaves cb null, and the
 			// Add below throws.
 			var cb = sender as ComboBox;
+			// Loaded comes again each time the view is shown; the items are added once.
+			if (cb.Items.Count > 0)
+			{
+				return;
+			}
 
 			// The text differs per language, so position tells the modes apart: 0 is type, 1 is
 			// tag. MainSelectionComboBox is not filled here.

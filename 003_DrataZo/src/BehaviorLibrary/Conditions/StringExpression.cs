@@ -78,6 +78,11 @@ namespace DrataZo.BehaviorLibrary.Conditions
 		private void StringCombo_Loaded(object sender, RoutedEventArgs e)
 		{
 			var combo = sender as ComboBox;
+			// Loaded comes again each time the view is shown; the items are added once.
+			if (combo.Items.Count > 0)
+			{
+				return;
+			}
 			// Keep this order; each negation mirrors the entry four places earlier.
 			combo.Items.Add(UtilityMethods.ToLocalizedString("contains"));
 			combo.Items.Add(UtilityMethods.ToLocalizedString("begins with"));

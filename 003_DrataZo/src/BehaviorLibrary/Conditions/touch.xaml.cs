@@ -25,6 +25,11 @@ namespace DrataZo.BehaviorLibrary.Conditions
         private void MainSelectionComboBox_Loaded(object sender, RoutedEventArgs e)
         {
             var comboBox = sender as ComboBox;
+            // Loaded comes again each time the view is shown; the items are added once.
+            if (comboBox.Items.Count > 0)
+            {
+                return;
+            }
 
             comboBox.Items.Add(UtilityMethods.ToLocalizedString("pressed"));
             comboBox.Items.Add(UtilityMethods.ToLocalizedString("released"));

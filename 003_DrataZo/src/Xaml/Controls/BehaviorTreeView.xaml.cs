@@ -468,6 +468,7 @@ namespace DrataZo.Xaml.Controls
             if (TreeListViewItem.SelectedItem != null)
             {
                 SelectedTreeListViewItem = TreeListViewItem.SelectedItem;
+                SelectedTreeListViewItem.IsDragOver = false;
                 TreeListViewItem.SelectedItem = null;
             }
             var senderElement = sender as FrameworkElement;
@@ -476,8 +477,6 @@ namespace DrataZo.Xaml.Controls
             if (state && senderTreeListViewItem != null)
             {
                 TreeListViewItem.SelectedItem = senderTreeListViewItem;
-                // Passing false only clears the shared reference. IsDragOver on the item itself is
-                // never reset here.
                 senderTreeListViewItem.IsDragOver = state;
             }
         }

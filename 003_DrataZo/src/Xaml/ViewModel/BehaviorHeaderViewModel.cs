@@ -55,6 +55,11 @@ namespace DrataZo.Xaml.ViewModel
                 m_children.RemoveAt(index);
             }
 
+            if(e.Action == NotifyCollectionChangedAction.Move)
+            {
+                m_children.Move(e.OldStartingIndex, e.NewStartingIndex);
+            }
+
             if(e.Action == NotifyCollectionChangedAction.Reset)
             {
                 m_children = new ObservableCollection<BehaviorComponentViewModel>(m_behaviors.ReadOnlyList.Select((child) => new BehaviorViewModel(child, this)).ToList());
@@ -86,8 +91,12 @@ namespace DrataZo.Xaml.ViewModel
 
                     var behavior = bvvm.Behavior;
 
-                    bvvm.Parent.Remove(bvvm);
-                    AddItem(bvvm);
+                    // The remove and the add are one undo step.
+                    using (UndoManager.BeginTransaction())
+                    {
+                        bvvm.Parent.Remove(bvvm);
+                        AddItem(bvvm);
+                    }
                 }
             }
         }
@@ -101,8 +110,11 @@ namespace DrataZo.Xaml.ViewModel
 
                 // The old parent removes the source before its new index is looked up, so a move
                 // within this header reads the shortened list.
-                sourceBVVM.Parent.Remove(sourceBVVM);
-                AddItem(sourceBVVM, targetBCVM);
+                using (UndoManager.BeginTransaction())
+                {
+                    sourceBVVM.Parent.Remove(sourceBVVM);
+                    AddItem(sourceBVVM, targetBCVM);
+                }
             }
         }
 

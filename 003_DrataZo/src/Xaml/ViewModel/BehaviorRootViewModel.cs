@@ -1,5 +1,6 @@
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Behaviors;
+using Condition = DrataZo.GameObjects.Behaviors.Condition;
 using DrataZo.Undo;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -49,13 +50,19 @@ namespace DrataZo.Xaml.ViewModel
                 m_children.RemoveAt(index);
             }
 
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Move)
+            {
+                m_children.Move(e.OldStartingIndex, e.NewStartingIndex);
+            }
+
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
             {
-                // Reset swaps in a new collection without the trailing drop label and raises
+                // Reset swaps in a new collection, with the trailing drop label, and raises
                 // Children so bindings pick up the new instance.
                 m_children = new ObservableCollection<BehaviorComponentViewModel>(
                     Actor.Behaviors.ReadOnlyList.Select(child => new BehaviorViewModel(child, this)).ToList()
                 );
+                m_children.Add(new BehaviorDropLabelViewModel(this));
                 OnPropertyChanged("Children");
             }
         }

@@ -213,11 +213,16 @@ namespace DrataZo.Xaml.ViewModel
 					oldStartingIndex = e.OldStartingIndex;
 					this.m_children.RemoveAt(oldStartingIndex);
 				}
+				if (e.Action == NotifyCollectionChangedAction.Move)
+				{
+					this.m_children.Move(e.OldStartingIndex, e.NewStartingIndex);
+				}
 				if (e.Action == NotifyCollectionChangedAction.Reset)
 				{
-					// The collection instance is replaced here, so Children must be raised for
-					// bindings to pick it up.
+					// The collection instance is replaced here, with the trailing drop label, so
+					// Children must be raised for bindings to pick it up.
 					this.m_children = new ObservableCollection<BehaviorComponentViewModel>(this.m_behavior.Behaviors.ReadOnlyList.Select((Behavior child) => new BehaviorViewModel(child, this)).ToList<BehaviorComponentViewModel>());
+					this.m_children.Add(new BehaviorDropLabelViewModel(this));
 					base.OnPropertyChanged("Children");
 				}
 			}
@@ -225,8 +230,8 @@ namespace DrataZo.Xaml.ViewModel
 
 		/// <summary>
 		/// Returns the sibling after this node. If this node is last, it returns the one before it,
-		/// and null if it has no sibling. For example, with A,B,C and this = C, index 3 is out of
-		/// range, so index 1 (B) is returned.
+		/// and null if it has no sibling; the trailing drop label does not count. For example, with
+		/// A,B,C,label and this = C, index 3 is the label, so index 1 (B) is returned.
 		/// </summary>
 		public override BehaviorComponentViewModel RequestNext()
 		{
@@ -237,7 +242,7 @@ namespace DrataZo.Xaml.ViewModel
 				if (behaviorHeaderViewModel.HasChildren && behaviorHeaderViewModel.Children.Contains(this))
 				{
 					int num = behaviorHeaderViewModel.Children.IndexOf(this) + 1;
-					if (num < behaviorHeaderViewModel.Children.Count)
+					if (num < behaviorHeaderViewModel.Children.Count - 1)
 					{
 						return behaviorHeaderViewModel.Children.ElementAt<BehaviorComponentViewModel>(num);
 					}
@@ -253,7 +258,7 @@ namespace DrataZo.Xaml.ViewModel
 				if (behaviorRootViewModel.HasChildren && behaviorRootViewModel.Children.Contains(this))
 				{
 					int num1 = behaviorRootViewModel.Children.IndexOf(this) + 1;
-					if (num1 < behaviorRootViewModel.Children.Count)
+					if (num1 < behaviorRootViewModel.Children.Count - 1)
 					{
 						return behaviorRootViewModel.Children.ElementAt<BehaviorComponentViewModel>(num1);
 					}

@@ -50,6 +50,10 @@ namespace DrataZo.Xaml.ViewModel
 				var i = e.OldStartingIndex;
 				m_children.RemoveAt (i);
 			}
+			if (e.Action == NotifyCollectionChangedAction.Move)
+			{
+				m_children.Move (e.OldStartingIndex, e.NewStartingIndex);
+			}
 			if (e.Action == NotifyCollectionChangedAction.Reset)
 			{
 				// The collection is replaced rather than cleared, so bindings must be told that
@@ -75,8 +79,12 @@ namespace DrataZo.Xaml.ViewModel
 			if (item != this && item is ConditionViewModel) 
 			{
 				var condition = (ConditionViewModel)item;
-				condition.Parent.Remove (condition);
-				AddItem (condition);
+				// The remove and the add are one undo step.
+				using (UndoManager.BeginTransaction ())
+				{
+					condition.Parent.Remove (condition);
+					AddItem (condition);
+				}
 			}
 		}
 
@@ -88,8 +96,11 @@ namespace DrataZo.Xaml.ViewModel
 				var beforeTarget = (BehaviorComponentViewModel)target;
 				// The source is removed before the target's index is read. With A, B, C and the
 				// label, moving A before C leaves B, C, label. C is then at 1, giving B, A, C.
-				condition.Parent.Remove (condition);
-				AddItem (condition, beforeTarget);
+				using (UndoManager.BeginTransaction ())
+				{
+					condition.Parent.Remove (condition);
+					AddItem (condition, beforeTarget);
+				}
 			}
 		}
 

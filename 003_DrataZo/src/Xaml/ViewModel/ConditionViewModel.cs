@@ -53,11 +53,11 @@ namespace DrataZo.Xaml.ViewModel
 				var parent = Parent as ConditionHeaderViewModel;
 				if (parent.Children != null) {
 					if (parent.Children.Contains (this)) {
-						// Index of the following entry, which may be the drop label.
+						// Index of the following entry; the drop label, always last, does not count.
 						var myIndex = parent.Children.IndexOf (this) + 1;
 
 						// Return the following element if there is one
-						if (myIndex < parent.Children.Count)
+						if (myIndex < parent.Children.Count - 1)
 						{
 							return parent.Children.ElementAt (myIndex);
 						}
@@ -65,8 +65,8 @@ namespace DrataZo.Xaml.ViewModel
 						// Otherwise return the preceding element
 						if ((myIndex - 2) >= 0)
 						{
-							// With this last among four children, myIndex is 4, equal to Count, so
-							// index 2 is returned.
+							// With this last of three conditions and the label, myIndex is 3, the
+							// label, so index 1 is returned.
 							return parent.Children.ElementAt (myIndex - 2);
 						}
 					}

@@ -28,9 +28,8 @@ namespace DrataZo.Xaml.ViewModel.Library
     {
       get
       {
-        // This is a substring test over the whole text, so a tag contained in a longer tag also
-        // reads as set.
-        return ( m_actorTags.Text.Contains( m_tag ) );
+        // A whole tag of the tab-delimited text, so a tag contained in a longer tag is not set.
+        return ( UtilityMethods.TabDelimitedToList( m_actorTags.Text ).Contains( m_tag ) );
       }
 
       set
@@ -41,11 +40,9 @@ namespace DrataZo.Xaml.ViewModel.Library
             String         tagString = m_actorTags.Text;
             List<String> tags      = UtilityMethods.TabDelimitedToList( tagString );
             
-            // If the helper returns null, the text is left unchanged.
-            if( tags != null )
+            // If the helper returns null, or the tag is already there, the text is left unchanged.
+            if( tags != null && !tags.Contains( m_tag ) )
             {
-              // There is no duplicate check: setting true on a tag already present appends it a
-              // second time.
               tags.Add( m_tag );
               m_actorTags.Text = UtilityMethods.ListToTabDelimited( tags );
             }

@@ -1,5 +1,6 @@
 using DrataZo.GameObjects.Attributes;
 using DrataZo.GameObjects.Behaviors;
+using Condition = DrataZo.GameObjects.Behaviors.Condition;
 using DrataZo.Undo;
 using DrataZo.Utility;
 using DrataZo.Xaml.ExpressionEditor;
@@ -73,8 +74,16 @@ namespace DrataZo.Xaml.ViewModel.Library
 					// Persistent category through its filter.
 					case UXInfoType.Action:
 					case UXInfoType.Function:
+						{
+							break;
+						}
+					// The multiplayer behaviors are for Pro users only.
 					case UXInfoType.NetworkPlaystogether:
 						{
+							if (User.Instance.IsPro)
+							{
+								this.Tags.Add(new BehaviorTagViewModel(uXInfoType));
+							}
 							break;
 						}
 					default:
@@ -108,8 +117,8 @@ namespace DrataZo.Xaml.ViewModel.Library
 		}
 
 		/// <summary>
-		/// Only IsPro changes on a User are handled. Either way, the NetworkPlaystogether category
-		/// is removed if present.
+		/// Only IsPro changes on a User are handled: the NetworkPlaystogether category is shown
+		/// while the user is Pro, and removed otherwise.
 		/// </summary>
 		public void UserPropertyChanged(object sender, PropertyChangedEventArgs eventArgs)
 		{
@@ -126,14 +135,13 @@ namespace DrataZo.Xaml.ViewModel.Library
 				else
 				{
 					BehaviorTagViewModel behaviorTagViewModel = this.Tags.FirstOrDefault<BehaviorTagViewModel>((BehaviorTagViewModel item) => item.UxInfoType == UXInfoType.NetworkPlaystogether);
-					if (behaviorTagViewModel != null)
+					if (behaviorTagViewModel != null && !(sender as User).IsPro)
 					{
 						this.Tags.Remove(behaviorTagViewModel);
-						return;
 					}
-					else
+					else if (behaviorTagViewModel == null && (sender as User).IsPro)
 					{
-						return;
+						this.Tags.Add(new BehaviorTagViewModel(UXInfoType.NetworkPlaystogether));
 					}
 				}
 			}
@@ -259,6 +267,7 @@ namespace DrataZo.Xaml.ViewModel.Library
                         break;
                     }
                 case UXInfoType.Network:
+                case UXInfoType.NetworkPlaystogether:
                     {
                         this.m_children = new ListCollectionView(Behavior.AllBehaviors);
                         // The filter compares Info.Type against the type name captured in the

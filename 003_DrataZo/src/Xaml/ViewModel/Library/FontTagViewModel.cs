@@ -20,14 +20,14 @@ namespace DrataZo.Xaml.ViewModel.Library {
         private FontTagViewModel(string tag, CategoryViewModel parent) {
             m_parent = parent;
             m_tag = tag;
-            // Only the localized "All" tag gets a copy of the project's font list; for any other
-            // tag Children stays null.
+            // Only the localized "All" tag gets a copy of the project's font list, and follows its
+            // changes; for any other tag Children stays null.
             if (tag == UtilityMethods.ToLocalizedString("All")) {
                 m_children = new ObservableCollection<FontResource>(ProjectManager.Instance.Fonts);
+                // Subscribes to the shared project font list, which then holds a reference to this
+                // view model for as long as it lives.
+                ProjectManager.Instance.Fonts.CollectionChanged += FontsOnCollectionChanged;
             }
-            // Subscribes to the shared project font list, which then holds a reference to this
-            // view model for as long as it lives.
-            ProjectManager.Instance.Fonts.CollectionChanged += FontsOnCollectionChanged;
         }
 
         public ObservableCollection<FontResource> Children {
