@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Resources;
 
 namespace DrataZo.Localization
@@ -7,18 +8,23 @@ namespace DrataZo.Localization
     /// </summary>
     public static class Strings
     {
-        private static readonly ResourceManager s_resources = new ResourceManager("DrataZo.Localization.Strings", typeof(Strings).Assembly);
+        public static ResourceManager ResourceManager { get; } = new ResourceManager("DrataZo.Localization.Strings", typeof(Strings).Assembly);
 
-        public static string LibraryTabView_ScenesTabView_Header => s_resources.GetString("LibraryTabView_ScenesTabView_Header");
+        /// <summary>
+        /// The culture the strings are read in; null reads them in the UI culture.
+        /// </summary>
+        public static CultureInfo Culture { get; set; }
 
-        public static string LibraryTabView_LayersTabView_Header => s_resources.GetString("LibraryTabView_LayersTabView_Header");
+        public static string LibraryTabView_ScenesTabView_Header => ResourceManager.GetString("LibraryTabView_ScenesTabView_Header", Culture);
 
-        public static string LibraryTabView_ActorsTabView_Header => s_resources.GetString("LibraryTabView_ActorsTabView_Header");
+        public static string LibraryTabView_LayersTabView_Header => ResourceManager.GetString("LibraryTabView_LayersTabView_Header", Culture);
 
-        public static string LibraryTabView_AssetLibraryTabView_Header => s_resources.GetString("LibraryTabView_AssetLibraryTabView_Header");
+        public static string LibraryTabView_ActorsTabView_Header => ResourceManager.GetString("LibraryTabView_ActorsTabView_Header", Culture);
 
-        public static string LibraryTabView_BehaviorLibraryTabView_Header => s_resources.GetString("LibraryTabView_BehaviorLibraryTabView_Header");
+        public static string LibraryTabView_AssetLibraryTabView_Header => ResourceManager.GetString("LibraryTabView_AssetLibraryTabView_Header", Culture);
 
-        public static string LibraryTabView_TableNavigationTabView_Header => s_resources.GetString("LibraryTabView_TableNavigationTabView_Header");
+        public static string LibraryTabView_BehaviorLibraryTabView_Header => ResourceManager.GetString("LibraryTabView_BehaviorLibraryTabView_Header", Culture);
+
+        public static string LibraryTabView_TableNavigationTabView_Header => ResourceManager.GetString("LibraryTabView_TableNavigationTabView_Header", Culture);
     }
 }

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Data;
-using Condition = DrataZo.GameObjects.Behaviors.Condition;
 
 namespace DrataZo.Xaml.ViewModel.Library
 {
