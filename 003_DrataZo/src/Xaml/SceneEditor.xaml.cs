@@ -762,12 +762,13 @@ namespace DrataZo.Xaml
             try
             {
                 // Because of ConfigureAwait(false), the code after this await may run off the UI
-                // thread. Any exception in the block, including one from SavePreview, ends in the
-                // same message.
-                await ProjectManager.Instance.SavePreview(XMLStorage.Instance).ConfigureAwait(false);
+                // thread, so the scene is read first. Any exception in the block, including one
+                // from SavePreview, ends in the same message.
+                var scene = MainPage.Instance.CurrentScene;
+                var projectPath = await ProjectManager.Instance.SavePreview(XMLStorage.Instance).ConfigureAwait(false);
                 var process1 = new Process();
                 process1.StartInfo.FileName = browserPath;
-                process1.StartInfo.Arguments = (System.Windows.Application.Current as App).Server.RequestAddress + "index.html";
+                process1.StartInfo.Arguments = Preview.Publish(projectPath, scene);
                 process1.Start();
             }
             catch
