@@ -248,9 +248,8 @@ namespace DrataZo.Utility
         }
 
         // WPF sets ItemsControl.AlternationIndex only on the items of one level; nested tree items
-        // get theirs through its internal setter.
-        private static readonly MethodInfo ms_setAlternationIndex =
-            typeof(ItemsControl).GetMethod("SetAlternationIndex", BindingFlags.NonPublic | BindingFlags.Static);
+        // get theirs through its internal setter, looked up at first use.
+        private static MethodInfo ms_setAlternationIndex;
 
         /// <summary>
         /// Gives the item the alternation index that follows its place in the shown tree
@@ -261,6 +260,10 @@ namespace DrataZo.Utility
             var tree = item.GetVisualParent<TreeView>();
             if (tree != null && tree.AlternationCount > 0)
             {
+                if (ms_setAlternationIndex == null)
+                {
+                    ms_setAlternationIndex = typeof(ItemsControl).GetMethod("SetAlternationIndex", BindingFlags.NonPublic | BindingFlags.Static);
+                }
                 ms_setAlternationIndex.Invoke(null, new object[] { item, index % tree.AlternationCount });
             }
             return index + 1;
