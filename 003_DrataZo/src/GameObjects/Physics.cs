@@ -12,31 +12,12 @@ namespace DrataZo.GameObjects
     /// </summary>
     [Serializable]
     [XmlRoot("physics")]
-    public class Physics : IType, IAttributeHolder, IPathNode
+    public class Physics : Aspect
     {
-        private AttributeList m_attributes;
-
         [XmlIgnore]
-        public string Type
+        public override string Type
         {
             get { return "physics"; }
-        }
-
-        /// <summary>
-        /// Null on an instance that uses its prototype's physics attributes.
-        /// </summary>
-        [XmlElement("attributes")]
-        public AttributeList Attributes
-        {
-            get { return m_attributes; }
-            set
-            {
-                m_attributes = value;
-                if (m_attributes != null)
-                {
-                    m_attributes.PathParent = this;
-                }
-            }
         }
 
         #region Custom Collision
@@ -78,33 +59,6 @@ namespace DrataZo.GameObjects
             {
                 shape.Text = "0";
             }
-        }
-
-        #endregion
-
-        #region Traversal
-
-        [XmlIgnore]
-        public IPathNode PathParent { get; set; }
-
-        public string GetPathFromNode()
-        {
-            return PathParent.GetPathFromNode() + ".physics";
-        }
-
-        public string GetGUIPathFromNode()
-        {
-            return PathParent.GetGUIPathFromNode() + ".Physics";
-        }
-
-        public IPathNode GetNodeFromPath(string[] path, int depth)
-        {
-            if (depth < path.Length && path[depth] == "attributes" && m_attributes != null)
-            {
-                return m_attributes.GetNodeFromPath(path, depth + 1);
-            }
-
-            return this;
         }
 
         #endregion
