@@ -1,14 +1,12 @@
-using System;
-using System.IO;
-using NAudio.Wave;
-using NVorbis;
+using FFMpegCore;
+using FFMpegCore.Exceptions;
 
 namespace DrataZo.Utility
 {
     /// <summary>
-    /// Converts audio files between the formats of AudioFormatType. Ogg Vorbis is decoded to WAV
-    /// (NVorbis, NAudio); no encoder for the other directions is at hand, so they answer with an
-    /// error.
+    /// Converts audio files between the formats of AudioFormatType. The conversion hands on to the
+    /// ffmpeg program (FFMpegCore), which reads any of them and writes OGG (Vorbis), M4A (AAC) or
+    /// WAV (16-bit PCM).
     /// </summary>
     public static class AudioConverter
     {
@@ -18,43 +16,25 @@ namespace DrataZo.Utility
         /// </summary>
         public static string ConvertAudio(string inputFile, string outputFile, AudioFormatType from, AudioFormatType to)
         {
-            if (from != AudioFormatType.OGG || to != AudioFormatType.WAV)
+            string format, codec;
+            switch (to)
             {
-                return "This audio conversion is not supported.";
+                case AudioFormatType.OGG: format = "ogg"; codec = "libvorbis"; break;
+                case AudioFormatType.M4A: format = "ipod"; codec = "aac"; break;
+                case AudioFormatType.WAV: format = "wav"; codec = "pcm_s16le"; break;
+                default: return "This audio conversion is not supported.";
             }
 
             try
             {
-                using (var reader = new VorbisReader(inputFile))
-                {
-                    WaveFileWriter.CreateWaveFile16(outputFile, new VorbisSampleProvider(reader));
-                }
+                FFMpegArguments.FromFileInput(inputFile)
+                    .OutputToFile(outputFile, true, options => options.ForceFormat(format).WithAudioCodec(codec))
+                    .ProcessSynchronously();
                 return null;
             }
-            catch (Exception e) when (e is IOException || e is InvalidDataException || e is ArgumentException)
+            catch (FFMpegException)
             {
                 return "The audio file could not be converted.";
-            }
-        }
-
-        /// <summary>
-        /// Hands the decoded samples of an Ogg Vorbis stream to NAudio.
-        /// </summary>
-        private class VorbisSampleProvider : ISampleProvider
-        {
-            private readonly VorbisReader m_reader;
-
-            public VorbisSampleProvider(VorbisReader reader)
-            {
-                m_reader = reader;
-                WaveFormat = WaveFormat.CreateIeeeFloatWaveFormat(reader.SampleRate, reader.Channels);
-            }
-
-            public WaveFormat WaveFormat { get; private set; }
-
-            public int Read(float[] buffer, int offset, int count)
-            {
-                return m_reader.ReadSamples(buffer, offset, count);
             }
         }
     }
