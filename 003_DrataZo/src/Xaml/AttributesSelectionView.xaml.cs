@@ -652,18 +652,21 @@ namespace DrataZo.Xaml
 
             /// <summary>
             /// A new list is built on every call. Its items are the function attributes themselves,
-            /// not copies.
+            /// not copies. Building it for the browser logs no undo step.
             /// </summary>
             public override AttributeList GetChildAttributeList()
             {
-                AttributeList attList = new AttributeList();
-                attList.Name = "Functions";
-
-                foreach (var item in FunctionInfo.Functions)
+                using (var ignored = UndoManager.IgnoreChanges())
                 {
-                    attList.Add(item);
+                    AttributeList attList = new AttributeList();
+                    attList.Name = "Functions";
+
+                    foreach (var item in FunctionInfo.Functions)
+                    {
+                        attList.Add(item);
+                    }
+                    return attList;
                 }
-                return attList;
             }
 
             public override void GeneratePathString(ref string path)

@@ -172,9 +172,9 @@ namespace DrataZo.Xaml
 
         if (bvm != null)
         {
-          // A clone is stored, not the dragged instance itself.
-          var cb = bvm.Behavior.DeepClone();
-          Behavior.AddCustomBehavior(cb);
+          // A clone is stored, not the dragged instance itself. The library panel's path also
+          // gives the clone its own Info, named after the behavior's "name".
+          Behaviors.AddCustomBehavior(bvm.Behavior);
         }
         RefreshCustomBehaviors();
       }

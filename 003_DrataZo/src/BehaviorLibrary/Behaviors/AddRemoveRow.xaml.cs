@@ -61,13 +61,16 @@ namespace DrataZo.BehaviorLibrary.Behaviors {
 
             mTable.ItemsSource = collection;
             // An existing selection is kept; otherwise the stored table is chosen, or else the
-            // first entry.
+            // first entry. Selecting writes tableID (Table_SelectionChanged); that automatic
+            // choice logs no undo step, as in ChangeRow.
             if (mTable.SelectedIndex < 0) {
-                if (tableSelectedIndex >= 0) {
-                    mTable.SelectedIndex = tableSelectedIndex;
-                }
-                else {
-                    mTable.SelectedIndex = 0;
+                using (DrataZo.Undo.UndoManager.IgnoreChanges()) {
+                    if (tableSelectedIndex >= 0) {
+                        mTable.SelectedIndex = tableSelectedIndex;
+                    }
+                    else {
+                        mTable.SelectedIndex = 0;
+                    }
                 }
             }
             mTable.IsEditable = false;

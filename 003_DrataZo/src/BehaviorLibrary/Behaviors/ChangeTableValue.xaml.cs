@@ -62,8 +62,11 @@ namespace DrataZo.BehaviorLibrary.Behaviors
             else
             {
                 // An empty table still shows one row, and that row's column is added to the
-                // behaviour.
-                AddColumnLine(0);
+                // behaviour. Showing the view logs no undo step, as in ChangeRow.
+                using (DrataZo.Undo.UndoManager.IgnoreChanges())
+                {
+                    AddColumnLine(0);
+                }
                 mColumnChangers[0].MinusEnabled = false;
             }
         }

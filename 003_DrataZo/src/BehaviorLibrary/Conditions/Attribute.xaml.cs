@@ -258,6 +258,20 @@ namespace DrataZo.BehaviorLibrary.Conditions
 
         private void NumberCombo_Loaded(object sender, RoutedEventArgs e)
         {
+            ComboBox combo = sender as ComboBox;
+            // Loaded comes again each time the view is shown; the items are added once.
+            if (combo.Items.Count > 0)
+            {
+                return;
+            }
+            // The operators are stored as ConditionType as they stand, so they are not localized;
+            // "==" comes first, as in the template (Number.xml).
+            combo.Items.Add("==");
+            combo.Items.Add("!=");
+            combo.Items.Add("<");
+            combo.Items.Add("<=");
+            combo.Items.Add(">");
+            combo.Items.Add(">=");
         }
 
         private void BooleanCombo_Loaded(object sender, RoutedEventArgs e)

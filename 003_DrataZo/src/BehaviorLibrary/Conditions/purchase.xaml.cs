@@ -30,10 +30,14 @@ namespace DrataZo.BehaviorLibrary.Conditions
                 if (table.TableType == TableType.TTYPE_PURCHASE)
                 {
                     // This also writes the table's name, converted back, into the predicate's
-                    // "table" attribute, so DataContext must be a Condition.
+                    // "table" attribute, so DataContext must be a Condition. Showing the view
+                    // logs no undo step.
                     AttributeList attributes = ((Condition)DataContext).Predicate.Attributes;
                     TableToAttributeResourceConverter converter = new TableToAttributeResourceConverter();
-                    attributes["table"].Text = converter.ConvertBack(table.Name, null, null, null) as string;
+                    using (DrataZo.Undo.UndoManager.IgnoreChanges())
+                    {
+                        attributes["table"].Text = converter.ConvertBack(table.Name, null, null, null) as string;
+                    }
 
                     int numberOfRows = table.NumberOfRows();
                     for (int i = 0; i < numberOfRows; i++)

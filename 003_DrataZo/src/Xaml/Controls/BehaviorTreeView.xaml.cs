@@ -40,6 +40,21 @@ namespace DrataZo.Xaml.Controls
             this.grabCursor = new Cursor(streamInfo.Stream);
             var streamInfo2 = Application.GetResourceStream(new Uri("Images/grabbing.cur", UriKind.Relative));
             this.grabbingCursor = new Cursor(streamInfo2.Stream);
+            // Ctrl+C fills GSClipboard for the Paste binding that ReceiverTreeView adds.
+            this.CommandBindings.Add(new CommandBinding(ApplicationCommands.Copy, HandleCopy));
+        }
+
+        /// <summary>
+        /// Puts a deep clone of the selected behavior on GSClipboard, so later edits to the
+        /// behavior don't change what gets pasted.
+        /// </summary>
+        private void HandleCopy(object sender, ExecutedRoutedEventArgs e)
+        {
+            var behaviorViewModel = SelectedItem as BehaviorViewModel;
+            if (behaviorViewModel != null)
+            {
+                GSClipboard.SetDataObject(behaviorViewModel.Behavior.DeepClone());
+            }
         }
 
         public bool Locked
