@@ -39,7 +39,7 @@ namespace DrataZo.BehaviorLibrary.Conditions
 			}
 
 			// The text depends on the user's language, so position tells the choices apart: 0 is
-			// up, 1 is down.
+			// up, 1 is down. The position is stored as the predicate's MouseState.
 			cb.Items.Add("up".ToLocalizedString());
 			cb.Items.Add("down".ToLocalizedString());
 		}

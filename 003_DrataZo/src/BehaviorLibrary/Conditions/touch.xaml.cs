@@ -20,7 +20,7 @@ namespace DrataZo.BehaviorLibrary.Conditions
 
         /// <summary>
         /// Adds the four localized touch states in a fixed order: pressed, released, inside,
-        /// outside.
+        /// outside. The chosen position is stored as the predicate's MouseState (0 is pressed).
         /// </summary>
         private void MainSelectionComboBox_Loaded(object sender, RoutedEventArgs e)
         {
