@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -13,9 +14,13 @@ namespace DrataZo.Xaml
     {
         private TableWrapper m_table;
 
+        /// <summary>
+        /// Built by MainPage's constructor, after MainPage.Instance is set.
+        /// </summary>
         public BehaviorAndAttributesSelection()
         {
             InitializeComponent();
+            MainPage.Instance.SelectedPrototypeChanged += new PropertyChangedEventHandler(SelectedPrototypeChanged);
         }
 
         /// <summary>
@@ -39,6 +44,16 @@ namespace DrataZo.Xaml
         public void SelectPrototype()
         {
             Table = null;
+            BehaviorHost.DataContext = MainPage.Instance.SelectedPrototype;
+        }
+
+        /// <summary>
+        /// Follows every change of the selection, so a deleted prototype or a closed project
+        /// (the selection set to null) leaves no tree of the old actor on the page. The table
+        /// editor is left as it is.
+        /// </summary>
+        private void SelectedPrototypeChanged(object sender, PropertyChangedEventArgs e)
+        {
             BehaviorHost.DataContext = MainPage.Instance.SelectedPrototype;
         }
     }
