@@ -72,5 +72,14 @@ namespace DrataZo
                 new Xaml.Updates.UpdateCheckDialog().Show();
             }
         }
+
+        /// <summary>
+        /// The generated new-project folder under the temporary folder goes with the editor.
+        /// </summary>
+        protected override void OnExit(ExitEventArgs e)
+        {
+            ProjectManager.Instance.Shutdown();
+            base.OnExit(e);
+        }
     }
 }

@@ -131,7 +131,15 @@ namespace DrataZo
                                 IsSaved = false;
                                 IsNewProject = true;
 
-                                await UIThread.Execute(() => NotifyLoadComplete()).ConfigureAwait(false);
+                                // As LoadProject does: the page shows the game and its first scene;
+                                // the window's DataContext enables the UI.
+                                await UIThread.Execute(() =>
+                                {
+                                    MainPage.Instance.DataContext = Game;
+                                    MainPage.Instance.CurrentScene = Game.Scenes[0];
+                                    MainWindow.Instance.DataContext = Game;
+                                    NotifyLoadComplete();
+                                }).ConfigureAwait(false);
                             }
                             created = true;
                         }

@@ -925,10 +925,11 @@ namespace DrataZo.GameObjects
 		/// <summary>
 		/// A table's Id is the Id of its TableAttribute. With no attribute given, a new one named
 		/// after the table is created and added. Tables must already be assigned, and none of this
-		/// is undoable.
+		/// is undoable; outside a load it marks the project changed.
 		/// </summary>
 		public void AddTable(TableWrapper table, TableAttribute tableAttribute = null)
         {
+            UndoManager.IsDirty = true;
             using (UndoManager.IgnoreChanges())
             {
                 if (tableAttribute == null)
@@ -948,6 +949,7 @@ namespace DrataZo.GameObjects
 
         public void RemoveTable(TableWrapper table)
         {
+            UndoManager.IsDirty = true;
             using (UndoManager.IgnoreChanges())
             {
                 m_attributes.RemoveAttribute(table.Id);

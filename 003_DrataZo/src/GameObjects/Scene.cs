@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -41,6 +42,28 @@ namespace DrataZo.GameObjects
             new GameObjects.NextPrev("previous", UtilityMethods.ToLocalizedString("Previous")),
             new GameObjects.NextPrev("index", UtilityMethods.ToLocalizedString("Index"))
         };
+
+        #endregion
+
+        #region Constructor
+
+        public Scene()
+        {
+            // A layer that joins the list, also through Layers directly, takes this scene as its
+            // parent.
+            m_layers.CollectionChanged += Layers_CollectionChanged;
+        }
+
+        private void Layers_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.NewItems != null)
+            {
+                foreach (Layer layer in e.NewItems)
+                {
+                    layer.PathParent = this;
+                }
+            }
+        }
 
         #endregion
 

@@ -340,12 +340,20 @@ namespace DrataZo.Undo
 		}
 
 		/// <summary>
-		/// True once a step is logged, undone or redone; Clear and saving set it back to false.
+		/// True once a step is logged, undone or redone, or a change that is not logged (tables) is
+		/// made; Clear and saving set it back to false. Like logging, setting it true does nothing
+		/// while changes are ignored.
 		/// </summary>
 		public static bool IsDirty
 		{
 			get { return ms_instance.m_isDirty; }
-			set { ms_instance.m_isDirty = value; }
+			set
+			{
+				if (!value || !ms_instance.IsIgnoring)
+				{
+					ms_instance.m_isDirty = value;
+				}
+			}
 		}
 
 		/// <summary>

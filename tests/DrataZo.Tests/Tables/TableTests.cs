@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DrataZo.Tables;
+using DrataZo.Undo;
 using DrataZo.Xaml.ViewModel;
 using Xunit;
 
@@ -12,6 +13,7 @@ namespace DrataZo.Tests.Tables
     /// (libGSEngine.so) beside the assemblies. Names are left alone: the Name setter and the name check
     /// reach MessageBox and the open Game, which Mono can't load.
     /// </summary>
+    [Collection("UndoManager")]
     public class TableTests : IDisposable
     {
         private readonly List<TableWrapper> m_tables = new List<TableWrapper>();
@@ -76,6 +78,25 @@ namespace DrataZo.Tests.Tables
             Assert.Equal(2, model.TableWrapper.RowCount);
             Assert.Equal(2, model.DataTable.Rows.Count);
             Assert.Equal(5, model.DataTable.Columns.Count);
+        }
+
+        [Fact]
+        public void EditsMarkTheProjectChangedExceptWhileChangesAreIgnored()
+        {
+            var model = new TableViewModel(NewTable(2, 2));
+            UndoManager.Clear();
+            using (UndoManager.IgnoreChanges())
+            {
+                model.InsertRow(0);
+            }
+            Assert.False(UndoManager.IsDirty);
+
+            model.SetCellValue(0, 0, "x");
+            Assert.True(UndoManager.IsDirty);
+
+            UndoManager.Clear();
+            model.InsertRow(0);
+            Assert.True(UndoManager.IsDirty);
         }
 
         [Fact]

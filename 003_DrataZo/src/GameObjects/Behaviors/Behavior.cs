@@ -45,11 +45,6 @@ namespace DrataZo.GameObjects.Behaviors
 
         private static readonly List<Behavior> ms_customBehaviors = new List<Behavior>();
 
-        /// <summary>
-        /// The folder of the loaded project's custom behaviors; null until LoadCustomBehaviors.
-        /// </summary>
-        private static string ms_customBehaviorsFolder;
-
         private AttributeList m_attributes;
 
         private UndoableList<Condition> m_conditions = new UndoableList<Condition>();
@@ -127,11 +122,10 @@ namespace DrataZo.GameObjects.Behaviors
 
         /// <summary>
         /// Replaces the custom behaviors with the "*.xml" behavior files of <paramref name="folder"/>
-        /// (none when it does not exist); later additions and deletions are saved there.
+        /// (none when it does not exist); the project's save writes the list back.
         /// </summary>
         public static void LoadCustomBehaviors(string folder)
         {
-            ms_customBehaviorsFolder = folder;
             ms_customBehaviors.Clear();
             if (!Directory.Exists(folder))
             {
@@ -155,8 +149,8 @@ namespace DrataZo.GameObjects.Behaviors
         }
 
         /// <summary>
-        /// Adds <paramref name="behavior"/> itself (callers pass a copy) and writes it to the
-        /// project's behaviors folder as "&lt;Id&gt;.xml" once a project folder is known.
+        /// Adds <paramref name="behavior"/> itself (callers pass a copy); the project's save writes
+        /// it to the behaviors folder as "&lt;Id&gt;.xml".
         /// </summary>
         public static void AddCustomBehavior(Behavior behavior)
         {
@@ -166,39 +160,19 @@ namespace DrataZo.GameObjects.Behaviors
                 behavior.Id = KeyGenerator.GenerateRandomObjectKey();
             }
             ms_customBehaviors.Add(behavior);
-
-            if (ms_customBehaviorsFolder != null)
-            {
-                Directory.CreateDirectory(ms_customBehaviorsFolder);
-                using (var writer = new StreamWriter(CustomBehaviorFile(behavior)))
-                {
-                    Serializer.WriteXml(writer, behavior);
-                }
-            }
         }
 
         public static void DeleteCustomBehavior(Behavior behavior)
         {
             ms_customBehaviors.Remove(behavior);
-
-            if (ms_customBehaviorsFolder != null && File.Exists(CustomBehaviorFile(behavior)))
-            {
-                File.Delete(CustomBehaviorFile(behavior));
-            }
         }
 
         /// <summary>
-        /// Forgets the closed project's custom behaviors and folder.
+        /// Forgets the closed project's custom behaviors.
         /// </summary>
         public static void ResetCustomBehaviors()
         {
             ms_customBehaviors.Clear();
-            ms_customBehaviorsFolder = null;
-        }
-
-        private static string CustomBehaviorFile(Behavior behavior)
-        {
-            return Path.Combine(ms_customBehaviorsFolder, behavior.Id + ".xml");
         }
 
         #endregion

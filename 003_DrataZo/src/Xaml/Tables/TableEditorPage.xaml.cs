@@ -8,6 +8,7 @@ using System.Data;
 using System.Windows.Input;
 using Microsoft.Win32;
 using DrataZo.Tables;
+using DrataZo.Undo;
 using DrataZo.Utility;
 using TableWrapper = DrataZo.Tables.TableWrapper;
 using DrataZo.Xaml.ViewModel;
@@ -526,6 +527,7 @@ namespace DrataZo.Xaml.Tables
 							else
 							{
 								m_tableViewModel.TableWrapper.SetColumnTitle( index, editHeader.Text );
+								UndoManager.IsDirty = true;
 							}
 						}
 						// The box always ends up showing the stored title, so a rejected name
@@ -547,6 +549,7 @@ namespace DrataZo.Xaml.Tables
 							else
 							{
 								m_tableViewModel.TableWrapper.SetRowTitle( index, editHeader.Text );
+								UndoManager.IsDirty = true;
 								// RowNames is kept in step with the wrapper's row titles.
 								m_tableViewModel.RowNames[ index ] = editHeader.Text;
 							}

@@ -3,12 +3,14 @@ using System.ComponentModel;
 using System.Data;
 using System.Globalization;
 using DrataZo.Tables;
+using DrataZo.Undo;
 
 namespace DrataZo.Xaml.ViewModel
 {
     /// <summary>
     /// The table editor's view of one TableWrapper: its size, a DataTable copy of its cells for the
     /// grid and its row titles. Every change goes to the wrapper first; the copy is then rebuilt.
+    /// The engine's tables are not undoable, so a change only marks the project changed.
     /// </summary>
     public class TableViewModel : INotifyPropertyChanged
     {
@@ -182,6 +184,7 @@ namespace DrataZo.Xaml.ViewModel
 
         public bool SetCellValue(int row, int col, string text)
         {
+            UndoManager.IsDirty = true;
             return m_tableWrapper.SetCellValue(row, col, text);
         }
 
@@ -218,6 +221,7 @@ namespace DrataZo.Xaml.ViewModel
 
         private void Changed(string propertyName)
         {
+            UndoManager.IsDirty = true;
             Rebuild();
             OnPropertyChanged(propertyName);
         }
