@@ -7,6 +7,7 @@ using System.Windows.Controls;
 
 using DrataZo.GameObjects;
 using DrataZo.GameObjects.Attributes;
+using DrataZo.Undo;
 using DrataZo.Utility;
 using KeyPress = System.Windows.Input.Key;
 
@@ -153,11 +154,11 @@ namespace DrataZo.Xaml.Controls
                         {
                             VectorFrame vf = a.SceneEditorRepresentation;
                             LayerCanvas.Children.Remove(vf);
-                            VectorFrame.ReleaseInstance(vf);
-                            // A moving actor keeps its representation so the Add case on the
-                            // receiving layer can reuse it.
+                            // A moving actor keeps its representation, selected, so the Add case
+                            // on the receiving layer can reuse it.
                             if(a != s_movingActor)
                             {
+                                VectorFrame.ReleaseInstance(vf);
                                 a.SceneEditorRepresentation = null;
                             }
                         }
@@ -276,8 +277,12 @@ namespace DrataZo.Xaml.Controls
             Layer next = scene.Layers.FirstOrDefault();
             if (next != null)
             {
+                // The removal and the insertion are one undo step.
+                using (UndoManager.BeginTransaction())
+                {
                     m_layer.RemoveActor(target, false);
                     next.AddActor(target, 0);
+                }
             }
             Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -297,8 +302,11 @@ namespace DrataZo.Xaml.Controls
             Layer next = scene.Layers.LastOrDefault();
             if (next != null)
             {
-                m_layer.RemoveActor(target, false);
-                next.AddActor(target, -1);
+                using (UndoManager.BeginTransaction())
+                {
+                    m_layer.RemoveActor(target, false);
+                    next.AddActor(target, -1);
+                }
             }
 
             // I know this looks silly, but if you move the layer that
@@ -333,8 +341,11 @@ namespace DrataZo.Xaml.Controls
 
                 if (prev != null)
                 {
-                    m_layer.RemoveActor(target, false);
-                    prev.AddActor(target, -1);
+                    using (UndoManager.BeginTransaction())
+                    {
+                        m_layer.RemoveActor(target, false);
+                        prev.AddActor(target, -1);
+                    }
 
                     // I know this looks silly, but if you move the layer that
                     //  the clone is to then select the actor data is gone. 
@@ -386,8 +397,11 @@ namespace DrataZo.Xaml.Controls
 
                 if (next != null)
                 {
-                    m_layer.RemoveActor(target, false);
-                    next.AddActor(target, 0);
+                    using (UndoManager.BeginTransaction())
+                    {
+                        m_layer.RemoveActor(target, false);
+                        next.AddActor(target, 0);
+                    }
 
                     // I know this looks silly, but if you move the layer that
                     //  the clone is to then select the actor data is gone. 

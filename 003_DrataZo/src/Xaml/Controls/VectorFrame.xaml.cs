@@ -17,8 +17,9 @@ namespace DrataZo.Xaml.Controls
 {
     /// <summary>
     /// The frame of one actor instance on a LayerEditor's canvas: it shows the actor's image at its
-    /// position, size and rotation, selects the actor on a click and moves it by dragging. Each
-    /// attribute is the instance's own where it has one, else its prototype's.
+    /// position, size and rotation, selects the actor on a click and moves it by dragging, resizes
+    /// it by dragging a corner node and turns it by dragging the arm's node. Each attribute is the
+    /// instance's own where it has one, else its prototype's.
     /// </summary>
     public partial class VectorFrame : UserControl
     {
@@ -44,6 +45,11 @@ namespace DrataZo.Xaml.Controls
         private Point m_dragStart;
         private double m_startX, m_startY;
         private IDisposable m_moveTransaction;
+
+        /// <summary>
+        /// The corner or arm node being dragged; null while the frame itself is.
+        /// </summary>
+        private object m_dragNode;
 
         #endregion Fields
 
@@ -291,8 +297,25 @@ namespace DrataZo.Xaml.Controls
         }
 
         /// <summary>
-        /// The canvas runs upward like the scene, so the pointer's offset is the position's.
-        /// The whole drag is one undo step.
+        /// A press on a corner node starts a resize and one on the arm's node a turn, not a move;
+        /// each needs the actor's own attribute, as a move needs its own position.
+        /// </summary>
+        private void Node_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (ActorData.Attributes[sender == ArmNode ? "rotation" : "size"] != null)
+            {
+                m_dragNode = sender;
+                m_dragStart = e.GetPosition(ParentEditor.LayerEditorCanvas);
+                CaptureMouse();
+            }
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// The canvas runs upward like the scene, so the pointer's offset is the position's. A
+        /// corner keeps the centre and puts the corner under the pointer; the arm points from the
+        /// centre to the pointer, at 0 straight up and turning anticlockwise as the frame's
+        /// rotation does. The whole drag is one undo step.
         /// </summary>
         private void Frame_MouseMove(object sender, MouseEventArgs e)
         {
@@ -310,8 +333,24 @@ namespace DrataZo.Xaml.Controls
                 }
                 m_moveTransaction = UndoManager.BeginTransaction();
             }
-            ActorData.Position.X.Value = Math.Round(m_startX + point.X - m_dragStart.X);
-            ActorData.Position.Y.Value = Math.Round(m_startY + point.Y - m_dragStart.Y);
+            if (m_dragNode == ArmNode)
+            {
+                Point centre = TranslatePoint(new Point(ActualWidth / 2, ActualHeight / 2), ParentEditor.LayerEditorCanvas);
+                ((RealAttribute)ActorData.Attributes["rotation"]).Value = Math.Round(Math.Atan2(centre.X - point.X, point.Y - centre.Y) * 180 / Math.PI);
+            }
+            else if (m_dragNode != null)
+            {
+                // The pointer in the frame's own, unturned coordinates.
+                Point local = e.GetPosition(this);
+                var size = (SizeAttribute)ActorData.Attributes["size"];
+                size.Width.Value = Math.Round(Math.Abs(local.X - ActualWidth / 2) * 2);
+                size.Height.Value = Math.Round(Math.Abs(local.Y - ActualHeight / 2) * 2);
+            }
+            else
+            {
+                ActorData.Position.X.Value = Math.Round(m_startX + point.X - m_dragStart.X);
+                ActorData.Position.Y.Value = Math.Round(m_startY + point.Y - m_dragStart.Y);
+            }
         }
 
         private void Frame_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -321,6 +360,7 @@ namespace DrataZo.Xaml.Controls
 
         private void Frame_LostMouseCapture(object sender, MouseEventArgs e)
         {
+            m_dragNode = null;
             if (m_moveTransaction != null)
             {
                 m_moveTransaction.Dispose();

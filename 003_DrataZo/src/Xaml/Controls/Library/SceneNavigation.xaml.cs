@@ -302,7 +302,15 @@ namespace DrataZo.Xaml.Controls.Library
 				// The last remaining scene cannot be deleted.
 				if (ProjectManager.Instance.Game.Scenes.Count > 1)
 				{
+					// As with the remove button, the selection and the current scene then go to the
+					// item now at the old position.
+					ListBox listBox = (ListModeButton.IsChecked == true) ? ScenesListBox : ScenesWrapBox;
+					int index = listBox.Items.IndexOf((sender as ListBoxItem).DataContext);
 					ProjectManager.Instance.Game.RemoveScene((sender as ListBoxItem).DataContext as Scene);
+					if (index >= listBox.Items.Count)
+						index--;
+					listBox.SelectedIndex = index;
+					MainPage.Instance.CurrentScene = listBox.SelectedItem as Scene;
 				}
 			}
 			else if (e.Key == Key.F2)
