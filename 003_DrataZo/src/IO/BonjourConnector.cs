@@ -104,7 +104,9 @@ namespace DrataZo.IO
                                         // The socket is bound to port 0 so the OS picks a free
                                         // port, and that port is what gets advertised. The same
                                         // socket is later used by QueryAnswered to connect out to
-                                        // the chosen viewer.
+                                        // the chosen viewer. What is running is stopped first, so
+                                        // no earlier socket or registration is left behind.
+                                        InternalStopSearching();
                                         m_socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                                         m_socket.Bind(endPoint);
 
@@ -573,18 +575,19 @@ namespace DrataZo.IO
         /// Each line of a completed read is pushed to ViewerMessages as one message. Only one
         /// receive is pending at a time, so m_buffer is reused for the next read only after the
         /// current one is decoded. A read of 0 bytes means the viewer closed the link: searching
-        /// starts over, as after a failed read.
+        /// starts over, as after a failed read, but only while the socket is still the current one;
+        /// an older socket was stopped by the start that replaced it.
         /// </summary>
         private void OnReadSocket(IAsyncResult ar)
         {
+            var client = (Socket)ar.AsyncState;
             try
             {
-                var client = (Socket)ar.AsyncState;
                 var nReadBytes = client.EndReceive(ar);
                 if (nReadBytes == 0)
                 {
-                    StopSearching();
-                    StartSearching();
+                    if (client == m_socket)
+                        StartSearching();
                     return;
                 }
 
@@ -598,13 +601,13 @@ namespace DrataZo.IO
             }
             catch (ObjectDisposedException)
             {
-                StopSearching();
-                StartSearching();
+                if (client == m_socket)
+                    StartSearching();
             }
             catch (Exception)
             {
-                StopSearching();
-                StartSearching();
+                if (client == m_socket)
+                    StartSearching();
             }
         }
 

@@ -40,19 +40,26 @@ namespace DrataZo.Tests.Preview
         }
 
         [Fact]
-        public async Task FindsTheViewerConnectsAndReadsEachReplyLine()
+        public async Task FindsTheViewerReadsEachReplyLineAndKeepsTheNextPreviewLinked()
         {
             var viewer = new TcpListener(IPAddress.Loopback, 0);
             viewer.Start();
             var connector = new BonjourConnector();
             var messages = new BlockingCollection<string>();
             connector.ViewerMessages.Subscribe(messages.Add);
+            var creators = new ConcurrentDictionary<string, bool>();
             try
             {
                 using (DNSService.Register(0, 0, "Test iPad", BonjourConnector.IPAD_NAME, null, null, (ushort)((IPEndPoint)viewer.LocalEndpoint).Port, null, delegate { }))
+                using (DNSService.Browse(0, 0, BonjourConnector.CREATOR_NAME, null, (sref, flags, ifIndex, error, name, type, domain) =>
+                {
+                    bool added;
+                    if ((flags & ServiceFlags.Add) != 0) creators[name] = true; else creators.TryRemove(name, out added);
+                }))
                 {
                     connector.StartSearching();
                     connector.CurrentPeer = await Until(() => connector.IOSPeers.FirstOrDefault(p => p.Name == "Test iPad"));
+                    TcpClient second;
                     using (var link = await viewer.AcceptTcpClientAsync())
                     {
                         await Until(() => connector.Connected);
@@ -61,8 +68,21 @@ namespace DrataZo.Tests.Preview
                         Assert.Equal("stats 60 6400000 3200000 1000000 800000", Take(messages));
                         Assert.Equal("version 1.0.0 pgfversion 0.1", Take(messages));
 
+                        // Leaving the preview as RemotePreview.ExitPreview does, then the next one.
+                        connector.StartSearching();
+                        connector.CurrentPeer = null;
+                        Assert.True(await Until(() => !connector.Connected));
+                        connector.CurrentPeer = await Until(() => connector.IOSPeers.FirstOrDefault(p => p.Name == "Test iPad"));
+                        second = await viewer.AcceptTcpClientAsync();
+                        await Until(() => connector.Connected);
+                    }
+                    using (second)
+                    {
+                        // The first viewer has closed: the second preview keeps its link.
+                        await Task.Delay(500);
                         connector.SendMessage("play");
-                        Assert.Equal("play", Encoding.UTF8.GetString(new BinaryReader(link.GetStream()).ReadBytes(4)));
+                        Assert.Equal("play", Encoding.UTF8.GetString(new BinaryReader(second.GetStream()).ReadBytes(4)));
+                        Assert.Single(creators);
                     }
                     // The viewer has gone: the link is dropped and searching starts over.
                     Assert.True(await Until(() => !connector.Connected));
