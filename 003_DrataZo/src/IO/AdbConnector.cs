@@ -194,7 +194,7 @@ namespace DrataZo.IO {
                         // Escaped so that spaces cannot split the space-separated command
                         // arguments.
                         string escapedRemoteName = Uri.EscapeUriString(projectRemoteName);
-                        SendMessage("loadusb " + escapedRemoteName + " " + Path.GetFileNameWithoutExtension(projectFileName));
+                        SendMessage("loadusb " + escapedRemoteName + " " + Uri.EscapeDataString(ProjectManager.Instance.Game.Title));
                     }
                 }
             }
