@@ -2,7 +2,7 @@ namespace DrataZo.Properties
 {
     /// <summary>
     /// The APK signer's remembered keystore, key and tool paths (per user, saved with Save()).
-    /// KeystorePath may hold %VARIABLES%.
+    /// KeystorePath may hold %VARIABLES%; it starts as a keystore in the user's profile folder.
     /// </summary>
     internal sealed partial class Android : global::System.Configuration.ApplicationSettingsBase
     {
@@ -14,7 +14,7 @@ namespace DrataZo.Properties
         }
 
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("%USERPROFILE%\\DrataZo.keystore")]
         public string KeystorePath
         {
             get { return ((string)(this["KeystorePath"])); }
