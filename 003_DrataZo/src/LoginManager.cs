@@ -494,12 +494,15 @@ namespace DrataZo {
             }
         }
 
-        // Update some internal state.
+        // Update some internal state; the stored password and cached license go too, so the next
+        // start asks for a login. The stored name, id and e-mail stay, as in User.Logout.
         public static async Task Logout() {
             await UIThread.Execute(() => {
                 _user.Logout();
                 _cachedPassword = "";
                 _cachedEmail = "";
+                RegistryPersister.UserPassword = "";
+                RegistryPersister.SetUserLicense("", "");
                 CurrentState = State.LoggedOut;
             }).ConfigureAwait(false);
         }
