@@ -13,7 +13,8 @@
  *   throws before the call; AdbConnector catches that and stops polling. With no adb, forwarding
  *   is taken as in place: the viewer is reached on this machine's port 52140; nothing is pushed.
  *
- * Built by .ci/run: gcc -shared -fPIC -o libGSEngine.so GSEngine.c (Mono maps GSEngine.dll to it).
+ * Built by the editor's build (003_DrataZo/DrataZo.csproj, off Windows): gcc -shared -fPIC -o
+ * bin/libGSEngine.so GSEngine.c, copied beside the assemblies (Mono maps GSEngine.dll to it).
  */
 #define _GNU_SOURCE
 #include <locale.h>
