@@ -108,6 +108,13 @@ namespace Launcher
                         // OpenReadTaskAsync returns an stream that only contain what was specified by From and To
                         using (Stream streamFromWeb = await client.OpenReadTaskAsync(url).ConfigureAwait(false))
                         {
+                            // A server that ignores the range sends the whole file, so writing restarts at the beginning.
+                            if (totalBytesReceived > 0 && client.ResponseHeaders?["Content-Range"] == null)
+                            {
+                                fileStream.Seek(0, SeekOrigin.Begin);
+                                Interlocked.Add(ref _totalBytesDownloaded, -totalBytesReceived);
+                                totalBytesReceived = 0;
+                            }
                             while (true)
                             {
                                 int byteSize = await streamFromWeb.ReadAsync(downloadBuffer, 0, downloadBuffer.Length).ConfigureAwait(false);
@@ -156,7 +163,7 @@ namespace Launcher
 
                 // Collect file sizes if we don't know them yet
                 var tasks = new List<Task>();
-                double fileHeadersReceived = 0;
+                int fileHeadersReceived = 0;
 
                 // At most 8 HEAD requests run at once.
                 using (var semaphore = new SemaphoreSlim(8))
@@ -187,8 +194,8 @@ namespace Launcher
                                         Int64.TryParse(response.Headers.Get("Content-Length"), out info2.size);
                                         Interlocked.Add(ref _totalBytesToDownload, info2.size);
 
-                                        fileHeadersReceived++;
-                                        RaiseProgressChanged(null, fileHeadersReceived / filesToDownload.Count);
+                                        var headersReceived = Interlocked.Increment(ref fileHeadersReceived);
+                                        RaiseProgressChanged(null, (double)headersReceived / filesToDownload.Count);
                                     }
                                 });
                             }
@@ -261,12 +268,22 @@ namespace Launcher
                                     // below. The variable is declared inside the loop so each task
                                     // captures its own path and range.
                                     var segmentPath = info.path + "." + numSegments;
-                                    tasks.Add(Task.Run(async () => { await DownloadFile(info.url, segmentPath, segmentStart, segmentEnd - 1); }));
+                                    tasks.Add(Task.Run(async () =>
+                                    {
+                                        await semaphore.WaitAsync();
+                                        try { await DownloadFile(info.url, segmentPath, segmentStart, segmentEnd - 1); }
+                                        finally { semaphore.Release(); }
+                                    }));
                                 }
                             }
                             else
                             {
-                                tasks.Add(Task.Run(async () => { await DownloadFile(info.url, info.path, 0, info.size); }));
+                                tasks.Add(Task.Run(async () =>
+                                {
+                                    await semaphore.WaitAsync();
+                                    try { await DownloadFile(info.url, info.path, 0, info.size); }
+                                    finally { semaphore.Release(); }
+                                }));
                             }
                         }
 

@@ -85,6 +85,11 @@ namespace DrataZo.Tests.Launcher
         {
             m_content = Bytes(1500000);
             Assert.Equal(m_content, Download("b.bin"));
+
+            // A partial file left by an earlier run: the server sends the whole file again, and it
+            // is written from the start.
+            using (var partial = File.OpenWrite(Path.Combine(m_folder, "b.bin"))) partial.SetLength(50000);
+            Assert.Equal(m_content, Download("b.bin"));
         }
 
         [Fact]
