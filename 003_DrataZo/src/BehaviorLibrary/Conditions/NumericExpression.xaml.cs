@@ -43,6 +43,10 @@ namespace DrataZo.BehaviorLibrary.Conditions
                     // the cast yield null and this line throws.
                     if ((DataContext as Condition).SubjectPredicate.Type != "number")
                     {
+                        using (UndoManager.IgnoreChanges())
+                        {
+                            m_lhsPredicate = Serializer.ReadXmlResource<DrataZo.GameObjects.Behaviors.SubjectPredicate>("BehaviorLibrary/AttributeConditionPredicateXML/NumberSubject.xml");
+                        }
                         (DataContext as Condition).SubjectPredicate = m_lhsPredicate;
                     }
                     else
@@ -64,6 +68,10 @@ namespace DrataZo.BehaviorLibrary.Conditions
                     // predicate.
                     if ((DataContext as Condition).Predicate.Type != "number")
                     {
+                        using (UndoManager.IgnoreChanges())
+                        {
+                            m_rhsPredicate = Serializer.ReadXmlResource<DrataZo.GameObjects.Behaviors.Predicate>("BehaviorLibrary/AttributeConditionPredicateXML/Number.xml");
+                        }
                         (DataContext as Condition).Predicate = m_rhsPredicate;
                     }
                     else
