@@ -75,7 +75,7 @@ namespace DrataZo.GameObjects.Attributes
 					{
 						attributeCopy.ParentList = copy;
 						attributeCopy.PathParent = copy;
-						PropertyChangedEventManager.AddHandler(attributeCopy, AttributeChanged, String.Empty);
+						PropertyChangedEventManager.AddHandler(attributeCopy, copy.AttributeChanged, String.Empty);
 						copy.m_attributes.Add(pair.Key, attributeCopy);
 					}
 				}
@@ -223,6 +223,7 @@ namespace DrataZo.GameObjects.Attributes
 			foreach (var value in m_attributes.Values)
 			{
 				PropertyChangedEventManager.RemoveHandler(value, AttributeChanged, String.Empty);
+				OnRemoveAttribute(value);
 			}
 			m_attributes.Clear();
 			OnCollectionChanged();
