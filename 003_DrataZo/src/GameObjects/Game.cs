@@ -1190,14 +1190,16 @@ namespace DrataZo.GameObjects
 			}
 
 			Attribute actorTags = Attributes["actorTags"];
-			if (attr.Text == actorTags.Text)
+			var actorTagsText = actorTags.Text;
+			var tagsString = m_actorTags.Aggregate(String.Empty, (current, s) => current + s + "\t").TrimEnd(System.Convert.ToChar("\t"));
+			if (tagsString == actorTagsText)
 				return;
 
 			m_actorTags.Clear();
 
 			// The list is rebuilt from the tab-separated text, and "All" is put first when it is
 			// absent.
-			var tags = new List<string>(actorTags.Text.Split('\t'));
+			var tags = new List<string>(actorTagsText.Split('\t'));
 			foreach (string tag in tags)
 			{
 				m_actorTags.Add(tag);
