@@ -166,9 +166,10 @@ namespace DrataZo.IO {
                 if (m_socket.Connected) {
                     m_connectedDevice = deviceId;
                     m_viewerStream = new NetworkStream(m_socket, FileAccess.ReadWrite, true);
-                    if (!m_viewerStreamThread.IsBusy) {
-                        m_viewerStreamThread.RunWorkerAsync();
+                    while (m_viewerStreamThread.IsBusy) {
+                        Thread.Sleep(5);
                     }
+                    m_viewerStreamThread.RunWorkerAsync();
                     // The first message sent after connecting is the version handshake.
                     SendMessage("version " + ProjectManager.Instance.ViewerVersion + " pgfversion " + ProjectManager.Instance.ViewerPgfVersion);
                 }
@@ -215,6 +216,7 @@ namespace DrataZo.IO {
                 catch (Exception e) {
                     m_viewerStream.Close();
                     m_viewerStream = null;
+                    m_socket = null;
                 }
             }
         }
