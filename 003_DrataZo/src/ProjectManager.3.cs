@@ -75,10 +75,10 @@ namespace DrataZo
                 if (backup.TryRestoreBackup())
                 {
                     MessageBoxResult Result = MessageBoxResult.None;
-                    UIThread.Execute(() => Result =
+                    await UIThread.Execute(() => Result =
                        MessageBox.Show(UtilityMethods.ToLocalizedString("We've found a backup of your project!  This should only happen if saving your project had a problem last time.  You probably want to restore your project to the last backup.\n\nWould you like to restore the project to the last backup?") + String.Format("\n\nBackup Location: {0}", backup.BackupPath),
                                      UtilityMethods.ToLocalizedString("Restore Backup?"),
-                          MessageBoxButton.YesNo));
+                          MessageBoxButton.YesNo)).ConfigureAwait(false);
                     //If the user wants to restore, shutdown the backup manager
                     //otherwise, keep the backup in place until they make a successful save somewhere
                     if (Result == MessageBoxResult.Yes)
@@ -152,11 +152,17 @@ namespace DrataZo
                                     // it that way; the path is the project directory, not the
                                     // Actors folder.
                                     s.LoadFile(di.ToString() + "\\" + actorFile.Name.Substring(0, actorFile.Name.Length - actorFile.Extension.Length), ref loadedActor);
-                                    // If LoadFile leaves the actor null, this call throws inside
-                                    // the task, and the await rethrows it, ending the whole load.
-                                    loadedActor.PostDeserialize();
+                                    // If LoadFile leaves the actor null, it is returned as null
+                                    // and skipped below.
+                                    if (loadedActor != null)
+                                        loadedActor.PostDeserialize();
                                     return loadedActor;
                                 }).ConfigureAwait(false);
+                                if (actor == null)
+                                {
+                                    actorError = true;
+                                    continue;
+                                }
                                 tempGame.Prototypes.Add(actor);
 
                                 //Setting Directory to Reveal in Project Navigator
@@ -281,8 +287,8 @@ namespace DrataZo
                     IsSaved = true;
                     System.Console.WriteLine("Setting data context...");
                     MainPage.Instance.DataContext = Game;
-                    // This throws if no scene loaded, for example when the Scenes folder is empty.
-                    MainPage.Instance.CurrentScene = Game.Scenes[0];
+                    // No scene is selected if none loaded, for example when the Scenes folder is empty.
+                    MainPage.Instance.CurrentScene = Game.Scenes.Count > 0 ? Game.Scenes[0] : null;
                     IsNewProject = false;
                     await MainPage.Instance.ResetForNewGame();
                     returnValue = true;
