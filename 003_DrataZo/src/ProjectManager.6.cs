@@ -86,12 +86,12 @@ namespace DrataZo
 				}
 
 				// The original files are deleted so the save writes into a folder with no stale
-				// files. If deleting fails, the old files are put back and the backup is dropped
-				// before giving up.
+				// files. If deleting fails, the old files are put back and, if that worked, the
+				// backup is dropped before giving up.
 				if (!backup.DeleteOriginalFiles())
 				{
-					backup.RestoreBackup();
-					backup.DeleteBackupFiles();
+					if (backup.RestoreBackup())
+						backup.DeleteBackupFiles();
 
 					Action prepFailedAction = () =>
 					{
