@@ -22,7 +22,11 @@ namespace DrataZo {
                     await _workQueueSize.WaitAsync();
                     Action action;
                     while (!_workQueue.TryDequeue(out action));
-                    action();
+                    try {
+                        action();
+                    } catch (Exception) {
+                        // A failing action must not stop the loop from running later actions.
+                    }
                 }
             });
         }
