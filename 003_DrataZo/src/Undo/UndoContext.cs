@@ -78,7 +78,7 @@ namespace DrataZo.Undo
             string str = String.Concat(path, GetHashCode(), ObjectKey, Size, ".undo");
             if (!IsArchived)
             {
-                var fs = File.Open(str, FileMode.Create, FileAccess.ReadWrite);
+                var fs = new FileStream(str, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
                 MemoryStream ms = m_objectStream as MemoryStream;
                 if (ms != null)
                 {
