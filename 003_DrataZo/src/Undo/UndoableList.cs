@@ -311,14 +311,7 @@ namespace DrataZo.Undo
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-
-            OnCollectionChanging(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-            OnPropertyChanging("Item[]");
-
             m_items.CopyTo(array, arrayIndex);
-
-            OnPropertyChanged("Item[]");
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         [XmlIgnore]

@@ -38,6 +38,12 @@ namespace DrataZo.Tests.Model
             UndoManager.Redo();
             Assert.Equal(new[] { "B", "D", "C" }, list);
             Assert.False(UndoManager.CanRedo);
+
+            // Copying the list out reads it and raises no change.
+            int changes = 0;
+            list.CollectionChanged += (sender, e) => changes++;
+            Assert.Equal(new[] { "B", "D", "C" }, new System.Collections.Generic.List<string>(list));
+            Assert.Equal(0, changes);
         }
 
         [Fact]
