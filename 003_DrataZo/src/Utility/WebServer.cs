@@ -222,6 +222,10 @@ namespace DrataZo.Utility
                 catch (Exception e)
                 {
                     LogLine(e.Message);
+                    if (!listener.IsListening)
+                    {
+                        break;
+                    }
                 }
             }
             listener.Close();
