@@ -109,7 +109,7 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 			
 			// Cancel, or OK with an unchanged color, leaves the properties and undo history
 			// untouched.
-			if(result == System.Windows.Forms.DialogResult.OK && dialog.Color != color)
+			if(result == System.Windows.Forms.DialogResult.OK && System.Drawing.Color.FromArgb(color.A, dialog.Color) != color)
 			{
 				// Wraps all four channel writes in one transaction so they undo as a single step.
 				using(UndoManager.BeginTransaction())
@@ -117,7 +117,7 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 					this.Red  = (byte)dialog.Color.R;
 					this.Green= (byte)dialog.Color.G;
 					this.Blue = (byte)dialog.Color.B;
-					this.Alpha= (byte)dialog.Color.A;
+					this.Alpha= (byte)color.A;
 				}
 
 				// The callback runs after the transaction is closed, so it sees the committed
