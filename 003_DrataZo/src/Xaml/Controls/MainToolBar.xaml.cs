@@ -130,13 +130,26 @@ namespace DrataZo.Xaml.Controls
             // let it run in the background
             var _ = Task.Run(async () =>
             {
-                await ProjectManager.Instance.UnloadCurrentProject(false).ConfigureAwait(false);
-                await ProjectManager.Instance.LoadProject(projectName, XMLStorage.Instance).ConfigureAwait(false);
+                Exception loadError = null;
+                try
+                {
+                    await ProjectManager.Instance.UnloadCurrentProject(false).ConfigureAwait(false);
+                    await ProjectManager.Instance.LoadProject(projectName, XMLStorage.Instance).ConfigureAwait(false);
 
-                // This runs off the UI thread, so the DataContext change goes through
-                // UIThread.Execute. Setting it directly from the pool thread would be a
-                // cross-thread access on the window.
-                await UIThread.Execute(() => { MainWindow.Instance.DataContext = ProjectManager.Instance.Game; }).ConfigureAwait(false);
+                    // This runs off the UI thread, so the DataContext change goes through
+                    // UIThread.Execute. Setting it directly from the pool thread would be a
+                    // cross-thread access on the window.
+                    await UIThread.Execute(() => { MainWindow.Instance.DataContext = ProjectManager.Instance.Game; }).ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    loadError = ex;
+                }
+
+                if (loadError != null)
+                {
+                    await UIThread.Execute(() => { System.Windows.MessageBox.Show(loadError.Message, UtilityMethods.ToLocalizedString("Could not open ") + IOPath.GetFileName(projectName)); }).ConfigureAwait(false);
+                }
             });
         }
 
