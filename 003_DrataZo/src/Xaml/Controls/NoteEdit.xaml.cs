@@ -102,7 +102,7 @@ namespace DrataZo.Xaml.Controls
         /// </summary>
         public static readonly DependencyProperty LabelStyleProperty =
             DependencyProperty.Register(
-                "LabelStyle",
+                "BlockStyle",
                 typeof(Style),
                 typeof(NoteEdit),
                 new UIPropertyMetadata(null));
@@ -123,7 +123,7 @@ namespace DrataZo.Xaml.Controls
         /// </summary>
         public static readonly DependencyProperty EditStyleProperty =
             DependencyProperty.Register(
-                "EditStyle",
+                "BoxStyle",
                 typeof(Style),
                 typeof(NoteEdit),
                 new UIPropertyMetadata(null));
