@@ -105,17 +105,19 @@ namespace DrataZo.Xaml.Controls
             
 
             // A missing attribute is created as "0" and added to the prototype, so later
-            // evaluations find it through the prototype fallback. PrototypeInterface must then be
-            // an Actor with Graphics attributes, or this throws.
+            // evaluations find it through the prototype fallback. When PrototypeInterface is an
+            // Actor it must have Graphics attributes, or this throws.
             if(wrap == null)
             {
                 wrap = new EnumerationAttribute() { Text = "0", Id = wrapPath };
-                (thisActor.PrototypeInterface as DrataZo.GameObjects.Actor).Aspects.Graphics.Attributes.Add(wrap);
+                if (actorPrototype != null)
+                    actorPrototype.Aspects.Graphics.Attributes.Add(wrap);
             }
             if(align == null)
             {
                 align = new EnumerationAttribute() { Text = "0", Id = alignPath };
-                (thisActor.PrototypeInterface as DrataZo.GameObjects.Actor).Aspects.Graphics.Attributes.Add(align);
+                if (actorPrototype != null)
+                    actorPrototype.Aspects.Graphics.Attributes.Add(align);
             }
 
             // Only wrap "1" aligns the image; every other wrap value stretches.
