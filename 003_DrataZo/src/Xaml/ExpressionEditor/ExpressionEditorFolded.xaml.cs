@@ -262,6 +262,7 @@ namespace DrataZo.Xaml.ExpressionEditor
             {
                 s_dataObjectDragSource.DeleteCurrentSelection();       
             }
+            s_dataObjectDragSource = null;
 
             System.Windows.IInputElement focused = Keyboard.FocusedElement;
             IDataObject data = GSClipboard.GetDataObject();
@@ -372,7 +373,7 @@ namespace DrataZo.Xaml.ExpressionEditor
             };
 
             // Leaves the caret after the new control so the next insert follows it.
-            MainContentTextBox.CaretPosition = container.ContentEnd;
+            MainContentTextBox.CaretPosition = container.ElementEnd;
         }
 
         private void InsertFunctionText(FunctionInfoAttribute target)
@@ -426,7 +427,12 @@ namespace DrataZo.Xaml.ExpressionEditor
 			if (m_expanded == null)
 			{
 				Window owner = UtilityMethods.GetVisualParent<Window>(this);
-				Point point = this.TranslatePoint(new Point(0, 0), owner as UIElement);
+				Point point = this.PointToScreen(new Point(0, 0));
+				PresentationSource source = PresentationSource.FromVisual(this);
+				if (source != null && source.CompositionTarget != null)
+				{
+					point = source.CompositionTarget.TransformFromDevice.Transform(point);
+				}
 				point.Offset(0, 32);
 
 				m_expanded = new ExpressionEditorAdornerControl()
