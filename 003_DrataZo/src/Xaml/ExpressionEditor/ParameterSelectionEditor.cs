@@ -47,16 +47,19 @@ namespace DrataZo.Xaml.ExpressionEditor
         /// <param name="e"></param>
         public static void BoundAttribute_PropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            // Only a non-empty Text triggers an immediate display refresh here. A new attribute
-            // with empty text leaves the previous content shown until its Text changes.
+            // A newly bound attribute always refreshes the display, so an empty Text clears the
+            // previous content. Property changes are tracked on the newly bound attribute only.
+            ParameterSelectionEditor editor = sender as ParameterSelectionEditor;
+            DrataZo.GameObjects.Attributes.Attribute oldAttrib = e.OldValue as DrataZo.GameObjects.Attributes.Attribute;
+            if (oldAttrib != null)
+            {
+                PropertyChangedEventManager.RemoveHandler(oldAttrib, editor.attrib_PropertyChanged, string.Empty);
+            }
             if(e.NewValue != null && e.NewValue != DependencyProperty.UnsetValue)
             {
                 DrataZo.GameObjects.Attributes.Attribute attrib = e.NewValue as DrataZo.GameObjects.Attributes.Attribute;
-                string txt = attrib.Text;
-                if (String.IsNullOrEmpty(txt) == false)
-                {
-                    (sender as ParameterSelectionEditor).attrib_PropertyChanged(sender, null); 
-                }
+                PropertyChangedEventManager.AddHandler(attrib, editor.attrib_PropertyChanged, string.Empty);
+                editor.attrib_PropertyChanged(sender, null); 
             }
             
         }
@@ -224,8 +227,9 @@ namespace DrataZo.Xaml.ExpressionEditor
 			if(attrib != null)
 			{
 				// This is a weak-event subscription with an empty property name, so every property
-				// change on the attribute is delivered. The subscription is made only at Load, so
-				// it follows the attribute bound at that time, not one bound later.
+				// change on the attribute is delivered. Any earlier subscription is removed first,
+				// and later bindings are tracked by BoundAttribute_PropertyChanged.
+				PropertyChangedEventManager.RemoveHandler(attrib, attrib_PropertyChanged, string.Empty);
 				PropertyChangedEventManager.AddHandler(attrib, attrib_PropertyChanged, string.Empty);
 			}
         }
@@ -240,7 +244,7 @@ namespace DrataZo.Xaml.ExpressionEditor
             // Any property change on the bound attribute rebuilds the displayed path from the
             // current text. An empty or null text clears the display and the PathContext.
             // ParameterChanged is raised in both cases, even when nothing visibly changed.
-            if (!String.IsNullOrEmpty(BoundAttribute.Text))
+            if (BoundAttribute != null && !String.IsNullOrEmpty(BoundAttribute.Text))
             {
                 PathContext = PathTree.GetPathContext(BoundAttribute.Text);
                 InsertParameterControl(new ParameterControl(PathContext));
@@ -308,12 +312,16 @@ namespace DrataZo.Xaml.ExpressionEditor
                 // parent window itself.  Like the corresponding HideAdorner, we store the
                 // adorner in the owner of the expression dialog.
                 Window owner = UtilityMethods.GetVisualParent<Window>(this);
-                // The translation is relative to the nearest visual Window, not the screen. The
-                // result is only correct for placement while that window is the origin used for
-                // Left/Top.
+                // The editor's origin is converted to screen coordinates in device-independent
+                // units, which is what Left/Top expect.
                 Point p = this.TranslatePoint(new Point(0, 0), owner);
+                PresentationSource source = PresentationSource.FromVisual(this);
+                if (source != null && source.CompositionTarget != null)
+                {
+                    p = source.CompositionTarget.TransformFromDevice.Transform(this.PointToScreen(new Point(0, 0)));
+                }
                 // This drops the browser 32 units below the editor's top-left corner so it opens
-                // under the text box. For example, an editor at (120, 40) in the window places the
+                // under the text box. For example, an editor at (120, 40) on the screen places the
                 // browser at (120, 72).
                 p.Offset(0, 32);
 
@@ -323,8 +331,8 @@ namespace DrataZo.Xaml.ExpressionEditor
                     Left = p.X,
                     Top = p.Y
                 };
-                // The owner is set after construction so that Left/Top, which are computed in the
-                // owner's coordinates, line up with that window. HideAdorner detaches it again by
+                // The owner is set after construction; Left/Top are already screen
+                // coordinates. HideAdorner detaches it again by
                 // assigning null here.
                 m_expanded.Owner = owner;
                 m_expanded.Host = this;
