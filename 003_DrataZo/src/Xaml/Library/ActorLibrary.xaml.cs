@@ -97,9 +97,9 @@ namespace DrataZo.Xaml.Library
                     // so the last matching file wins. Files with any other extension are skipped.
                     foreach (string file in files)
                     {
-                        // The extension match is case-sensitive, so a file ending in ".PNG"
-                        // matches neither branch.
-                        if (file.EndsWith(".png"))
+                        // The extension match ignores case, so a file ending in ".PNG"
+                        // matches the same branch as ".png".
+                        if (file.EndsWith(".png", StringComparison.OrdinalIgnoreCase))
                         {
                             // Only PNG files are copied into the project folder. The other formats
                             // below are kept at their original path.
@@ -120,12 +120,12 @@ namespace DrataZo.Xaml.Library
                                 }
                             }
                         }
-                        else if (file.EndsWith(".jpg") || 
-                            file.EndsWith(".jpeg") ||
-                            file.EndsWith(".gif") ||
-                            file.EndsWith(".tiff") ||
-                            file.EndsWith(".bmp") ||
-                            file.EndsWith(".wdp"))
+                        else if (file.EndsWith(".jpg", StringComparison.OrdinalIgnoreCase) || 
+                            file.EndsWith(".jpeg", StringComparison.OrdinalIgnoreCase) ||
+                            file.EndsWith(".gif", StringComparison.OrdinalIgnoreCase) ||
+                            file.EndsWith(".tiff", StringComparison.OrdinalIgnoreCase) ||
+                            file.EndsWith(".bmp", StringComparison.OrdinalIgnoreCase) ||
+                            file.EndsWith(".wdp", StringComparison.OrdinalIgnoreCase))
                         {
                             ImageResource newImage = new ImageResource(file);
                             ProjectManager.Instance.Images.Add(newImage);
@@ -493,7 +493,8 @@ namespace DrataZo.Xaml.Library
             if (!e.Data.GetDataPresent(typeof(ImageResource)) &&
                 !e.Data.GetDataPresent(typeof(ActorViewModel)) &&
                 !e.Data.GetDataPresent(typeof(ActorTagViewModel)) &&
-                !e.Data.GetDataPresent("FileNameW"))
+                !e.Data.GetDataPresent(typeof(Actor)) &&
+                !e.Data.GetDataPresent("FileDrop"))
             {
                 e.Effects = DragDropEffects.None;
                 e.Handled = true;
