@@ -474,8 +474,9 @@ namespace DrataZo.Xaml
         {
             if (m_isLibraryFloating)
             {
-                // LibraryTabView is not put back into LibraryAttributeGrid here.
+                // LibraryTabView goes back into LibraryAttributeGrid once the window releases it.
                 m_LibraryWindow.Content = null;
+                LibraryAttributeGrid.Children.Add(LibraryTabView);
                 m_LibraryWindow.Closing -= new CancelEventHandler(Library_Closing);
                 m_LibraryWindow.StateChanged -= new EventHandler(Library_StateChanged);
                 if (!isClosing)
@@ -487,7 +488,8 @@ namespace DrataZo.Xaml
             }
             else
             {
-                // LibraryTabView is still a child of LibraryAttributeGrid at this point.
+                // LibraryTabView leaves LibraryAttributeGrid before becoming window content.
+                LibraryAttributeGrid.Children.Remove(LibraryTabView);
                 m_LibraryWindow = new Window()
                 {
                     Content = LibraryTabView,
@@ -516,14 +518,14 @@ namespace DrataZo.Xaml
                     m_AttributePainWindow.Close();
                 }
 
-                // The frame goes back into MainPageGrid with no row or column set.
-                MainPageGrid.Children.Add(AttributesEditorFrame);
+                // The frame goes back into LibraryAttributeGrid, keeping its row and column.
+                LibraryAttributeGrid.Children.Add(AttributesEditorFrame);
                 m_isAttributePainFloating = false;
             }
             else
             {
                 // AttributesEditorFrame is declared inside LibraryAttributeGrid, not MainPageGrid.
-                MainPageGrid.Children.Remove(AttributesEditorFrame);
+                LibraryAttributeGrid.Children.Remove(AttributesEditorFrame);
 
                 m_AttributePainWindow = new Window()
                 {
