@@ -63,7 +63,7 @@ namespace DrataZo.Xaml
 
     struct COPYDATASTRUCT
     {
-      public uint dwData;
+      public IntPtr dwData;
       public int cbData;
       public IntPtr lpData;
     };
@@ -485,7 +485,7 @@ namespace DrataZo.Xaml
 
         // Only dwData 0 is accepted, and cbData must hold at least the four-byte path count. A
         // negative cbData also fails this check.
-        if (receivedMsg.dwData == 0 && receivedMsg.cbData >= sizeof(int) && receivedMsg.lpData != IntPtr.Zero)
+        if (receivedMsg.dwData == IntPtr.Zero && receivedMsg.cbData >= sizeof(int) && receivedMsg.lpData != IntPtr.Zero)
         {
           string[] paths = null;
           var dataBytes = new byte[receivedMsg.cbData];
