@@ -46,10 +46,11 @@ namespace DrataZo.Xaml.Navigation
         {
             CategoryViewModel viewModel = this.DataContext as CategoryViewModel;
             // A layer is removed only while more than one item is in the tree, so the last layer
-            // always stays; actors pass this test even when no category view model is present.
-            if ((this.SelectedItem is Actor) ||
+            // always stays; nothing is removed when no category view model is present.
+            if ((viewModel != null) &&
+               ((this.SelectedItem is Actor) ||
                ((this.SelectedItem is Layer) &&
-               (this.Items.Count > 1) && viewModel != null))
+               (this.Items.Count > 1))))
             {
                 viewModel.Remove(this.SelectedItem);
             }
