@@ -1101,7 +1101,7 @@ namespace DrataZo.Xaml
                 }
                 else
                 {
-                    (SceneCanvas.Children[SceneCanvas.Children.Count - 1] as LayerEditor).AddActorInstance(copy);
+                    (SceneCanvas.Children[0] as LayerEditor).AddActorInstance(copy);
                     // This branch assumes at least one layer exists; with none, both index lookups
                     // throw.
                     m_scene.Layers[m_scene.Layers.Count - 1].AddActor(copy, 0);
