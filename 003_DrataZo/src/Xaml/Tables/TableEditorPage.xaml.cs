@@ -227,7 +227,7 @@ namespace DrataZo.Xaml.Tables
 		public int SelectedRow()
 		{
 			 if( TableGrid.SelectedCells.Count > 0)
-				return GetRowIndex( TableEditorPage.GetCell( TableGrid.SelectedCells [ 0 ] ) );
+				return TableGrid.Items.IndexOf( TableGrid.SelectedCells [ 0 ].Item );
 			
 			return -1;
 		}
@@ -605,6 +605,8 @@ namespace DrataZo.Xaml.Tables
 
 		private void OnCellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
 		{
+			if ( e.EditAction == DataGridEditAction.Cancel )
+				return;
 			int column = e.Column.DisplayIndex;
 			// The row is looked up in the DataTable itself, not by its position in the grid view.
 			int row = m_tableViewModel.DataTable.Rows.IndexOf((e.Row.Item as System.Data.DataRowView).Row);
