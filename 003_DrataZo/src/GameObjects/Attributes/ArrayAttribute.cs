@@ -82,6 +82,7 @@ namespace DrataZo.GameObjects.Attributes
                     {
                         clone.ParentList = arrayAttribute;
                         clone.PathParent = arrayAttribute;
+                        clone.PropertyChanged += arrayAttribute.AttributeChanged;
                         arrayAttribute.m_attributes.Add(clone);
                     }
                 }
@@ -253,6 +254,11 @@ namespace DrataZo.GameObjects.Attributes
         public void Clear()
         {
             OnCollectionChanging();
+            foreach (var attribute in m_attributes)
+            {
+                attribute.PropertyChanged -= this.AttributeChanged;
+                this.OnRemoveAttribute(attribute);
+            }
             m_attributes.Clear();
             OnCollectionChanged();
         }
