@@ -154,9 +154,16 @@ namespace DrataZo
 
         private async Task LoadRequestedProject(string projectFilePath)
         {
-            await UnloadCurrentProject(false);
-            await LoadProject(projectFilePath, XMLStorage.Instance);
-            MainWindow.Instance.DataContext = Game;
+            try
+            {
+                await UnloadCurrentProject(false);
+                await LoadProject(projectFilePath, XMLStorage.Instance);
+                MainWindow.Instance.DataContext = Game;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, UtilityMethods.ToLocalizedString("Could not open ") + Path.GetFileName(projectFilePath));
+            }
         }
 
         /// <summary>
