@@ -332,8 +332,8 @@ namespace DrataZo.Xaml.Controls.Library
         }
 
         /// <summary>
-        /// Marks the drag as valid only for image resources, actor or tag view models, or dropped
-        /// file names. The highlight goes on the call-to-action button when over its grid,
+        /// Marks the drag as valid only for image resources, actor or tag view models, actors or
+        /// dropped files. The highlight goes on the call-to-action button when over its grid,
         /// otherwise on the tree item under the pointer. The event is marked handled either way so
         /// the effect set here is kept.
         /// </summary>
@@ -342,7 +342,8 @@ namespace DrataZo.Xaml.Controls.Library
             if (!e.Data.GetDataPresent(typeof(ImageResource))
                 && !e.Data.GetDataPresent(typeof(ActorViewModel))
                 && !e.Data.GetDataPresent(typeof(ActorTagViewModel))
-                && !e.Data.GetDataPresent("FileNameW"))
+                && !e.Data.GetDataPresent(typeof(Actor))
+                && !e.Data.GetDataPresent(DataFormats.FileDrop))
             {
                 if (sender == CallToActionGrid)
                     TreeViewStyles.SetIsValidDragOver(CallToActionButton, false);
