@@ -19,11 +19,12 @@ namespace DrataZo.BehaviorLibrary.Conditions
 				if (DataContext != null)
 				{
 					// Reading this property also writes: an operand that is not text is replaced
-					// with the cached text operand, so binding this panel converts the condition.
+					// with a copy of the cached text operand, so binding this panel converts the
+					// condition.
 					// A text operand is cached instead, and is restored if the type changes later.
 					if ((DataContext as Condition).SubjectPredicate.Type != "string")
 					{
-						(DataContext as Condition).SubjectPredicate = m_lhsPredicate;
+						(DataContext as Condition).SubjectPredicate = (SubjectPredicate)m_lhsPredicate.DeepClone();
 					}
 					else
 					{
@@ -48,7 +49,7 @@ namespace DrataZo.BehaviorLibrary.Conditions
 					// cast yields null and this throws.
 					if ((DataContext as Condition).Predicate.Type != "string")
 					{
-						(DataContext as Condition).Predicate = m_rhsPredicate;
+						(DataContext as Condition).Predicate = m_rhsPredicate.DeepClone();
 					}
 					else
 					{
