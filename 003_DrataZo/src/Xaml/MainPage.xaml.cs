@@ -363,24 +363,24 @@ namespace DrataZo.Xaml
             }
         }
 
-        public bool IsAttributePainVisible
+        public bool IsAttributePaneVisible
         {
-            get { return m_isAttributePainVisible; }
+            get { return m_isAttributePaneVisible; }
             set
             {
-                if (m_isAttributePainVisible == value)
+                if (m_isAttributePaneVisible == value)
                 {
                     return;
                 }
 
-                m_isAttributePainVisible = value;
-                if (m_isAttributePainVisible)
+                m_isAttributePaneVisible = value;
+                if (m_isAttributePaneVisible)
                 {
-                    ShowAttributePain();
+                    ShowAttributePane();
                 }
                 else
                 {
-                    HideAttributePain();
+                    HideAttributePane();
                 }
             }
         }
@@ -506,40 +506,40 @@ namespace DrataZo.Xaml
             }
         }
 
-        public void SwapAttributePain(bool isClosing = false)
+        public void SwapAttributePane(bool isClosing = false)
         {
-            if (m_isAttributePainFloating)
+            if (m_isAttributePaneFloating)
             {
-                m_AttributePainWindow.Content = null;
-                m_AttributePainWindow.Closing -= new CancelEventHandler(AttributePain_Closing);
-                m_AttributePainWindow.StateChanged -= new EventHandler(AttributePain_StateChanged);
+                m_AttributePaneWindow.Content = null;
+                m_AttributePaneWindow.Closing -= new CancelEventHandler(AttributePane_Closing);
+                m_AttributePaneWindow.StateChanged -= new EventHandler(AttributePane_StateChanged);
                 if (!isClosing)
                 {
-                    m_AttributePainWindow.Close();
+                    m_AttributePaneWindow.Close();
                 }
 
                 // The frame goes back into LibraryAttributeGrid, keeping its row and column.
                 LibraryAttributeGrid.Children.Add(AttributesEditorFrame);
-                m_isAttributePainFloating = false;
+                m_isAttributePaneFloating = false;
             }
             else
             {
                 // AttributesEditorFrame is declared inside LibraryAttributeGrid, not MainPageGrid.
                 LibraryAttributeGrid.Children.Remove(AttributesEditorFrame);
 
-                m_AttributePainWindow = new Window()
+                m_AttributePaneWindow = new Window()
                 {
                     Content = AttributesEditorFrame,
                     Owner = Instance.GetVisualParent<Window>()
                 };
-                m_AttributePainWindow.Closing += new CancelEventHandler(AttributePain_Closing);
-                m_AttributePainWindow.StateChanged += new EventHandler(AttributePain_StateChanged);
-                m_AttributePainWindow.Width = 270;
-                m_AttributePainWindow.MinWidth = 270;
-                m_AttributePainWindow.Title = "AttributePain";
-                m_AttributePainWindow.Show();
+                m_AttributePaneWindow.Closing += new CancelEventHandler(AttributePane_Closing);
+                m_AttributePaneWindow.StateChanged += new EventHandler(AttributePane_StateChanged);
+                m_AttributePaneWindow.Width = 270;
+                m_AttributePaneWindow.MinWidth = 270;
+                m_AttributePaneWindow.Title = "AttributePain";
+                m_AttributePaneWindow.Show();
 
-                m_isAttributePainFloating = true;
+                m_isAttributePaneFloating = true;
             }
         }
 
@@ -688,13 +688,13 @@ namespace DrataZo.Xaml
             }
         }
 
-        private void ShowAttributePain()
+        private void ShowAttributePane()
         {
-            if (m_isAttributePainFloating)
+            if (m_isAttributePaneFloating)
             {
-                if (m_AttributePainWindow.WindowState == WindowState.Minimized)
+                if (m_AttributePaneWindow.WindowState == WindowState.Minimized)
                 {
-                    m_AttributePainWindow.WindowState = WindowState.Normal;
+                    m_AttributePaneWindow.WindowState = WindowState.Normal;
                 }
             }
             else
@@ -705,13 +705,13 @@ namespace DrataZo.Xaml
             }
         }
 
-        private void HideAttributePain()
+        private void HideAttributePane()
         {
-            if (m_isAttributePainFloating)
+            if (m_isAttributePaneFloating)
             {
-                if (m_AttributePainWindow.WindowState != WindowState.Minimized)
+                if (m_AttributePaneWindow.WindowState != WindowState.Minimized)
                 {
-                    m_AttributePainWindow.WindowState = WindowState.Minimized;
+                    m_AttributePaneWindow.WindowState = WindowState.Minimized;
                 }
             }
             else
@@ -720,12 +720,12 @@ namespace DrataZo.Xaml
             }
         }
 
-        void AttributePain_Closing(object sender, CancelEventArgs e)
+        void AttributePane_Closing(object sender, CancelEventArgs e)
         {
-            SwapAttributePain(true);
+            SwapAttributePane(true);
         }
 
-        void AttributePain_StateChanged(object sender, EventArgs e)
+        void AttributePane_StateChanged(object sender, EventArgs e)
         {
             Window w = (sender as Window);
             // Maps the window state to the visibility flag: Minimized means hidden, Normal or
@@ -735,13 +735,13 @@ namespace DrataZo.Xaml
                 default:
                     return;
                 case WindowState.Minimized:
-                    m_isAttributePainVisible = false;
+                    m_isAttributePaneVisible = false;
                     break;
                 case WindowState.Normal:
-                    m_isAttributePainVisible = true;
+                    m_isAttributePaneVisible = true;
                     break;
                 case WindowState.Maximized:
-                    m_isAttributePainVisible = true;
+                    m_isAttributePaneVisible = true;
                     break;
             }
         }
@@ -1233,7 +1233,7 @@ namespace DrataZo.Xaml
         private double m_backstageHeight = 200;
         private bool m_isBackstageVisible = true;
         private bool m_isLibraryVisible = true;
-        private bool m_isAttributePainVisible = true;
+        private bool m_isAttributePaneVisible = true;
 
         private static MainPage s_instance;
 
@@ -1247,8 +1247,8 @@ namespace DrataZo.Xaml
         private bool m_isLibraryFloating = false;
         private Window m_LibraryWindow;
 
-        private bool m_isAttributePainFloating = false;
-        private Window m_AttributePainWindow;
+        private bool m_isAttributePaneFloating = false;
+        private Window m_AttributePaneWindow;
 
         private Thumb m_libraryAttributeGridSplitterThumb;
         private DrataZo.Xaml.Adorners.ControlAdorner m_libraryAttributeGridSplitterControlAdorner;
@@ -1326,7 +1326,7 @@ namespace DrataZo.Xaml
 
         public void HideLibraryAndAttributes()
         {
-            IsAttributePainVisible = false;
+            IsAttributePaneVisible = false;
             IsLibraryVisible = false;
             // MinWidth is cleared first, or the 280 minimum would keep the column open at width 0.
             LibraryAttributesColumn.MinWidth = 0;
@@ -1335,7 +1335,7 @@ namespace DrataZo.Xaml
 
         public void ShowLibraryAndAttributes()
         {
-            IsAttributePainVisible = true;
+            IsAttributePaneVisible = true;
             IsLibraryVisible = true;
             // Width is restored before MinWidth is set back to 280, matching the XAML column of
             // 320 with a 280 minimum.

@@ -97,10 +97,10 @@ namespace DrataZo.Xaml.Controls
         }
 
         /// <summary>
-        /// The label style property.
+        /// The block style property.
         /// This is a dependency property.
         /// </summary>
-        public static readonly DependencyProperty LabelStyleProperty =
+        public static readonly DependencyProperty BlockStyleProperty =
             DependencyProperty.Register(
                 "BlockStyle",
                 typeof(Style),
@@ -113,15 +113,15 @@ namespace DrataZo.Xaml.Controls
         /// </summary>
         public Style BlockStyle
         {
-            get => (Style) GetValue(LabelStyleProperty);
-            set => SetValue(LabelStyleProperty, value);
+            get => (Style) GetValue(BlockStyleProperty);
+            set => SetValue(BlockStyleProperty, value);
         }
 
         /// <summary>
-        /// The edit style property.
+        /// The box style property.
         /// This is a dependency property.
         /// </summary>
-        public static readonly DependencyProperty EditStyleProperty =
+        public static readonly DependencyProperty BoxStyleProperty =
             DependencyProperty.Register(
                 "BoxStyle",
                 typeof(Style),
@@ -134,8 +134,8 @@ namespace DrataZo.Xaml.Controls
         /// </summary>
         public Style BoxStyle
         {
-            get => (Style) GetValue(EditStyleProperty);
-            set => SetValue(EditStyleProperty, value);
+            get => (Style) GetValue(BoxStyleProperty);
+            set => SetValue(BoxStyleProperty, value);
         }
 
         /// <summary>
