@@ -44,8 +44,7 @@ namespace Launcher
 
         private void RaiseProgressChanged(string progressText, double progress)
         {
-            ProgressEvent handler = ProgressChanged;
-            handler?.Invoke(progressText, progress);
+            ProgressChanged?.Invoke(progressText, progress);
         }
 
         const long MaxSegmentLength = 1048576;
@@ -91,8 +90,8 @@ namespace Launcher
                     fileStream.Seek(totalBytesReceived, SeekOrigin.Begin);
                     // The skipped bytes still count toward overall progress, since they are
                     // already on disk.
-                    var x = Interlocked.Add(ref _totalBytesDownloaded, totalBytesReceived);
-                    RaiseProgressChanged(null, (double)x / _totalBytesToDownload);
+                    var bytesDownloaded = Interlocked.Add(ref _totalBytesDownloaded, totalBytesReceived);
+                    RaiseProgressChanged(null, (double)bytesDownloaded / _totalBytesToDownload);
                 }
 
                 await Utility.RetryWebRequest(async () =>
@@ -125,8 +124,8 @@ namespace Launcher
                                 // bytes received, which the resume logic above relies on.
                                 await fileStream.FlushAsync().ConfigureAwait(false);
                                 totalBytesReceived += byteSize;
-                                var x = Interlocked.Add(ref _totalBytesDownloaded, byteSize);
-                                RaiseProgressChanged(null, (double)x / _totalBytesToDownload);
+                                var bytesDownloaded = Interlocked.Add(ref _totalBytesDownloaded, byteSize);
+                                RaiseProgressChanged(null, (double)bytesDownloaded / _totalBytesToDownload);
                             }
                         }
                         if (sizeUnknown)
@@ -168,7 +167,7 @@ namespace Launcher
                 // At most 8 HEAD requests run at once.
                 using (var semaphore = new SemaphoreSlim(8))
                 {
-                    foreach (Info info2 in filesToDownload)
+                    foreach (Info info in filesToDownload)
                     {
                         tasks.Add(Task.Run(async () =>
                         {
@@ -178,7 +177,7 @@ namespace Launcher
                             {
                                 await Utility.RetryWebRequest(async () =>
                                 {
-                                    var webRequest = WebRequest.Create(info2.url);
+                                    var webRequest = WebRequest.Create(info.url);
                                     webRequest.Method = "HEAD";
                                     using (var response = await webRequest.GetResponseAsync().ConfigureAwait(false))
                                     {
@@ -187,12 +186,12 @@ namespace Launcher
                                         // one request.
                                         if (response.Headers["Accept-Ranges"] == "bytes")
                                         {
-                                            info2.canBeSegmented = true;
+                                            info.canBeSegmented = true;
                                         }
                                         // A missing or unparsable Content-Length leaves size at 0,
                                         // so the file is never segmented and is read whole.
-                                        Int64.TryParse(response.Headers.Get("Content-Length"), out info2.size);
-                                        Interlocked.Add(ref _totalBytesToDownload, info2.size);
+                                        Int64.TryParse(response.Headers.Get("Content-Length"), out info.size);
+                                        Interlocked.Add(ref _totalBytesToDownload, info.size);
 
                                         var headersReceived = Interlocked.Increment(ref fileHeadersReceived);
                                         RaiseProgressChanged(null, (double)headersReceived / filesToDownload.Count);
@@ -229,7 +228,7 @@ namespace Launcher
                 // We have to create the directory ahead of time
                 // since we can't guarantee the order of the work.
 
-                double totalBytesToDownload = 0;
+                double segmentedBytes = 0;
 
                 using (var semaphore = new SemaphoreSlim(ServicePointManager.DefaultConnectionLimit))
                 {
@@ -261,7 +260,7 @@ namespace Launcher
                                     var segmentEnd = segmentStart + segmentLength;
                                     // This local total counts only segmented bytes. It sizes the
                                     // combine progress and stays 0 when nothing was segmented.
-                                    totalBytesToDownload += segmentLength;
+                                    segmentedBytes += segmentLength;
                                     segmentSizeRemaining -= segmentLength;
                                     numSegments++;
                                     // Suffixes are 1-based (.1, .2, ...) to match the combine loop
@@ -304,7 +303,7 @@ namespace Launcher
                 }
 
                 // Combine file segments
-                if (totalBytesToDownload > 0)
+                if (segmentedBytes > 0)
                 {
                     byte[] buffer = new byte[128 * 1024];
 
@@ -337,7 +336,7 @@ namespace Launcher
                                             {
                                                 output.Write(buffer, 0, nread);
                                                 bytesCombined += nread;
-                                                RaiseProgressChanged(null, bytesCombined / totalBytesToDownload);
+                                                RaiseProgressChanged(null, bytesCombined / segmentedBytes);
                                             }
                                         }
                                         // A segment is deleted only after it has been copied in
@@ -358,7 +357,7 @@ namespace Launcher
 
                     // Any missing or short segment leaves bytesCombined below the expected total,
                     // which marks the run as failed.
-                    if (bytesCombined != totalBytesToDownload)
+                    if (bytesCombined != segmentedBytes)
                     {
                         success = false;
                     }
