@@ -193,7 +193,7 @@ namespace AxQuameDex {
 					if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Ctlfont",System.Windows.Forms.AxHost.ActiveXInvokeKind.PropertyGet); }
 					// GetFontFromIFont builds a managed Font from the control's OLE font, so each
 					// read yields a separate Font object.
-					return (System.Drawing.Font)AxHost.GetFontFromIFont(ocx.font); 
+					return AxHost.GetFontFromIFont(ocx.font); 
 				}
 				set { 
 					if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Ctlfont",System.Windows.Forms.AxHost.ActiveXInvokeKind.PropertySet); }
@@ -859,8 +859,7 @@ namespace AxQuameDex {
 			/// </summary>
 			public virtual  bool close(){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("close",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
-				bool ret=ocx.close();
-				return ret;
+				return ocx.close();
 			}
 			public virtual  void raise(){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("raise",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
@@ -873,20 +872,20 @@ namespace AxQuameDex {
 			public virtual  System.Drawing.Image grab(){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("grab",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
 				// Calls grab through reflection with Type.Missing so that the control fills in its
-				// own default for the optional rectangle argument. The C# call at 845 cannot leave
-				// that argument out.
+				// own default for the optional rectangle argument. A C# call, as in grab(object) below,
+				// cannot leave that argument out.
 				Type p_ocx_Type=typeof(QuameDex.IPelriRex);
-				object[] ret_buf=new object[]{Type.Missing};
+				object[] args=new object[]{Type.Missing};
 				System.Reflection.MethodInfo method=p_ocx_Type.GetMethod("grab");
 				// The control returns an OLE picture, and AxHost converts it to a
 				// System.Drawing.Image. The caller gets a new managed image each time.
-				stdole.IPictureDisp pic=(stdole.IPictureDisp)(method.Invoke(this.ocx,ret_buf));return (System.Drawing.Image)AxHost.GetPictureFromIPicture(pic);
+				stdole.IPictureDisp pic=(stdole.IPictureDisp)(method.Invoke(this.ocx,args));return AxHost.GetPictureFromIPicture(pic);
 			}
 			public virtual  System.Drawing.Image grab( object p_rectangle){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("grab",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
 				// The rectangle is passed as object because the control's interface declares it
 				// that way. Its accepted shape is decided by the control, not here.
-				stdole.IPictureDisp pic=ocx.grab( p_rectangle);return (System.Drawing.Image)AxHost.GetPictureFromIPicture(pic);
+				return AxHost.GetPictureFromIPicture(ocx.grab( p_rectangle));
 			}
 			public virtual  void refreshSize(){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("refreshSize",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
@@ -910,8 +909,7 @@ namespace AxQuameDex {
 			/// </summary>
 			public virtual  object evalJavascript( string p_js){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("evalJavascript",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
-				object ret=ocx.evalJavascript( p_js);
-				return ret;
+				return ocx.evalJavascript( p_js);
 			}
 			public virtual  void pointToScreen( int p_x, int p_y, ref int p_screenX, ref int p_screenY){
 				if (ocx == null) { throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("pointToScreen",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke); }
