@@ -53,8 +53,7 @@ namespace DrataZo.Tests.Preview
                 using (DNSService.Register(0, 0, "Test iPad", BonjourConnector.IPAD_NAME, null, null, (ushort)((IPEndPoint)viewer.LocalEndpoint).Port, null, delegate { }))
                 using (DNSService.Browse(0, 0, BonjourConnector.CREATOR_NAME, null, (sref, flags, ifIndex, error, name, type, domain) =>
                 {
-                    bool added;
-                    if ((flags & ServiceFlags.Add) != 0) creators[name] = true; else creators.TryRemove(name, out added);
+                    if ((flags & ServiceFlags.Add) != 0) creators[name] = true; else creators.TryRemove(name, out _);
                 }))
                 {
                     connector.StartSearching();
