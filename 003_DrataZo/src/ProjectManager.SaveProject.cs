@@ -75,13 +75,13 @@ namespace DrataZo
 
 				if (!backup.MakeBackup())
 				{
-					Action copyFilesAction = () =>
+					Action backupFailedAction = () =>
 					{
 						MessageBox.Show(UtilityMethods.ToLocalizedString("Error saving game project.  Unable to make project backup." 
 							+ "  Make sure there are no project files opened in another program."), UtilityMethods.ToLocalizedString("Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
 					};
 
-					await UIThread.Execute(copyFilesAction).ConfigureAwait(false);
+					await UIThread.Execute(backupFailedAction).ConfigureAwait(false);
 					return null;
 				}
 

@@ -648,18 +648,18 @@ namespace DrataZo
                 string fontName = Path.GetFileNameWithoutExtension(fontPath);
                 string newDir = Instance.FullProjectPath + Globals.GSFontsPath;
                 // Unlike images, fonts keep their source extension.
-                string newImage = newDir + fontName + Path.GetExtension(fontPath);
-                if (newImage == fontPath)
+                string newFont = newDir + fontName + Path.GetExtension(fontPath);
+                if (newFont == fontPath)
                 {
                     try { fontResource = m_assets.Fonts.First((input) => input.Name == fontName); }
                     catch (Exception) { }
                 }
-                else if ((newImage != fontPath) && (File.Exists(newImage) == true))
+                else if ((newFont != fontPath) && (File.Exists(newFont) == true))
                 {
                     MessageBoxResult result = MessageBox.Show(UtilityMethods.ToLocalizedString("A font with that name already exists. Would you like to replace it?"), UtilityMethods.ToLocalizedString("Warning"), MessageBoxButton.YesNo, MessageBoxImage.Warning);
                     if (result == MessageBoxResult.Yes)
                     {
-                        UtilityMethods.DeleteFile(newImage);
+                        UtilityMethods.DeleteFile(newFont);
                         try { fontResource = m_assets.Fonts.First((input) => input.Name == fontName); }
                         catch (Exception) { }
                         if (fontResource != null)
