@@ -305,7 +305,7 @@ namespace DrataZo.Tables
         /// Renaming is allowed only while the bit with value 16 is clear. Flags() returns 0 when
         /// the native call throws, so CanRename then reads true.
         /// </summary>
-        public bool CanRename { get { return ((Flags() & 16u) == 0); } }
+        public bool CanRename { get { return ((Flags() & (uint)TableFlags.TABLE_PERMANENT) == 0); } }
 
         public TableType TableType
         {
@@ -475,8 +475,7 @@ namespace DrataZo.Tables
         {
             try
             {
-                var ro = columnReadOnly(m_handle, index);
-                return ro;
+                return columnReadOnly(m_handle, index);
             }
             catch (Exception ex)
             {
@@ -932,10 +931,9 @@ namespace DrataZo.Tables
 
         public bool HasFlag(TableFlags flag)
         {
-            var tableFlags = Flags();
             // With a multi-bit flag this returns true if any one of its bits is set, not all of
             // them.
-            return ((tableFlags & (uint)flag) != 0);
+            return ((Flags() & (uint)flag) != 0);
         }
 
         public string GetFileStream()

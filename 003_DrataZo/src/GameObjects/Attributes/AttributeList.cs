@@ -69,7 +69,7 @@ namespace DrataZo.GameObjects.Attributes
 				copy.m_attributes = new System.Collections.Generic.Dictionary<string, Attribute>();
 				foreach (var pair in m_attributes)
 				{
-					var attributeCopy = pair.Value.DeepClone() as Attribute;
+					var attributeCopy = pair.Value.DeepClone();
 
 					if (attributeCopy != null)
 					{
@@ -295,7 +295,7 @@ namespace DrataZo.GameObjects.Attributes
 					var type = GetType(attribute_type);
 				    if (type == null)
 				    {
-                        // Note (#24566): this reader.GetAttribute calls look like a no-op, but the DOM reader will
+                        // Note: this reader.GetAttribute calls look like a no-op, but the DOM reader will
                         // carry these wholesale into the next element. 
 				        reader.MoveToContent();
 				        reader.GetAttribute("id");

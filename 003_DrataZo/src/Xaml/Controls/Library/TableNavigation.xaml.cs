@@ -62,9 +62,9 @@ namespace DrataZo.Xaml.Controls.Library
 				return;
 			}
 
-			// Bit 16 of the table's flags marks a table that cannot be deleted; for such a table
+			// TABLE_PERMANENT marks a table that cannot be deleted; for such a table
 			// the button does nothing and shows no message.
-			bool tableCanBeDeleted = ((table.Flags() & 16u) == 0);
+			bool tableCanBeDeleted = ((table.Flags() & (uint)TableFlags.TABLE_PERMANENT) == 0);
 
 			if (tableCanBeDeleted)
 			{
