@@ -67,8 +67,7 @@ namespace DrataZo
             {
                 if (state == Utility.GSPlayer.ProcessState.Crashed)
                 {
-                    string metricString = "PlayerCrash";
-                    Analytics.Event("preview-crashed", new { metric = metricString });
+                    Analytics.Event("preview-crashed", new { metric = "PlayerCrash" });
                     UIThread.Execute(async () =>
                     {
                         var result = WPFCustomMessageBox.CustomMessageBox.ShowOKCancel("Oh no, native preview crashed.  Boo!",

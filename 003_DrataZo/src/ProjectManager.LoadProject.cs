@@ -304,7 +304,7 @@ namespace DrataZo
 														UtilityMethods.ToLocalizedString("This is no longer valid."));
 												}
 
-												return scene as Scene;
+												return scene;
 											}));
 										}
 

@@ -320,8 +320,7 @@ namespace DrataZo.Undo
             get
             {
                 // This wraps the live list rather than a copy, so later changes show through it.
-                ReadOnlyCollection<T> item = new ReadOnlyCollection<T>(m_items);
-                return item;
+                return new ReadOnlyCollection<T>(m_items);
             }
         }
 

@@ -100,7 +100,7 @@ namespace DrataZo.Utility
                 // Fill in the copydata struct
                 var cds = new COPYDATASTRUCT()
                 {
-                    cbData = (Int32)messageSize,
+                    cbData = messageSize,
                     dwData = (UInt32)type,
                     lpData = msgPtr
                 };

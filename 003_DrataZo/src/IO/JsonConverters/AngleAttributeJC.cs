@@ -8,7 +8,6 @@ namespace DrataZo.IO.JsonConverters {
     public class AngleAttributeJC : JC<AngleAttribute> {
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
-            AngleAttribute att = (AngleAttribute)value;
             writer.WriteStartObject();
             SerializeAttributes(writer, value, serializer);
             writer.WriteEndObject();

@@ -12,7 +12,6 @@ namespace DrataZo.IO.JsonConverters
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            var attr = (EnumerationAttribute)value;
             writer.WriteStartObject();
 
             SerializeAttributes(writer, value, serializer);

@@ -10,7 +10,6 @@ namespace DrataZo.IO.JsonConverters
     {
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            var attr = (IntegerAttribute)value;
             writer.WriteStartObject();
             SerializeAttributes(writer, value, serializer);
 

@@ -7,7 +7,6 @@ namespace DrataZo.IO.JsonConverters
     {
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            var attr = (TextAttribute)value;
             writer.WriteStartObject();
 
             SerializeAttributes(writer, value, serializer);
