@@ -479,7 +479,7 @@ namespace DrataZo.Xaml
             /// True means the item has children and gets the branch template with the arrow in the
             /// XAML style. False gives the plain leaf template.
             /// </summary>
-            public bool IsLeaf
+            public bool IsBranch
             {
                 get
                 {
@@ -1286,12 +1286,12 @@ namespace DrataZo.Xaml
             // If drag is being performed 
             if (this.m_dragging)
             {
-                Point diff = CorrectMouseMethods.CorrectGetPosition(this);
+                Point position = CorrectMouseMethods.CorrectGetPosition(this);
 
                 // Straight-line distance from the mouse-down point. For example, moving 6 right
                 // and 8 down gives exactly 10, which does not exceed m_threshold, so no drag
                 // starts yet.
-                double distance = Math.Sqrt(Math.Pow(diff.X - m_start.X, 2) + Math.Pow(diff.Y - m_start.Y, 2));
+                double distance = Math.Sqrt(Math.Pow(position.X - m_start.X, 2) + Math.Pow(position.Y - m_start.Y, 2));
 
                 // Check distance 
                 if (distance > m_threshold)

@@ -110,12 +110,12 @@ namespace DrataZo.Xaml
         {
             // The part after the last backslash is taken as the file name; a path without
             // backslashes is used whole.
-            var demIgname = imageFile.Split('\\').Last();
+            var fileName = imageFile.Split('\\').Last();
 
             // A file that is already in the project's image folder is not imported again, and no
             // actor is added for it. The match is an exact string comparison, so a different case
             // or separator counts as a new file.
-            if (ProjectManager.Instance.ProjectDirectory + Globals.GSImagesPath + demIgname != imageFile)
+            if (ProjectManager.Instance.ProjectDirectory + Globals.GSImagesPath + fileName != imageFile)
             {
                 var image = ProjectManager.Instance.RequestAddImage(imageFile);
                 if (image != null)

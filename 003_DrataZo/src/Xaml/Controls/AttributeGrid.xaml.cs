@@ -492,8 +492,8 @@ namespace DrataZo.Xaml.Controls
                 return;
             }
             var row = Grid.GetRow(control);
-            var attributeName = m_attributeGrid.Children.Cast<UIElement>().FirstOrDefault(x => Grid.GetRow(x) == row && Grid.GetColumn(x) == 0 && (x.GetType() == typeof(AttributeGridItem))) as AttributeGridItem;
-            if (attributeName == null)
+            var nameItem = m_attributeGrid.Children.Cast<UIElement>().FirstOrDefault(x => Grid.GetRow(x) == row && Grid.GetColumn(x) == 0 && (x.GetType() == typeof(AttributeGridItem))) as AttributeGridItem;
+            if (nameItem == null)
             {
                 return;
             }
@@ -501,9 +501,9 @@ namespace DrataZo.Xaml.Controls
             // Focusing an editor on an inherited value first copies the prototype onto the object.
             // The grid is then rebuilt and the event marked handled. The row number still selects
             // the rebuilt row, since the copy keeps its position.
-            if (attributeName.UsesPrototype)
+            if (nameItem.UsesPrototype)
             {
-                CreateAttributeFromPrototype(attributeName, true);
+                CreateAttributeFromPrototype(nameItem, true);
                 UpdateGrid();
 
                 e.Handled = true;

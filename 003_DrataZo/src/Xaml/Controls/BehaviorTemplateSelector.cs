@@ -39,11 +39,11 @@ namespace DrataZo.Xaml.Controls
                         }
                     case BehaviorHeaderViewModel _:
                         return element.FindResource("BehaviorHeaderTemplate") as HierarchicalDataTemplate;
-                    case ConditionViewModel bvm:
+                    case ConditionViewModel conditionModel:
                         {
                             if (container is TreeListViewItem)
                             {
-                                bvm.TreeViewItemParent = container as TreeListViewItem;
+                                conditionModel.TreeViewItemParent = container as TreeListViewItem;
                             }
                             return element.FindResource("ConditionTemplate") as HierarchicalDataTemplate;
                         }

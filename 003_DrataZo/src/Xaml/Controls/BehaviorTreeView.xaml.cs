@@ -340,11 +340,11 @@ namespace DrataZo.Xaml.Controls
                 {
                     // Takes the last path segment and keeps the text before its first dot.
                     // Example: C:\x\my.song.mp3 gives "my".
-                    var index = pathAndFileName.Split('\\');
+                    var pathParts = pathAndFileName.Split('\\');
                     var fileName = string.Empty;
-                    if (index.Count() > 0)
+                    if (pathParts.Count() > 0)
                     {
-                        var lastItem = index[index.Count() - 1];
+                        var lastItem = pathParts[pathParts.Count() - 1];
                         fileName = lastItem.Split('.')[0];
                     }
                     if (ProjectManager.FilenameIsImageType(pathAndFileName))
@@ -411,11 +411,11 @@ namespace DrataZo.Xaml.Controls
                 {
                     foreach (var es in existingSounds)
                     {
-                        var index = es.Split('\\');
+                        var pathParts = es.Split('\\');
                         var fileName = string.Empty;
-                        if (index.Count() > 0)
+                        if (pathParts.Count() > 0)
                         {
-                            var lastItem = index[index.Count() - 1];
+                            var lastItem = pathParts[pathParts.Count() - 1];
                             // Spaces are removed before matching, because stored resource names
                             // are compared without them here.
                             fileName = lastItem.Split('.')[0].Replace(" ", "");

@@ -162,10 +162,10 @@ namespace DrataZo.Xaml.Controls
             {
                 TreeView treeView = sender as TreeView;
                 object item = treeView.SelectedItem;
-                ActorViewModel behaviorViewModel = item as ActorViewModel;
-                if (behaviorViewModel != null)
+                ActorViewModel actorViewModel = item as ActorViewModel;
+                if (actorViewModel != null)
                 {
-                    Actor actor = behaviorViewModel.Actor;
+                    Actor actor = actorViewModel.Actor;
                     if(ProjectManager.Instance.Game.Prototypes.Contains(actor))
                     {
                         MainPage.Instance.SelectedPrototype = actor;
@@ -182,8 +182,8 @@ namespace DrataZo.Xaml.Controls
 
         private void StackPanel_DragEnter(object sender, DragEventArgs e)
         {
-            var superPage = UtilityMethods.GetVisualParent<TreeViewItem>(sender);
-            superPage.IsExpanded = true;
+            var treeViewItem = UtilityMethods.GetVisualParent<TreeViewItem>(sender);
+            treeViewItem.IsExpanded = true;
         }
 
         public void ExpandNodeAll()

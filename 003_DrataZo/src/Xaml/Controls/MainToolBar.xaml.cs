@@ -479,7 +479,7 @@ namespace DrataZo.Xaml.Controls
         {
             bool resIndep = ProjectManager.Instance.Game.ResolutionIndependence == 0 ? false : true;
             NewProjectDialog newProjectDialog = new NewProjectDialog(ProjectManager.Instance.Game.Title, ProjectManager.Instance.Game.Resolution, resIndep, UtilityMethods.ToLocalizedString("Ok"));
-            newProjectDialog.DialogTile = "Project Properties";
+            newProjectDialog.DialogTitle = "Project Properties";
             var results = newProjectDialog.ShowDialog();
 
             if (results.HasValue && results.Value == true)

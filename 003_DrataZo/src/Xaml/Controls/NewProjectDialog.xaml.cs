@@ -37,13 +37,13 @@ namespace DrataZo.Xaml.Controls
             InitializeComponent();
         }
         #region Properties
-        public string DialogTile
+        public string DialogTitle
         {
             get { return base.Title; }
             set { base.Title = value; }
         }
         /// <summary>
-        /// Hides Window.Title, so the window caption is reached through DialogTile instead.
+        /// Hides Window.Title, so the window caption is reached through DialogTitle instead.
         /// </summary>
         public string Title
         {

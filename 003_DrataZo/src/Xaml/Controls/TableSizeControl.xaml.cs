@@ -77,7 +77,7 @@ namespace DrataZo.Xaml.Controls
 		{
 			// Selecting all on focus lets a typed number replace the old one rather than add to
 			// it.
-			AngleTextBox.SelectAll();
+			ValueTextBox.SelectAll();
 		}
 
 		public event RoutedEventHandler UpDownClicked

@@ -49,7 +49,7 @@ namespace DrataZo.Xaml.ExpressionEditor
             // string is measured.
             get
             {
-                var deprecatedText = string.Empty;
+                var text = string.Empty;
                 var longFormPath = this.DataContext as PathTree.LongFormPath;
                 if (longFormPath != null)
                 {
@@ -59,7 +59,7 @@ namespace DrataZo.Xaml.ExpressionEditor
                         // The text is "scene.<layer name>.<actor name>.<parent list><target name
                         // or id>". When the actor has no name, the name of its prototype is used
                         // instead.
-                        deprecatedText = "scene." +
+                        text = "scene." +
                                 path.Layer.Attributes["name"].Text + "." +
                                 (path.Actor.Name == null ? (path.Actor.PrototypeInterface as Actor).Name.Text : path.Actor.Name.Text) + "." +
                                 path.ParentListString +
@@ -69,7 +69,7 @@ namespace DrataZo.Xaml.ExpressionEditor
                     {
                         // A path without a target is measured as the label "Invalid Path", not as
                         // an empty string.
-                        deprecatedText = "Invalid Path";
+                        text = "Invalid Path";
                     }
                 }
 
@@ -82,14 +82,14 @@ namespace DrataZo.Xaml.ExpressionEditor
                     {
                         // The text is "scene.<layer name>.<target name or id>", with no actor
                         // part.
-                        deprecatedText = "scene." +
+                        text = "scene." +
                         path.Layer.Attributes["name"].Text + "." +
                         (path.Target.Name == null ? path.Target.Id : path.Target.Name);
 
                     }
                     else
                     {
-                        deprecatedText = "Invalid Path";
+                        text = "Invalid Path";
                     }
                 }
 
@@ -99,11 +99,11 @@ namespace DrataZo.Xaml.ExpressionEditor
                     var path = shortFormPath;
                     if (path.Target != null)
                     {
-                        deprecatedText = path.Target.GetGUIPathFromNode();
+                        text = path.Target.GetGUIPathFromNode();
                     }
                     else
                     {
-                        deprecatedText = "Invalid Path";
+                        text = "Invalid Path";
                     }
                 }
 
@@ -113,18 +113,18 @@ namespace DrataZo.Xaml.ExpressionEditor
                     var path = tableFormPath;
                     if (path.Target != null)
                     {
-                        deprecatedText = path.Path;
+                        text = path.Path;
                     }
                     else
                     {
-                        deprecatedText = "Invalid Path";
+                        text = "Invalid Path";
                     }
                 }
 
                 // The text is measured in Segoe UI at 12.0, normal style and weight, left to
                 // right. The result only matches the shown text while the templates draw it the
                 // same way. The brush has no effect on the width.
-                var formattedText = new FormattedText(deprecatedText, System.Globalization.CultureInfo.CurrentCulture,FlowDirection.LeftToRight, new Typeface(s_family, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal), 12.0, this.Resources["ForegroundBrush"] as System.Windows.Media.SolidColorBrush);
+                var formattedText = new FormattedText(text, System.Globalization.CultureInfo.CurrentCulture,FlowDirection.LeftToRight, new Typeface(m_family, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal), 12.0, this.Resources["ForegroundBrush"] as System.Windows.Media.SolidColorBrush);
 
                 return formattedText.Width;
             }
@@ -133,7 +133,7 @@ namespace DrataZo.Xaml.ExpressionEditor
         
         #region Internal Fields
 
-        FontFamily s_family = new FontFamily("Segoe UI");
+        FontFamily m_family = new FontFamily("Segoe UI");
 
         #endregion
     }

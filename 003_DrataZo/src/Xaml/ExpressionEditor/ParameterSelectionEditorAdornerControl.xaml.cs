@@ -19,10 +19,10 @@ namespace DrataZo.Xaml.ExpressionEditor
         {
             this.InitializeComponent();
             // Both cursors load once per window from relative resource paths.
-            var v_handCursor = Application.GetResourceStream(new Uri("Images/grab.cur", UriKind.Relative));
-            this.m_handCursor = new Cursor(v_handCursor.Stream);
-            var v_grabbingCursor = Application.GetResourceStream(new Uri("Images/grabbing.cur", UriKind.Relative));
-            this.m_grabbingCursor = new Cursor(v_grabbingCursor.Stream);
+            var handInfo = Application.GetResourceStream(new Uri("Images/grab.cur", UriKind.Relative));
+            this.m_handCursor = new Cursor(handInfo.Stream);
+            var grabbingInfo = Application.GetResourceStream(new Uri("Images/grabbing.cur", UriKind.Relative));
+            this.m_grabbingCursor = new Cursor(grabbingInfo.Stream);
         }
 
         public ParameterSelectionEditor Host

@@ -366,11 +366,11 @@ namespace DrataZo.Xaml.Library
                 return;
             }
 			
-            ActorLibraryViewModel actorVM2 = this.TreeViewActors.DataContext as ActorLibraryViewModel;
+            ActorLibraryViewModel libraryViewModel = this.TreeViewActors.DataContext as ActorLibraryViewModel;
 
-            if (actorVM2 != null)
+            if (libraryViewModel != null)
             {
-                actorVM2.CurrentlySelected = actor;
+                libraryViewModel.CurrentlySelected = actor;
             }
 			
             // prevent event cycle
@@ -427,7 +427,7 @@ namespace DrataZo.Xaml.Library
 
             // The text is read before the box is cleared, since clearing it empties the Text
             // property.
-            string dummyResource = TextBoxAddActorTag.Text;
+            string tagName = TextBoxAddActorTag.Text;
 
             TextBoxAddActorTag.Text = string.Empty;
 
@@ -438,7 +438,7 @@ namespace DrataZo.Xaml.Library
                 return;
             }
 
-            alvm.AddActorTag(dummyResource);
+            alvm.AddActorTag(tagName);
             this.TreeViewActors.Focus();
         }
 

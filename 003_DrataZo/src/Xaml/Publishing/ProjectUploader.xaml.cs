@@ -278,16 +278,16 @@ namespace DrataZo.Xaml.Publishing
 					response = m_request.GetResponse() as System.Net.HttpWebResponse;
 
 					// Check the response status code
-					var webEncryptResponse = response as System.Net.HttpWebResponse;
-					if (webEncryptResponse != null && webEncryptResponse.StatusCode == System.Net.HttpStatusCode.SeeOther)
+					var httpResponse = response as System.Net.HttpWebResponse;
+					if (httpResponse != null && httpResponse.StatusCode == System.Net.HttpStatusCode.SeeOther)
 					{
 						// A 303 from storage points at the redirect URL; requesting it lets the
 						// publish server confirm the upload.
-						var redirectUrl = webEncryptResponse.Headers[System.Net.HttpResponseHeader.Location];
+						var redirectUrl = httpResponse.Headers[System.Net.HttpResponseHeader.Location];
 						if (!string.IsNullOrEmpty(redirectUrl))
 						{
-							var encryptionVerifierRequest = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(redirectUrl);
-							encryptionVerifierRequest.GetResponse();
+							var redirectRequest = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(redirectUrl);
+							redirectRequest.GetResponse();
 						}
 					}
 				}

@@ -39,9 +39,9 @@ namespace DrataZo.Xaml.ViewModel
         {
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
             {
-                var behaviorVM = e.NewItems[0] as Behavior;
+                var behavior = e.NewItems[0] as Behavior;
                 int index = e.NewStartingIndex;
-                m_children.Insert(index, new BehaviorViewModel(behaviorVM, this));
+                m_children.Insert(index, new BehaviorViewModel(behavior, this));
             }
 
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove)

@@ -48,11 +48,11 @@ namespace DrataZo.Xaml.ViewModel
 		public BehaviorViewModel(Behavior behavior, BehaviorComponentViewModel parent) : base(parent)
 		{
             this.m_behavior = behavior;
-			string str = this.m_behavior.Class;
+			string behaviorClass = this.m_behavior.Class;
 			// A null Class falls through to a plain behavior with no children.
-			if (str != null)
+			if (behaviorClass != null)
 			{
-				switch (str)
+				switch (behaviorClass)
 				{
 					case "CompoundBehavior":
 						{
@@ -152,41 +152,41 @@ namespace DrataZo.Xaml.ViewModel
 				{
 					BehaviorViewModel behaviorViewModel = (BehaviorViewModel)item;
 					Behavior behavior = behaviorViewModel.Behavior;
-					int num = -1;
+					int insertIndex = -1;
 					if (beforeItem is BehaviorViewModel)
 					{
-						num = this.m_behavior.Behaviors.IndexOf((beforeItem as BehaviorViewModel).Behavior);
+						insertIndex = this.m_behavior.Behaviors.IndexOf((beforeItem as BehaviorViewModel).Behavior);
 					}
 					else if (this.HasChildren)
 					{
 						// When dropping on the trailing label, its index equals Behaviors.Count.
 						// For example, with 3 behaviors the label is at 3, so Insert(3) appends.
-						num = this.m_children.IndexOf(beforeItem);
+						insertIndex = this.m_children.IndexOf(beforeItem);
 					}
 					// If beforeItem is not found, nothing is inserted.
-					if (num >= 0)
+					if (insertIndex >= 0)
 					{
 						// The tree is updated by BehaviorsChanged, which builds a new view model
 						// for the inserted behavior.
-						this.m_behavior.Behaviors.Insert(num, behavior);
+						this.m_behavior.Behaviors.Insert(insertIndex, behavior);
 						behaviorViewModel.Parent = this;
 					}
 				}
 				else if (item is Behavior)
 				{
-					Behavior behavior1 = item as Behavior;
-					int num1 = -1;
+					Behavior behavior = item as Behavior;
+					int insertIndex = -1;
 					if (beforeItem is BehaviorViewModel)
 					{
-						num1 = this.m_behavior.Behaviors.IndexOf((beforeItem as BehaviorViewModel).Behavior);
+						insertIndex = this.m_behavior.Behaviors.IndexOf((beforeItem as BehaviorViewModel).Behavior);
 					}
 					else if (this.HasChildren)
 					{
-						num1 = this.m_children.IndexOf(beforeItem);
+						insertIndex = this.m_children.IndexOf(beforeItem);
 					}
-					if (num1 >= 0)
+					if (insertIndex >= 0)
 					{
-						this.m_behavior.Behaviors.Insert(num1, behavior1);
+						this.m_behavior.Behaviors.Insert(insertIndex, behavior);
 					}
 				}
 				return;
@@ -241,14 +241,14 @@ namespace DrataZo.Xaml.ViewModel
 				BehaviorHeaderViewModel behaviorHeaderViewModel = base.Parent as BehaviorHeaderViewModel;
 				if (behaviorHeaderViewModel.HasChildren && behaviorHeaderViewModel.Children.Contains(this))
 				{
-					int num = behaviorHeaderViewModel.Children.IndexOf(this) + 1;
-					if (num < behaviorHeaderViewModel.Children.Count - 1)
+					int nextIndex = behaviorHeaderViewModel.Children.IndexOf(this) + 1;
+					if (nextIndex < behaviorHeaderViewModel.Children.Count - 1)
 					{
-						return behaviorHeaderViewModel.Children.ElementAt<BehaviorComponentViewModel>(num);
+						return behaviorHeaderViewModel.Children.ElementAt<BehaviorComponentViewModel>(nextIndex);
 					}
-					else if (num - 2 >= 0)
+					else if (nextIndex - 2 >= 0)
 					{
-						return behaviorHeaderViewModel.Children.ElementAt<BehaviorComponentViewModel>(num - 2);
+						return behaviorHeaderViewModel.Children.ElementAt<BehaviorComponentViewModel>(nextIndex - 2);
 					}
 				}
 			}
@@ -257,14 +257,14 @@ namespace DrataZo.Xaml.ViewModel
 				BehaviorRootViewModel behaviorRootViewModel = base.Parent as BehaviorRootViewModel;
 				if (behaviorRootViewModel.HasChildren && behaviorRootViewModel.Children.Contains(this))
 				{
-					int num1 = behaviorRootViewModel.Children.IndexOf(this) + 1;
-					if (num1 < behaviorRootViewModel.Children.Count - 1)
+					int nextIndex = behaviorRootViewModel.Children.IndexOf(this) + 1;
+					if (nextIndex < behaviorRootViewModel.Children.Count - 1)
 					{
-						return behaviorRootViewModel.Children.ElementAt<BehaviorComponentViewModel>(num1);
+						return behaviorRootViewModel.Children.ElementAt<BehaviorComponentViewModel>(nextIndex);
 					}
-					else if (num1 - 2 >= 0)
+					else if (nextIndex - 2 >= 0)
 					{
-						return behaviorRootViewModel.Children.ElementAt<BehaviorComponentViewModel>(num1 - 2);
+						return behaviorRootViewModel.Children.ElementAt<BehaviorComponentViewModel>(nextIndex - 2);
 					}
 				}
 			}

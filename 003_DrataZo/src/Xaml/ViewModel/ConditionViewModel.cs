@@ -54,20 +54,20 @@ namespace DrataZo.Xaml.ViewModel
 				if (parent.Children != null) {
 					if (parent.Children.Contains (this)) {
 						// Index of the following entry; the drop label, always last, does not count.
-						var myIndex = parent.Children.IndexOf (this) + 1;
+						var nextIndex = parent.Children.IndexOf (this) + 1;
 
 						// Return the following element if there is one
-						if (myIndex < parent.Children.Count - 1)
+						if (nextIndex < parent.Children.Count - 1)
 						{
-							return parent.Children.ElementAt (myIndex);
+							return parent.Children.ElementAt (nextIndex);
 						}
 
 						// Otherwise return the preceding element
-						if ((myIndex - 2) >= 0)
+						if ((nextIndex - 2) >= 0)
 						{
-							// With this last of three conditions and the label, myIndex is 3, the
+							// With this last of three conditions and the label, nextIndex is 3, the
 							// label, so index 1 is returned.
-							return parent.Children.ElementAt (myIndex - 2);
+							return parent.Children.ElementAt (nextIndex - 2);
 						}
 					}
 				}

@@ -120,11 +120,11 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 				(s) => 360 * (double)s / 256);
 
 			// Only called when the data context is exactly an HSV, so this cast cannot fail here.
-			var hsvBinding = (HSV)DataContext;
+			var hsvColor = (HSV)DataContext;
 
 			var yBinding = new Binding("Hue");
 			yBinding.Mode = BindingMode.TwoWay;
-			yBinding.Source = hsvBinding;
+			yBinding.Source = hsvColor;
 			yBinding.Converter = converter;
 
 			// bounding converter
@@ -152,11 +152,11 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 			},
 				(s) => ((byte)(255 * (256.0 - (double)s) / 256)).ToString());
 
-			var alphaBinding = (TextBox)DataContext;
+			var alphaTextBox = (TextBox)DataContext;
 
 			var yBinding = new Binding("Text");
 			yBinding.Mode = BindingMode.TwoWay;
-			yBinding.Source = alphaBinding;
+			yBinding.Source = alphaTextBox;
 			yBinding.Converter = converter;
 
 			// bounding converter

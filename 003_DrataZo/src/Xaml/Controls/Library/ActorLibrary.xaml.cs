@@ -53,13 +53,13 @@ namespace DrataZo.Xaml.Controls.Library
             TreeViewStyles.SetIsValidDragOver(CallToActionButton, false);
 
             //If sender is an actor node, then assign the image to the actor
-            var actorKey = UtilityMethods.GetVisualParent<TreeViewItem>(originalSource);
+            var targetItem = UtilityMethods.GetVisualParent<TreeViewItem>(originalSource);
             bool isAssigningToExistingActor = false;
             Actor prototype = null;
 
-            if (actorKey != null)
+            if (targetItem != null)
             {
-                var actorViewModel = actorKey.Header as ActorViewModel;
+                var actorViewModel = targetItem.Header as ActorViewModel;
                 if (actorViewModel != null)
                 {
                     prototype = actorViewModel.Actor;

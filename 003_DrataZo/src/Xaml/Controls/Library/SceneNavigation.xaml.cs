@@ -94,7 +94,7 @@ namespace DrataZo.Xaml.Controls.Library
 
 		private void ScenesListBoxItem_PreviewMouseMove(object sender, MouseEventArgs e)
 		{
-			//fix for #322 - if the user is editing text, then this is not a drag
+			// If the user is editing text, this is not a drag.
 			if ((Keyboard.FocusedElement != null && Keyboard.FocusedElement.GetType() == typeof(TextBox))
 				|| !m_dragging)
 				return;
@@ -319,11 +319,11 @@ namespace DrataZo.Xaml.Controls.Library
 				if (listBoxItem != null)
 				{
 					// F2 puts the first NoteEdit inside the item into edit mode.
-					var scenes = listBoxItem.FindVisualChildren<NoteEdit>();
-					if (scenes != null && scenes.Count() > 0)
+					var noteEdits = listBoxItem.FindVisualChildren<NoteEdit>();
+					if (noteEdits != null && noteEdits.Count() > 0)
 					{
-						var scene = scenes.ElementAt(0);
-						scene.EditMode = true;
+						var noteEdit = noteEdits.ElementAt(0);
+						noteEdit.EditMode = true;
 					}
 				}
 			}

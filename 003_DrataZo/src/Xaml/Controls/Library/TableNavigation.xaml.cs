@@ -307,14 +307,14 @@ namespace DrataZo.Xaml.Controls.Library
 				return true;
 			}
 
-			var nextScene = item.DataContext as TableWrapper;
-			if (nextScene == null)
+			var targetTable = item.DataContext as TableWrapper;
+			if (targetTable == null)
 			{
 				return false;
 			}
 
 			int sourceIndex = tables.IndexOf(table);
-			int targetIndex = tables.IndexOf(nextScene);
+			int targetIndex = tables.IndexOf(targetTable);
 
 			// Skip over moves to itself
 			if (sourceIndex != targetIndex)
