@@ -77,11 +77,11 @@ namespace DrataZo.Xaml.Controls
             // x and y are the centre; x 100 with width 40 gives left 80.
             if (parameter as string == "top")
             {
-                return ((double)y - (height / 2));
+                return (y - (height / 2));
             }
             else if (parameter as string == "left")
             {
-                return ((double)x - (width / 2));
+                return (x - (width / 2));
             }
             // Parameters other than "top" and "left" place the element at 0.
             return 0.0;

@@ -725,7 +725,7 @@ namespace DrataZo.Xaml.Controls
                 // Straight-line distance from the press point. The drag starts only after the
                 // pointer moves more than m_threshold (10) units, so a plain click still selects.
                 double d = Math.Sqrt(Math.Pow(p.X - m_start.X, 2) + Math.Pow(p.Y - m_start.Y, 2));
-                if (d > (double)this.m_threshold)
+                if (d > this.m_threshold)
                 {
                     this.BeginDrag();
                     // Clears the pending flag after the blocking drag returns, so further mouse

@@ -257,8 +257,8 @@ namespace DrataZo.Xaml.Controls
             // A negative width or height is ignored, and the canvas keeps its earlier size.
             if (size.Width.Value >= 0 && size.Height.Value >= 0)
             {
-                this.LayerCanvas.Width = (double)size.Width.Value;
-                this.LayerCanvas.Height = (double)size.Height.Value;
+                this.LayerCanvas.Width = size.Width.Value;
+                this.LayerCanvas.Height = size.Height.Value;
             }
         }
       

@@ -494,7 +494,7 @@ namespace DrataZo.Xaml.Controls
                 ProjectManager.Instance.Game.Resolution = (short)newProjectDialog.PlatformIndex;
                 ProjectManager.Instance.Game.SetDisplaySize((short)newProjectDialog.PlatformIndex);
                 short res = newProjectDialog.ResolutionIndependence ? (short)1 : (short)0;
-                ProjectManager.Instance.Game.ResolutionIndependence = (short)res;
+                ProjectManager.Instance.Game.ResolutionIndependence = res;
                 ProjectManager.Instance.Game.GetDisplaySize();
 
                 // Scenes are offered a resize only when the platform index changed. They are
@@ -508,7 +508,7 @@ namespace DrataZo.Xaml.Controls
                     {
                         foreach (var scene in ProjectManager.Instance.Game.Scenes) 
                         {
-                            scene.SetResolution((short)ProjectManager.Instance.Game.Resolution);
+                            scene.SetResolution(ProjectManager.Instance.Game.Resolution);
                         }
                     }
                 }

@@ -121,7 +121,7 @@ namespace DrataZo.Xaml.Controls
             }
 
             // Only wrap "1" aligns the image; every other wrap value stretches.
-            if ((string)wrap.Text == "1")
+            if (wrap.Text == "1")
             {
                 if (parameter as string == "horizontal")
                 {
@@ -129,11 +129,11 @@ namespace DrataZo.Xaml.Controls
                     // a 150 px box with anchor "2" gives Right; an image that fits is centered.
                     if (imageWidth > width)
                     {
-                        if ((string)align.Text == "0")
+                        if (align.Text == "0")
                         {
                             return HorizontalAlignment.Left;
                         }
-                        else if ((string)align.Text == "2")
+                        else if (align.Text == "2")
                         {
                             return HorizontalAlignment.Right;
                         }
@@ -153,11 +153,11 @@ namespace DrataZo.Xaml.Controls
                     if (imageHeight > height)
                     {
                         // Vertically "0" is Top and "2" is Bottom, checked in that reverse order.
-                        if ((string)align.Text == "2")
+                        if (align.Text == "2")
                         {
                             return VerticalAlignment.Bottom;
                         }
-                        else if ((string)align.Text == "0")
+                        else if (align.Text == "0")
                         {
                             return VerticalAlignment.Top;
                         }

@@ -441,7 +441,7 @@ namespace DrataZo.Xaml.ExpressionEditor
 					Left = point.X,
 					Top = point.Y
 				};
-				m_expanded.Owner = owner as Window;
+				m_expanded.Owner = owner;
 
 				DrataZo.GameObjects.Attributes.Attribute clone = BoundAttribute.DeepClone();
 				// A plain "0" with no expression is shown as empty so the user types over it

@@ -510,7 +510,7 @@ namespace DrataZo.Xaml.Tables
 			{
 				// Header index 0 is the titles column, so the table index is one lower and the
 				// titles header itself is skipped.
-				int index = Convert.ToInt32( editHeader.Index ) - 1 /* offset for Titles column*/;
+				int index = editHeader.Index - 1 /* offset for Titles column*/;
 				if( index >= 0 )
 				{
 					if( editHeader.IsColumnHeader )

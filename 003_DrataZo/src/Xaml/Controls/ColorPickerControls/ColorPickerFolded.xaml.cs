@@ -114,10 +114,10 @@ namespace DrataZo.Xaml.Controls.ColorPickerControls
 				// Wraps all four channel writes in one transaction so they undo as a single step.
 				using(UndoManager.BeginTransaction())
 				{
-					this.Red  = (byte)dialog.Color.R;
-					this.Green= (byte)dialog.Color.G;
-					this.Blue = (byte)dialog.Color.B;
-					this.Alpha= (byte)color.A;
+					this.Red  = dialog.Color.R;
+					this.Green= dialog.Color.G;
+					this.Blue = dialog.Color.B;
+					this.Alpha= color.A;
 				}
 
 				// The callback runs after the transaction is closed, so it sees the committed

@@ -160,7 +160,7 @@ namespace DrataZo.Xaml.Controls.Library
 					var noteEdits = UtilityMethods.FindVisualChildren<NoteEdit>(item);
 					if (noteEdits != null && noteEdits.Count() > 0)
 					{
-						var noteEdit = noteEdits.ElementAt(0) as NoteEdit;
+						var noteEdit = noteEdits.ElementAt(0);
 						noteEdit.EditMode = true;
 					}
 

@@ -105,7 +105,7 @@ namespace DrataZo.Xaml.ViewModel.Library
 		{
 			// The library gets its own copy, so later edits to the container do not change the
 			// stored custom behavior.
-			Behavior behavior = container.DeepClone() as Behavior;
+			Behavior behavior = container.DeepClone();
 			// Info gets its own clone before DisplayName and Description are overwritten below.
 			behavior.Info = behavior.Info.Clone() as UXInfo;
 			// This requires a "name" attribute holding a TextAttribute, or it throws.
