@@ -208,7 +208,6 @@ namespace DrataZo.Xaml
             Instance.SceneEditorView.DataContext = e.NewValue;
             Instance.CurrentActor = null;
             Instance.SelectedPrototype = null;
-            var content = Instance.BehaviorLibraryFrame.Content;
         }
 
         public Actor CurrentActor
@@ -253,7 +252,6 @@ namespace DrataZo.Xaml
 
         private static void OnCurrentPrototypeChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            var newValue = e.NewValue;
             Instance.OnCurrentPrototypeChanged("CurrentPrototype");
         }
 
@@ -915,7 +913,6 @@ namespace DrataZo.Xaml
         {
             if (e.NewValue == null || e.NewValue is Game)
             {
-                var content = Instance.BehaviorLibraryFrame.Content;
                 Instance.CurrentActor = null;
                 Instance.SelectedPrototype = null;
                 Instance.CurrentScene = null;
@@ -924,7 +921,6 @@ namespace DrataZo.Xaml
 
         private static void OnSelectedPrototypeChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            var newValue = e.NewValue;
             Instance.OnSelectedPrototypeChanged("SelectedPrototype");
         }
 

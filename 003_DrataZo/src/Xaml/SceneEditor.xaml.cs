@@ -525,7 +525,7 @@ namespace DrataZo.Xaml
                 else
                 {
                     var prototype = ProjectManager.Instance.Game.FindPrototype(actor.Id);
-                    AddActorInstance(ProjectManager.Instance.Game.FindPrototype(actor.Id), position);
+                    AddActorInstance(prototype, position);
                 }
             }
             else if (e.Data.GetDataPresent(typeof(System.Collections.Generic.List<object>)))
@@ -539,7 +539,7 @@ namespace DrataZo.Xaml
                     if (actor != null)
                     {
                         var prototype = ProjectManager.Instance.Game.FindPrototype(actor.Id);
-                        AddActorInstance(ProjectManager.Instance.Game.FindPrototype(actor.Id), position);
+                        AddActorInstance(prototype, position);
 
                         // Each further item is shifted by 50 on both axes so that several dropped
                         // items do not land on the same spot.

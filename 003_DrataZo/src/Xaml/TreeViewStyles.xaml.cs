@@ -208,10 +208,9 @@ namespace DrataZo.Xaml
 
             
 
-            var sound = check.DataContext as DrataZo.GameObjects.Resources.Resource;
-            if (!(sound is DrataZo.GameObjects.Resources.MusicResource) && !(sound is DrataZo.GameObjects.Resources.SoundResource)) return;
+            var resource = check.DataContext as DrataZo.GameObjects.Resources.Resource;
+            if (!(resource is DrataZo.GameObjects.Resources.MusicResource) && !(resource is DrataZo.GameObjects.Resources.SoundResource)) return;
 
-            var resource = sound as DrataZo.GameObjects.Resources.Resource;
             if (check.IsChecked == true)
             {
                 if (m_playingSound != null)
@@ -229,7 +228,7 @@ namespace DrataZo.Xaml
                 m_playingSound = data;
                 // A sound is converted from OGG to a WAV with a random name under App.TempPath
                 // before it plays. Music plays straight from its own path.
-                if (sound is DrataZo.GameObjects.Resources.SoundResource)
+                if (resource is DrataZo.GameObjects.Resources.SoundResource)
                 {
                     var path = ((GameObjects.Resources.SoundResource)resource).FullPathOfOgg;
                     var newPath = System.IO.Path.ChangeExtension(System.IO.Path.Combine(App.TempPath, System.IO.Path.GetRandomFileName()), "wav");

@@ -127,7 +127,7 @@ namespace DrataZo.BehaviorLibrary.Behaviors
             
             if (lBehaviorView != null && lBehaviorView.Behavior != null)
             {
-                Boolean result = lBehaviorView.Behavior.AddTableColumn(lColumn.ColumnAttribute, index);
+                lBehaviorView.Behavior.AddTableColumn(lColumn.ColumnAttribute, index);
             }
         }
 
@@ -154,7 +154,7 @@ namespace DrataZo.BehaviorLibrary.Behaviors
 
             if (lBehaviorView != null && lBehaviorView.Behavior != null)
             {
-                Boolean result = lBehaviorView.Behavior.DeleteTableColumn(column.ColumnAttribute);
+                lBehaviorView.Behavior.DeleteTableColumn(column.ColumnAttribute);
             }
 
             // Once one row is left, its minus button is disabled so the removal cannot be

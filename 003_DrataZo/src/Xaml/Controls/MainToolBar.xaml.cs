@@ -210,19 +210,19 @@ namespace DrataZo.Xaml.Controls
                     break;
                 case GameLoadResults.ObjectXmlNotFound:
                     {
-                        var mesgbox = System.Windows.MessageBox.Show(UtilityMethods.ToLocalizedString("The project is corrupt. Can not find Object.xml."), messageboxTitle);
+                        System.Windows.MessageBox.Show(UtilityMethods.ToLocalizedString("The project is corrupt. Can not find Object.xml."), messageboxTitle);
                     }
                     break;
                 case GameLoadResults.ProjectFileNotFound:
                     {
-                        var mesgbox = System.Windows.MessageBox.Show(UtilityMethods.ToLocalizedString("Project file Not found."), messageboxTitle);
+                        System.Windows.MessageBox.Show(UtilityMethods.ToLocalizedString("Project file Not found."), messageboxTitle);
                     }
                     break;
                 case GameLoadResults.GamePgfVerionNewer:
                     {
                         // The message names the highest project format version this build
                         // supports.
-                        var mesgbox = System.Windows.MessageBox.Show(UtilityMethods.ToLocalizedString("Unsupported file format. The file is newer than this version of DrataZo supports.\nThis version of DrataZo supports version ") + Properties.Settings.Default.PGFVersion + UtilityMethods.ToLocalizedString(" or earlier game projects "), messageboxTitle);
+                        System.Windows.MessageBox.Show(UtilityMethods.ToLocalizedString("Unsupported file format. The file is newer than this version of DrataZo supports.\nThis version of DrataZo supports version ") + Properties.Settings.Default.PGFVersion + UtilityMethods.ToLocalizedString(" or earlier game projects "), messageboxTitle);
                     }
                     break;
 

@@ -49,9 +49,7 @@ namespace DrataZo.Xaml.ViewModel
         /// </summary>
         public void RemoveTag()
         {
-            var actorTagViewModel = m_parent;
-            var tagname = actorTagViewModel.Name;
-            m_actor.Tags.Remove(actorTagViewModel.Name);
+            m_actor.Tags.Remove(m_parent.Name);
         }
 
         /// <summary>

@@ -89,8 +89,6 @@ namespace DrataZo.Xaml.ViewModel
                 {
                     var bvvm = (BehaviorViewModel)item;
 
-                    var behavior = bvvm.Behavior;
-
                     // The remove and the add are one undo step.
                     using (UndoManager.BeginTransaction())
                     {

@@ -87,7 +87,6 @@ namespace DrataZo.Xaml.ViewModel
                 using (UndoManager.BeginTransaction())
                 {
                     BehaviorViewModel viewModel = (BehaviorViewModel)item;
-                    Behavior behavior = viewModel.Behavior;
                     viewModel.Parent.Remove(viewModel);
                     AddItem(viewModel);
                 }

@@ -244,7 +244,7 @@ namespace DrataZo.Xaml.Controls.Library
 			// are always removed and the adorner always detached.
 			try
 			{
-				var effects = DragDrop.DoDragDrop(m_dragSource, m_dragSource.DataContext, DragDropEffects.All);
+				DragDrop.DoDragDrop(m_dragSource, m_dragSource.DataContext, DragDropEffects.All);
 			}
 			catch (System.Exception e)
 			{

@@ -69,12 +69,11 @@ namespace DrataZo.Xaml.ViewModel.Library
 		public override bool AddItems(string[] files)
 		{
 			bool flag = false;
-			string[] array = files;
 			// Every file is tried even after a failure; the result is true if at least one font
 			// was added.
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < files.Length; i++)
 			{
-				string fileName = array[i];
+				string fileName = files[i];
 				if (this.AddItem(fileName))
 				{
 					flag = true;
