@@ -61,9 +61,9 @@ namespace DrataZo.Xaml.Tables
 			}
 
 			// Counts are held to 1..100: typing 250 gives 100, and 0 or -3 gives 1.
-			if ( rows > 100 )
+			if ( rows > (int)TableLimits.MAX_ROWS )
 			{
-				RowBox.IntegerValue = rows = 100;
+				RowBox.IntegerValue = rows = (int)TableLimits.MAX_ROWS;
 			}
 			else if ( rows <= 0 )
 			{
@@ -128,9 +128,9 @@ namespace DrataZo.Xaml.Tables
 				return;
 			}
 			// Same 1..100 clamp as rows.
-			if ( columns > 100 )
+			if ( columns > (int)TableLimits.MAX_COLS )
 			{
-				ColumnBox.IntegerValue = columns = 100;
+				ColumnBox.IntegerValue = columns = (int)TableLimits.MAX_COLS;
 			}
 			else if ( columns <= 0 )
 			{
@@ -198,7 +198,7 @@ namespace DrataZo.Xaml.Tables
 
 			// Size boxes are disabled above 100 in either dimension, because committing clamps to
 			// 100 and would shrink the table.
-			bool isTableSmall = table.ColumnCount <= 100 && table.RowCount <= 100;
+			bool isTableSmall = table.ColumnCount <= (int)TableLimits.MAX_COLS && table.RowCount <= (int)TableLimits.MAX_ROWS;
 			ColumnBox.IsEnabled = ( (m_tableViewModel.TableWrapper.Flags() & (uint)TableFlags.TABLE_FIXED_WIDTH) != 0 ) ? false : isTableSmall;
 			RowBox.IsEnabled = ( (m_tableViewModel.TableWrapper.Flags() & (uint)TableFlags.TABLE_FIXED_HEIGHT) != 0 ) ? false : isTableSmall;
 		}
@@ -210,7 +210,7 @@ namespace DrataZo.Xaml.Tables
 			{
 				RefreshTable();
 
-				bool isTableSmall = m_tableViewModel.NumberOfColumns <= 100 && m_tableViewModel.NumberOfRows <= 100;
+				bool isTableSmall = m_tableViewModel.NumberOfColumns <= (int)TableLimits.MAX_COLS && m_tableViewModel.NumberOfRows <= (int)TableLimits.MAX_ROWS;
 				ColumnBox.IsEnabled = ( (m_tableViewModel.TableWrapper.Flags() & (uint)TableFlags.TABLE_FIXED_WIDTH) != 0 ) ? false : isTableSmall;
 				RowBox.IsEnabled = ( (m_tableViewModel.TableWrapper.Flags() & (uint)TableFlags.TABLE_FIXED_HEIGHT) != 0 ) ? false : isTableSmall;
 			}
@@ -439,10 +439,10 @@ namespace DrataZo.Xaml.Tables
 			bool isWidthEditable = ( tableFlags & (uint)TableFlags.TABLE_FIXED_WIDTH ) == 0;
 			bool isHeightEditable = ( tableFlags & (uint)TableFlags.TABLE_FIXED_HEIGHT ) == 0;
 			
-			( plusButton.ContextMenu.Items [ 0 ] as MenuItem ).IsEnabled = ( selected && isHeightEditable && m_tableViewModel.NumberOfRows < 100 	 );	// InsertRowAbove
-			( plusButton.ContextMenu.Items [ 1 ] as MenuItem ).IsEnabled = ( selected && isHeightEditable && m_tableViewModel.NumberOfRows < 100 	 );	// InsertRowBelow
-			( plusButton.ContextMenu.Items [ 2 ] as MenuItem ).IsEnabled = ( selected && isWidthEditable && m_tableViewModel.NumberOfColumns < 100 );	// InsertColumnBefore
-			( plusButton.ContextMenu.Items [ 3 ] as MenuItem ).IsEnabled = ( selected && isWidthEditable && m_tableViewModel.NumberOfColumns < 100 );	// InsertColumnAfter
+			( plusButton.ContextMenu.Items [ 0 ] as MenuItem ).IsEnabled = ( selected && isHeightEditable && m_tableViewModel.NumberOfRows < (int)TableLimits.MAX_ROWS 	 );	// InsertRowAbove
+			( plusButton.ContextMenu.Items [ 1 ] as MenuItem ).IsEnabled = ( selected && isHeightEditable && m_tableViewModel.NumberOfRows < (int)TableLimits.MAX_ROWS 	 );	// InsertRowBelow
+			( plusButton.ContextMenu.Items [ 2 ] as MenuItem ).IsEnabled = ( selected && isWidthEditable && m_tableViewModel.NumberOfColumns < (int)TableLimits.MAX_COLS );	// InsertColumnBefore
+			( plusButton.ContextMenu.Items [ 3 ] as MenuItem ).IsEnabled = ( selected && isWidthEditable && m_tableViewModel.NumberOfColumns < (int)TableLimits.MAX_COLS );	// InsertColumnAfter
 
 			plusButton.ContextMenu.PlacementTarget = this;
 			plusButton.ContextMenu.IsOpen = true;
