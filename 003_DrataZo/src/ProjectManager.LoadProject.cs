@@ -120,6 +120,15 @@ namespace DrataZo
 								}
 							}
 
+							// Nothing can be built without the game, so the load stops here.
+							if (tempGame == null) {
+								await UIThread.Execute(() => {
+									MessageBox.Show(UtilityMethods.ToLocalizedString("The game file could not be loaded."),
+										UtilityMethods.ToLocalizedString("Error"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+								}).ConfigureAwait(false);
+								return returnValue;
+							}
+
 							using (new LongOperationFeedback("Loading assets...")) {
 								if (!File.Exists(projectDirectory + "\\assets.xml")) {
 									Assets = Serializer.ReadXmlResource<Assets>("Data/AssetsPrototype.xml");

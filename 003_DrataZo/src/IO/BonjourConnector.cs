@@ -619,9 +619,10 @@ namespace DrataZo.IO
                 var context = connector.m_httpListener.EndGetContext(result);
                 var request = context.Request;
                 var fileName = Path.GetFileName(connector.m_projectZipFile);
-                // The request is accepted when its URL ends with the project file name. The copy
-                // runs on a long-running task so the listener callback returns quickly.
-                if (request != null && request.Url.OriginalString.EndsWith(fileName))
+                // The request is accepted when its unescaped path ends with the project file name,
+                // which SendProjectToViewer sent escaped. The copy runs on a long-running task so
+                // the listener callback returns quickly.
+                if (request != null && request.Url.LocalPath.EndsWith(fileName))
                 {
                     Task.Factory.StartNew((ctx) => connector.SendProjectFile((HttpListenerContext)ctx), context, TaskCreationOptions.LongRunning);
                 }
@@ -641,26 +642,30 @@ namespace DrataZo.IO
 
             try
             {
-                var stream = File.OpenRead(m_projectZipFile);
-                // The length is known up front, so chunked encoding is turned off. The file is
-                // then copied in blocks of 64 KiB.
-                response.ContentLength64 = stream.Length;
-                response.SendChunked = false;
-                response.ContentType = "application/octet-stream";
-                response.AddHeader("Content-disposition", "attachment; filename=" + Path.GetFileName(m_projectZipFile));
-
-                byte[] buffer = new byte[1024 * 64];
-                BinaryWriter writer = new BinaryWriter(response.OutputStream);
-                int nbytes;
-                while ((nbytes = stream.Read(buffer, 0, buffer.Length)) > 0)
+                using (var stream = File.OpenRead(m_projectZipFile))
                 {
-                    writer.Write(buffer, 0, nbytes);
-                    writer.Flush();
+                    // The length is known up front, so chunked encoding is turned off. The file is
+                    // then copied in blocks of 64 KiB.
+                    response.ContentLength64 = stream.Length;
+                    response.SendChunked = false;
+                    response.ContentType = "application/octet-stream";
+                    response.AddHeader("Content-disposition", "attachment; filename=" + Path.GetFileName(m_projectZipFile));
+
+                    byte[] buffer = new byte[1024 * 64];
+                    BinaryWriter writer = new BinaryWriter(response.OutputStream);
+                    int nbytes;
+                    while ((nbytes = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        writer.Write(buffer, 0, nbytes);
+                        writer.Flush();
+                    }
+                    writer.Close();
                 }
-                writer.Close();
             }
             catch (Exception)
             {
+                // The viewer's download ends at once instead of waiting on an open response.
+                response.Abort();
             }
         }
 

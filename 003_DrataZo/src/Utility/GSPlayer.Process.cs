@@ -71,14 +71,18 @@ namespace DrataZo.Utility
                     Console.WriteLine(ex);
                 }
 
-                // An exit that was not asked for is a crash
-                if (this.CurrentProcessState == ProcessState.Stopping)
+                // An exit that was not asked for is a crash. Kill reads and sets the state under
+                // the same lock, so neither overwrites the other's change.
+                lock (_process)
                 {
-                    this.CurrentProcessState = ProcessState.Stopped;
-                }
-                else
-                {
-                    this.CurrentProcessState = ProcessState.Crashed;
+                    if (this.CurrentProcessState == ProcessState.Stopping)
+                    {
+                        this.CurrentProcessState = ProcessState.Stopped;
+                    }
+                    else
+                    {
+                        this.CurrentProcessState = ProcessState.Crashed;
+                    }
                 }
             };
 
@@ -255,14 +259,24 @@ namespace DrataZo.Utility
             // Exited event arrives, this loops forever.
             await Task.Run(async () => {
 
-                ProcessState state = this.CurrentProcessState;
+                ProcessState state;
+
+                // Read and set under the Exited handler's lock, so an exit between the two is not
+                // overwritten with Stopping.
+                lock (_process)
+                {
+                    state = this.CurrentProcessState;
+
+                    // Tell the Exited handler that we're stopping the process
+                    if (state != ProcessState.Stopped)
+                    {
+                        this.CurrentProcessState = ProcessState.Stopping;
+                    }
+                }
                 
                 // A stopped application needs no shutting down
                 if (state != ProcessState.Stopped)
                 {
-                    // Tell the Exited handler that we're stopping the process
-                    this.CurrentProcessState = ProcessState.Stopping;
-
                     try
                     {
                         _process.CancelErrorRead();

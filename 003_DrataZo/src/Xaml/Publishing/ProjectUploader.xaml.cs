@@ -87,9 +87,15 @@ namespace DrataZo.Xaml.Publishing
 			}
 			catch (System.Net.WebException webEx)
 			{
-				// Only WebException is caught here and returned as the result; the completed
-				// handler tells it apart from a string array by type.
+				// A WebException is returned as the result; the completed handler tells it apart
+				// from a string array by type.
 				e.Result = webEx;
+			}
+			catch (System.Exception ex)
+			{
+				// Any other failure, such as an unreadable response, is returned the same way and
+				// reported as an unknown reply.
+				e.Result = ex;
 			}
 		} // announceUpload_DoWork(...)
 
