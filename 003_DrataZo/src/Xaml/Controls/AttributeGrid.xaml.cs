@@ -121,10 +121,15 @@ namespace DrataZo.Xaml.Controls
             using (UndoManager.IgnoreChanges())
             {
                 attribute = new T();
-                // The counter belongs to this grid instance and only counts up. Names are "New
-                // Attribute 1", "New Attribute 2" and so on, even after removals.
-                int numNewAttribute = ++m_numCustomAttributes;
-                attribute.Name = UtilityMethods.ToLocalizedString("New Attribute") + " " + Convert.ToString(numNewAttribute);
+                // The counter belongs to this grid instance and only counts up, past any name the
+                // list already holds. Names are "New Attribute 1", "New Attribute 2" and so on,
+                // even after removals.
+                do
+                {
+                    int numNewAttribute = ++m_numCustomAttributes;
+                    attribute.Name = UtilityMethods.ToLocalizedString("New Attribute") + " " + Convert.ToString(numNewAttribute);
+                }
+                while (m_attributeList.Any(existing => existing.Name == attribute.Name));
                 attribute.Id = KeyGenerator.GenerateRandomObjectKey();
                 attribute.ParentList = m_attributeList;
                 attribute.PathParent = m_attributeList;
@@ -234,6 +239,7 @@ namespace DrataZo.Xaml.Controls
             // reset and the SelectionChanged event fire before the rows are renumbered.
             this.Selected = null;
             m_attributeGrid.Children.Clear();
+            m_attributeGrid.RowDefinitions.Clear();
             foreach (AttributeGridItem item in this.m_items)
             {
                 AddGridItem(item, ref gridIdx);

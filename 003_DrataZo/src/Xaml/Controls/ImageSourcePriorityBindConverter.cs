@@ -14,9 +14,8 @@ namespace DrataZo.Xaml.Controls
             object imageIfNoLocalOrLibraryNoImageProvided = values[2];
             object defaultImage = values[3];
 
-            // With no local image but a library image bound, the third value wins, else the
-            // fourth; this branch never returns the library image itself.
-            if (localImage == null && libraryImageImageWhenNoLocal != null && libraryImageImageWhenNoLocal != DependencyProperty.UnsetValue)
+            // With neither a local nor a library image, the third value wins, else the fourth.
+            if (localImage == null && (libraryImageImageWhenNoLocal == null || libraryImageImageWhenNoLocal == DependencyProperty.UnsetValue))
             {
                 if (imageIfNoLocalOrLibraryNoImageProvided != null && imageIfNoLocalOrLibraryNoImageProvided != DependencyProperty.UnsetValue)
                 {

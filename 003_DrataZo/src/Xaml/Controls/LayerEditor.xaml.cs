@@ -218,11 +218,12 @@ namespace DrataZo.Xaml.Controls
             // Copy all actor behaviors
             Actor clone_actor = Actor.DeepClone(sender.ActorData);
             int index = this.LayerCanvas.Children.IndexOf(sender);
-            // The clone goes one child below the source, and 0 when the source is the bottom
-            // child. The same index is passed to the layer.
+            // The clone goes in at the child index below the source's, and 0 when the source is the
+            // bottom child. Canvas children mirror the layer's actors, so the layer index counts
+            // from the end.
             index = (index - 1) >= 0 ? index - 1 : 0;
             this.LayerCanvas.Children.Insert(index, VectorFrame.CreateInstance(this, clone_actor));
-            this.LogicalLayer.AddActor(clone_actor, index);
+            this.LogicalLayer.AddActor(clone_actor, this.LayerCanvas.Children.Count - 1 - index);
         }
         
         public void RemoveVectorFrame(VectorFrame target)
@@ -461,10 +462,10 @@ namespace DrataZo.Xaml.Controls
                 point.Y = Math.Round(point.Y);
                 ((added_object.Attributes.GetAttribute("position") as PointAttribute).X).Value = point.X;
                 ((added_object.Attributes.GetAttribute("position") as PointAttribute).Y).Value = point.Y;
-                // The frame is added at the end of the canvas, as the bottom child, and the actor
-                // goes at the end of the layer, index -1, so both orders stay mirrored.
+                // The frame is added at the end of the canvas, on top, and the actor goes at the
+                // start of the layer, index 0, so both orders stay mirrored.
                 this.LayerCanvas.Children.Add(VectorFrame.CreateInstance(this, added_object));
-                m_layer.AddActor(added_object, -1);
+                m_layer.AddActor(added_object, 0);
             }
         }
 

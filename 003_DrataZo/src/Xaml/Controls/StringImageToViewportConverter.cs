@@ -135,11 +135,9 @@ namespace DrataZo.Xaml.Controls
             {
                 height = percentY;
 
-                // Here "0" puts the tile at 1 - height and "2" puts it at 0. Change both branches
-                // together.
                 if (yOffsetString == "0") //top
                 {
-                    startY = 1.0 - height;
+                    startY = 0.0;
                 }
                 else if (yOffsetString == "1") //middle
                 {
@@ -147,7 +145,7 @@ namespace DrataZo.Xaml.Controls
                 }
                 else if (yOffsetString == "2") //bottom
                 {
-                    startY = 0.0;
+                    startY = 1.0 - height;
                 }
             }
             else

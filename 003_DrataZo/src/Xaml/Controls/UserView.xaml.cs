@@ -41,8 +41,7 @@ namespace DrataZo.Xaml.Controls
 						ProjectManager.Instance.OpenURL("http://portal.example/arcade");
 						break;
 					case "signin":
-						// Not awaited, so the popup closes before logout finishes.
-						LoginManager.Logout().Forget();
+						new LoginWindow().Show();
 						break;
 					case "signout":
 						LoginManager.Logout().Forget();

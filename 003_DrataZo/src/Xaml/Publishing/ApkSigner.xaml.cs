@@ -473,8 +473,9 @@ namespace DrataZo.Xaml.Publishing
                 Filter = "Keystore|*.keystore"
             };
 
-            var fi = new FileInfo(KeystorePath);
-            if (fi.Directory.Exists)
+            // No keystore path is stored yet on first use; the dialog then opens in the profile.
+            var fi = string.IsNullOrEmpty(KeystorePath) ? null : new FileInfo(KeystorePath);
+            if (fi != null && fi.Directory.Exists)
             {
                 dialog.InitialDirectory = fi.Directory.FullName;
             }
@@ -501,8 +502,9 @@ namespace DrataZo.Xaml.Publishing
                 Filter = "Keystore|*.keystore"
             };
 
-            var fi = new FileInfo(KeystorePath);
-            if (fi.Directory.Exists)
+            // No keystore path is stored yet on first use; the dialog then opens in the profile.
+            var fi = string.IsNullOrEmpty(KeystorePath) ? null : new FileInfo(KeystorePath);
+            if (fi != null && fi.Directory.Exists)
             {
                 dialog.InitialDirectory = fi.Directory.FullName;
             }
